@@ -1,0 +1,27 @@
+using Obvino.Proto;
+
+namespace Obvino.BlindApi.Models.BlindSession
+{
+	/// <summary>
+	/// One call may both send a message and wait for the reply.
+	/// </summary>
+	public class MessageSendPollRequest 
+	{
+		public string PubKey { get; set; }
+		public string AppName { get; set; }
+		public string Message { get; set; }
+		public int MessageNumber { get; set; }
+
+		public string Direction { get; set; }
+		public int PollingTimeout { get; set; }
+		public int ExpectedResponseNumber { get; set; }
+		public bool ExpectResponse { get; set; }
+		
+		/// <summary>
+		/// An empty string still counts as a message. Only null means poll only.
+		/// </summary>
+		public bool HasMessageToSend() {
+			return Message != null;
+		}
+	}
+}

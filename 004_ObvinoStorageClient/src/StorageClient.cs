@@ -1,0 +1,87 @@
+using Obvino.Storage.Models.Commands;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Obvino.Client.Core;
+using Obvino.Models.Http;
+using Obvino.Models.Messages;
+using Obvino.Models.Messages.Request;
+using Obvino.Proto.BaseApi;
+using Obvino.Proto.BlindApi;
+using Obvino.Shared.Core.Auth;
+using Obvino.Shared.Core.Exceptions;
+using Obvino.Shared.Core.Helpers;
+
+namespace Obvino.Storage.Client
+{
+    /// <summary>
+    /// Client for the storage service's blob and folder commands; the base class sends each request
+    /// and supplies the server access key after login.
+    /// </summary>
+    public class StorageClient : ApiClient
+    {
+        public StorageClient(string baseUrl, string appName)
+        {
+            BaseUrl = baseUrl;
+            AppName = appName;
+        }
+
+        public override string DefaultPort()
+        {
+            // Used when the base URL carries no port of its own.
+            return "5003";
+        }
+
+        /// <summary>
+        /// Called once login succeeds; an empty return signals nothing further to report.
+        /// </summary>
+        public override string InitAfterLogin(BlindLoginResponse blr)
+        {
+            ServerAccessKey = blr.GetKeyApiAccessCertifiedKeyPair();
+
+            return string.Empty;
+        }
+
+        public async Task<HttpResponseModel<BlobGetByFolderResponse>> BlobGetByFolderAsync(int folderId)
+        {
+            var q = new BlobGetByFolderRequest();
+            q.CommandName = "BlobGetByFolder";
+            q.FolderId = folderId;
+
+            // The response is returned as is, including failures.
+            var r = await HttpCommandAsync<BlobGetByFolderRequest, BlobGetByFolderResponse>("api/Blob/GetByFolder", q);
+            if (r.IsSuccess())
+            {
+                var data = r.Data;
+            }
+
+            return r;
+        }
+
+        public async Task<HttpResponseModel<FolderGetOrCreateResponse>> FolderGetOrCreateAsync(string folder)
+        {
+            // A single name is wrapped in a one-item list so both overloads share one request
+            // path.
+            var folders = new List<string>(1) { folder };
+            return await FolderGetOrCreateAsync(folders);
+        }
+
+        /// <summary>
+        /// Each name is looked up and created only if it does not already exist.
+        /// </summary>
+        public async Task<HttpResponseModel<FolderGetOrCreateResponse>> FolderGetOrCreateAsync(List<string> folders)
+        {
+            var q = new FolderGetOrCreateRequest();
+            q.CommandName = "FolderGetOrCreate";
+            q.Folders = folders;
+
+            var r = await HttpCommandAsync<FolderGetOrCreateRequest, FolderGetOrCreateResponse>("api/Folder/GetOrCreate", q);
+            if (r.IsSuccess())
+            {
+                var data = r.Data;
+            }
+
+            return r;
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using Org.BouncyCastle.Asn1.X9;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Parameters;
+using Obvino.Proto.Crypto;
+using Google.Protobuf;
+using Obvino.Proto.CanonicalCrypto;
+using Org.BouncyCastle.Math;
+
+
+namespace Obvino.Shared.Core
+{
+    // ================= Extensions =========================
+    public static class Extensions
+    {
+        /// <summary>
+        /// Converts through the canonical EccPublicKey, so curve lookup and point decoding are
+        /// shared with the overload below.
+        /// </summary>
+        public static ICipherParameters AsBouncyPublicKey(this CryptoKey pubKey)
+        {
+            var canon = EccPublicKey.Create(pubKey);
+            return canon.AsBouncyPublicKey();
+        }
+
+        public static ICipherParameters AsBouncyPublicKey(this EccPublicKey pubKey)
+        {
+            X9ECParameters ecP = CryptoUtils.GetEccCurve(pubKey.EccCurve);
+            // The BouncyCastle domain is rebuilt from the named curve's G, N and H, so the key
+            // always carries the same domain parameters as the curve.
+            ECDomainParameters ecSpec = new ECDomainParameters(ecP.Curve, ecP.G, ecP.N, ecP.H);
+            return new ECPublicKeyParameters(CryptoUtils.GetPubKeyPoint(pubKey, ecP.Curve), ecSpec);
+        }
+
+        /// <summary>
+        /// Converts through the canonical EccPrivateKey, so the curve lookup is shared with the
+        /// overload below.
+        /// </summary>
+        public static ICipherParameters AsBouncyPrivateKey(this CryptoKey privKey)
+        {
+            var canon = EccPrivateKey.Create(privKey);
+            return canon.AsBouncyPrivateKey();
+        }
+
+        public static ICipherParameters AsBouncyPrivateKey(this EccPrivateKey privKey)
+        {
+            X9ECParameters ecP = CryptoUtils.GetEccCurve(privKey.EccCurve);
+            ECDomainParameters ecSpec = new ECDomainParameters(ecP.Curve, ecP.G, ecP.N, ecP.H);
+            return new ECPrivateKeyParameters(privKey.D.AsBouncyBigInteger(), ecSpec);
+        }
+
+        public static BigInteger AsBouncyBigInteger(this ByteString byteString)
+        {
+            // This BigInteger constructor reads the bytes as big-endian two's complement, so a D
+            // whose first byte is 0x80 or higher comes out negative unless a leading zero byte is
+            // present.
+            return new BigInteger(byteString.ToByteArray());
+
+        }
+    }
+}

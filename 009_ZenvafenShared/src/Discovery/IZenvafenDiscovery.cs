@@ -1,0 +1,15 @@
+using System.Threading.Tasks;
+using Obvino.Common.Http;
+
+namespace Zenvafen.Shared.Discovery
+{
+    public interface IZenvafenDiscovery
+    {
+        Task<HttpResponseModel<ZenvafenDiscoveryResponse>> GetDomainZenvafenConfigurationAsync(string domain);
+
+        /// <summary>
+        /// Looks up the address of one named service within a domain.
+        /// </summary>
+        Task<HttpResponseModel<StringResponse>> GetServiceUriAsync(string domain, string serviceName);
+    }
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+
+namespace Obvino.Common.Client.Cookie;
+
+/// <summary>
+/// Holds cookies per normalized host for the process lifetime only.
+/// </summary>
+public class MemoryCookieProvider : ICookieProvider
+{
+    public string GetHost(string host)
+    {
+        // A null host maps to the empty-string key.
+        var retval = host?.ToLower()?.Trim() ?? string.Empty;
+
+        return retval;
+    }
+
+    public string GetCookie(string host)
+    {
+        var domain = GetHost(host);
+
+        // Returns null only for an unknown host; a stored cookie is never null.
+        if (!_cookies.ContainsKey(domain))
+        {
+            return null;
+        }
+
+        return _cookies[domain];
+    }
+
+    public void SetCookie(string host, string cookie)
+    {
+        var actualhost = GetHost(host);
+
+        // Null is stored as empty, so later lookups report the host as known.
+        _cookies[GetHost(actualhost)] = cookie ?? string.Empty;
+    }
+
+    private Dictionary<string, string> _cookies = new Dictionary<string, string>();
+}

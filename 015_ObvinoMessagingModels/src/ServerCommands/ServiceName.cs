@@ -1,0 +1,13 @@
+namespace Obvino.Messaging.Models.ServerCommands
+{
+    /// <summary>
+    /// Accepted ServiceName values for routing
+    /// </summary>
+    public class ServiceName
+    {
+        /// <summary>
+        /// Messaging.Server service.
+        /// </summary>
+        public const string Server = "Server";
+    }
+}

@@ -1,0 +1,54 @@
+using Obvino.Common.Proto.Crypto;
+using Zenvafen.App.PasswordManager.Client.Proto;
+using Zenvafen.Client.Context;
+using Zenvafen.Proto;
+
+namespace Zenvafen.App.PasswordManager.Client.Wrappers;
+public class SecretWrapper : Wrapper<Proto.Secret>
+{
+    public Models.ResourceInfo ResourceInfo { get; set; }
+    
+    public SecretWrapper(string appName, Models.ResourceInfo resourceInfo) : base(appName)
+    {
+        ResourceInfo = resourceInfo;
+    }
+
+    public override string GetPayloadType()
+    {
+        return "S";
+    }
+
+    public override bool GenerateNewDekOnModifiedPayload
+    {
+        get => false;
+    }
+
+    /// <summary>
+    /// Items are added only for a non-blank name, username and file path, so an entry with none of
+    /// them gets an empty item list. Editing these fields changes the data the secret envelope is
+    /// bound to.
+    /// </summary>
+    public override AssociatedData2 GetAssociatedData2()
+    {
+        AssociatedData2 res = new();
+        ResourceData rd = ResourceInfo?.ResourceData;
+        res.KekName = string.Empty;
+
+        if (!string.IsNullOrWhiteSpace(rd.ResourceName))
+        {
+            res.AssociatedDataItems.Add(new() { Key = "Website / Resource", Value = rd.ResourceName });
+        }
+
+        if (!string.IsNullOrWhiteSpace(rd.Username))
+        {
+            res.AssociatedDataItems.Add(new() { Key = "Username", Value = rd.Username });
+        }
+        
+        if (!string.IsNullOrWhiteSpace(rd.FilePath))
+        {
+            res.AssociatedDataItems.Add(new() { Key = "File", Value = rd.FilePath });
+        }
+        
+        return res;
+    }
+}
