@@ -1,5 +1,6 @@
 using Obvino.Proto;
 using Obvino.Proto.Discovery;
+using Zenvafen.Proto.Discovery;
 
 namespace Obvino.Models.Discovery
 {

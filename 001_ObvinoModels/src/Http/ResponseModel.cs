@@ -9,4 +9,11 @@ namespace Obvino.Models.Http
     {
         public T Data { get; set; }
     }
+
+    /// <summary>
+    /// Response wrapper that carries only the status fields.
+    /// </summary>
+    public class ResponseModel : ResponseModelBase
+    {
+    }
 }

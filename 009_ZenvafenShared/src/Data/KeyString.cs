@@ -1,4 +1,4 @@
-using Obvino.Common.Data;
+using Obvino.Models.Data;
 
 namespace Zenvafen.Shared.Data
 {

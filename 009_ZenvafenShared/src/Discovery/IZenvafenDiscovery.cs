@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using Obvino.Common.Http;
+using Obvino.Models.Http;
 
 namespace Zenvafen.Shared.Discovery
 {

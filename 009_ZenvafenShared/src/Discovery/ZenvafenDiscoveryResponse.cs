@@ -1,4 +1,4 @@
-using Obvino.Common.Proto;
+using Obvino.Proto;
 using Zenvafen.Proto.Discovery;
 
 namespace Zenvafen.Shared.Discovery

@@ -6,8 +6,8 @@ using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using Obvino.Common.Client.Cookie;
-using Obvino.Common.Http;
-using Obvino.Common.Proto;
+using Obvino.Models.Http;
+using Obvino.Proto;
 using Newtonsoft.Json;
 
 namespace Obvino.Common.Client.Api;

@@ -1,6 +1,6 @@
 using System;
-using Obvino.Common.Http;
-using Obvino.Common.Proto;
+using Obvino.Models.Http;
+using Obvino.Proto;
 
 namespace Obvino.Common.Client.Api;
 

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using Obvino.Common.Http;
+using Obvino.Models.Http;
 
 namespace Obvino.Common.Client.UI;
 
