@@ -21,10 +21,10 @@ using Org.BouncyCastle.Math.EC;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Utilities;
 using Obvino.Common.Crypto.Certificate;
-using Obvino.Common.Http;
-using Obvino.Common.Proto;
+using Obvino.Models.Http;
+using Obvino.Proto;
 using Obvino.Common.Proto.Crypto;
-using Obvino.Common.Utils;
+using Obvino.Shared.Core;
 using Obvino.Proto.Discovery;
 using Obvino.Proto.Messaging;
 using System;
@@ -1195,7 +1195,7 @@ namespace Obvino.Common.Crypto
 
             // For an IPv4 address there is no domain to compare, so both domain checks are
             // skipped. The signature and role checks still apply.
-            bool raiseDomainValidation = !SharedUtils.IsIpAddressV4(domain);
+            bool raiseDomainValidation = !NetworkUtils.IsIpAddressV4(domain);
 
             if (!VerifyCertSignedBytes(obvinoConfigCsb, out Obvino.Common.Crypto.Certificate.CertContext certContext))
             {
@@ -1278,17 +1278,17 @@ namespace Obvino.Common.Crypto
             };
         }
 
-        public static Obvino.Common.Proto.Crypto.SymEncryptedBytes SymEncrypt(Obvino.Common.Proto.ProtoBase data, CryptoKey symKey, Obvino.Common.Proto.ProtoBase associatedData = null)
+        public static Obvino.Common.Proto.Crypto.SymEncryptedBytes SymEncrypt(Obvino.Proto.ProtoBase data, CryptoKey symKey, Obvino.Proto.ProtoBase associatedData = null)
         {
             return SymEncrypt(data.GetByteArray(), symKey, associatedData == null ? null : associatedData.GetByteArray());
         }
 
-        public static Obvino.Common.Proto.Crypto.SymEncryptedBytes SymEncrypt(Obvino.Common.Proto.ProtoBase data, CryptoKey symKey, byte[] associatedData = null)
+        public static Obvino.Common.Proto.Crypto.SymEncryptedBytes SymEncrypt(Obvino.Proto.ProtoBase data, CryptoKey symKey, byte[] associatedData = null)
         {
             return SymEncrypt(data.GetByteArray(), symKey, associatedData);
         }
 
-        public static Obvino.Common.Proto.Crypto.SymEncryptedBytes SymEncryptPaddedString(string data, CryptoKey symKey, Obvino.Common.Proto.ProtoBase associatedData = null)
+        public static Obvino.Common.Proto.Crypto.SymEncryptedBytes SymEncryptPaddedString(string data, CryptoKey symKey, Obvino.Proto.ProtoBase associatedData = null)
         {
             return SymEncryptPaddedString(data, symKey, associatedData == null ? null : associatedData.GetByteArray());
         }
@@ -1350,7 +1350,7 @@ namespace Obvino.Common.Crypto
             // through the obsolete reader. Aes128 is rejected outright.
             switch (data.EncryptionAlgo)
             {
-                case EncryptionAlgo.AesCbc_Depricated:
+                case EncryptionAlgo.AesCbcDepricated:
                     // Associated data is never passed on this legacy branch, whatever the caller
                     // gave.
                     return DecryptWithKey_Obsolete(data.Bytes.ToByteArray(), symKey.KeyBytes.ToByteArray(), null);
@@ -1797,7 +1797,7 @@ namespace Obvino.Common.Crypto
         /// </summary>
         static byte[] DeprecatedBytes1234 = GetBytesFromUtfString("1234");
 
-        public static PasswordEncryptedBytes PasswordEncryptString(string data, string password, Obvino.Common.Proto.ProtoBase associatedData = null)
+        public static PasswordEncryptedBytes PasswordEncryptString(string data, string password, Obvino.Proto.ProtoBase associatedData = null)
         {
             return PasswordEncrypt(StringObject.CreateWithString(data).ToByteArray(), password, associatedData);
         }
@@ -1808,7 +1808,7 @@ namespace Obvino.Common.Crypto
             return StringObject.Create(PasswordDecrypt(encData, password, associatedData)).Value;
         }
 
-        public static PasswordEncryptedBytes PasswordEncryptTypedData(TypedDataList typedData, string password, Obvino.Common.Proto.ProtoBase associatedData = null)
+        public static PasswordEncryptedBytes PasswordEncryptTypedData(TypedDataList typedData, string password, Obvino.Proto.ProtoBase associatedData = null)
         {
             return PasswordEncrypt(typedData.GetByteArray(), password, associatedData);
         }
@@ -1818,7 +1818,7 @@ namespace Obvino.Common.Crypto
             return TypedDataList.Create(PasswordDecrypt(encTypedData, password, associatedData));
         }
 
-        public static PasswordEncryptedBytes PasswordEncryptCertifiedKeyPair(CertifiedKeyPair certifiedKeyPair, string password, Obvino.Common.Proto.ProtoBase associatedData = null)
+        public static PasswordEncryptedBytes PasswordEncryptCertifiedKeyPair(CertifiedKeyPair certifiedKeyPair, string password, Obvino.Proto.ProtoBase associatedData = null)
         {
             return PasswordEncryptTypedData(TypedDataList.Create(TypedData.Create(certifiedKeyPair)), password, associatedData);
         }
@@ -1830,7 +1830,7 @@ namespace Obvino.Common.Crypto
             return TypedDataList.Create(PasswordDecrypt(encCertifiedKeyPair, password, associatedData)).Items[0].AsCertifiedKeyPair;
         }
 
-        public static PasswordEncryptedBytes PasswordEncryptCryptoKey(CryptoKey cryptoKey, string password, Obvino.Common.Proto.ProtoBase associatedData = null)
+        public static PasswordEncryptedBytes PasswordEncryptCryptoKey(CryptoKey cryptoKey, string password, Obvino.Proto.ProtoBase associatedData = null)
         {
             return PasswordEncryptTypedData(TypedDataList.Create(TypedData.Create(cryptoKey)), password, associatedData);
         }
@@ -1840,7 +1840,7 @@ namespace Obvino.Common.Crypto
             return TypedDataList.Create(PasswordDecrypt(encCryptoKey, password, associatedData)).Items[0].AsCryptoKey;
         }
 
-        public static PasswordEncryptedBytes PasswordEncryptCryptoKeyPair(CryptoKeyPair keyPair, string password, Obvino.Common.Proto.ProtoBase associatedData = null)
+        public static PasswordEncryptedBytes PasswordEncryptCryptoKeyPair(CryptoKeyPair keyPair, string password, Obvino.Proto.ProtoBase associatedData = null)
         {
             return PasswordEncryptTypedData(TypedDataList.Create(TypedData.Create(keyPair)), password, associatedData);
         }
@@ -2033,9 +2033,9 @@ namespace Obvino.Common.Crypto
             return plaintext;
         }
 
-        public static HttpResponseModel<Obvino.Common.Http.BytesResponse> TrySymDecrypt(Obvino.Common.Proto.Crypto.SymEncryptedBytes data, CryptoKey symKey, byte[] associatedData)
+        public static HttpResponseModel<Obvino.Models.Http.BytesResponse> TrySymDecrypt(Obvino.Common.Proto.Crypto.SymEncryptedBytes data, CryptoKey symKey, byte[] associatedData)
         {
-            HttpResponseModel<Obvino.Common.Http.BytesResponse> res = new HttpResponseModel<Obvino.Common.Http.BytesResponse>();
+            HttpResponseModel<Obvino.Models.Http.BytesResponse> res = new HttpResponseModel<Obvino.Models.Http.BytesResponse>();
 
             // A null input gives an error response without Data. The other overloads always set
             // Data.
@@ -2045,7 +2045,7 @@ namespace Obvino.Common.Crypto
                 return res;
             }
 
-            res.Data = new Obvino.Common.Http.BytesResponse();
+            res.Data = new Obvino.Models.Http.BytesResponse();
 
             try
             {
@@ -2059,11 +2059,11 @@ namespace Obvino.Common.Crypto
             return res;
         }
 
-        public static HttpResponseModel<Obvino.Common.Http.BytesResponse> TrySymDecrypt(string dataString, CryptoKey symKey, byte[] associatedData)
+        public static HttpResponseModel<Obvino.Models.Http.BytesResponse> TrySymDecrypt(string dataString, CryptoKey symKey, byte[] associatedData)
         {
-            HttpResponseModel<Obvino.Common.Http.BytesResponse> res = new HttpResponseModel<Obvino.Common.Http.BytesResponse>();
+            HttpResponseModel<Obvino.Models.Http.BytesResponse> res = new HttpResponseModel<Obvino.Models.Http.BytesResponse>();
 
-            res.Data = new Obvino.Common.Http.BytesResponse();
+            res.Data = new Obvino.Models.Http.BytesResponse();
 
             try
             {
@@ -2077,11 +2077,11 @@ namespace Obvino.Common.Crypto
             return res;
         }
 
-        public static HttpResponseModel<Obvino.Common.Http.StringResponse> TrySymDecryptPaddedString(string dataString, CryptoKey symKey, byte[] associatedData)
+        public static HttpResponseModel<Obvino.Models.Http.StringResponse> TrySymDecryptPaddedString(string dataString, CryptoKey symKey, byte[] associatedData)
         {
-            HttpResponseModel<Obvino.Common.Http.StringResponse> res = new HttpResponseModel<Obvino.Common.Http.StringResponse>();
+            HttpResponseModel<Obvino.Models.Http.StringResponse> res = new HttpResponseModel<Obvino.Models.Http.StringResponse>();
 
-            res.Data = new Obvino.Common.Http.StringResponse();
+            res.Data = new Obvino.Models.Http.StringResponse();
 
             try
             {

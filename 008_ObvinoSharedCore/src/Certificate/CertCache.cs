@@ -2,11 +2,12 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Google.Protobuf;
-using Obvino.Proto.Crypto;
+using Obvino.Common.Proto.Crypto;
 using Obvino.Models.KeyData;
 using System.Linq;
+using Obvino.Shared.Core;
 
-namespace Obvino.Shared.Core.Certificate
+namespace Obvino.Common.Crypto.Certificate
 {
     public class CertCache
     {
@@ -101,6 +102,7 @@ namespace Obvino.Shared.Core.Certificate
     {
         public SubjectsList Subjects;
         public string LeafKeyRole;
+        public string KeyRolePath;
         public bool IsValid;
         public string ErrorMessage = string.Empty;
         public string ExplainedContent = string.Empty;
@@ -137,6 +139,7 @@ namespace Obvino.Shared.Core.Certificate
             ErrorMessage = string.Empty;
 
             this.Subjects = new SubjectsList(null);
+            this.KeyRolePath = GetKeyRolePath(certificate);
 
             int levels = 0;
             CertCacheItem lastDivertedCommonBlockCertCacheItem = null;
@@ -161,7 +164,7 @@ namespace Obvino.Shared.Core.Certificate
                 // subject.
                 if (loopCert.IsRootOfChain)
                 {
-                    if (loopCert.IsRootOfTrust)
+                    if (loopCert.IsRootOfTrust(out _))
                         break;
 
                     ErrorMessage = $"The last certificate in the chain (KeyRole='{cpk.KeyRole}', level={levels}) contains Public Key that does not belong to Root-Of-Trust list of trusted Public Keys";
@@ -170,7 +173,7 @@ namespace Obvino.Shared.Core.Certificate
 
                 #region Start Verifying
                 // A/ verify crypto-signature ..................
-                if (!CryptoUtils.VerifyCertificateCryptoSig(loopCert))
+                if (!CryptoUtils.VerifyCertificateHashSig(loopCert))
                 {
                     ErrorMessage = $"Invalid signature at level {levels}, KeyRole='{cpk.KeyRole}'";
                     return;
@@ -307,7 +310,7 @@ namespace Obvino.Shared.Core.Certificate
 
                 if (loopCert.IsRootOfChain)
                 {
-                    if (!loopCert.IsRootOfTrust)
+                    if (!loopCert.IsRootOfTrust(out _))
                     {
                         ErrorMessage = $"The last certificate in the chain (KeyRole='{cpk.KeyRole}', level={levels}) contains Public Key that does not belong to Root-Of-Trust list of trusted Public Keys";
                         sb.AppendLine($"####### ERROR: {ErrorMessage} #######");
@@ -319,7 +322,7 @@ namespace Obvino.Shared.Core.Certificate
 
                 #region Start Verifying
 
-                if (!CryptoUtils.VerifyCertificateCryptoSig(loopCert))
+                if (!CryptoUtils.VerifyCertificateHashSig(loopCert))
                 {
                     ErrorMessage = $"Invalid signature at level {levels}, KeyRole='{cpk.KeyRole}'";
                     sb.AppendLine($"####### ERROR: {ErrorMessage} #######");
@@ -407,6 +410,19 @@ namespace Obvino.Shared.Core.Certificate
 
             sb.AppendLine("==============  DONE !!! ==============");
             this.ExplainedContent = sb.ToString();
+        }
+
+        /// <summary>
+        /// The chain's key roles from the root down to the leaf, e.g. "/ca.root./ca.public./ca.domain.".
+        /// </summary>
+        public static string GetKeyRolePath(Proto.Crypto.Certificate certificate)
+        {
+            var roles = new List<string>();
+            for (var c = certificate; c != null; c = c.IssuerCertificate)
+            {
+                roles.Insert(0, c.IsRootOfChain ? "ca.root." : c.AsCertifiedPublicKey.KeyRole);
+            }
+            return "/" + string.Join("/", roles);
         }
 
         public string ToShortStr()

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Obvino.Shared.Core.Certificate
+namespace Obvino.Common.Crypto.Certificate
 {
     /// <summary>
     /// Maps each certificate role to the roles allowed to issue it and to the subject kinds it may

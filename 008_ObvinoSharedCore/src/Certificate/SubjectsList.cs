@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Obvino.Shared.Core.Certificate
+namespace Obvino.Common.Crypto.Certificate
 {
     /// <summary>
     /// Collects one name per subject kind while walking a certificate chain. A kind may repeat

@@ -7,7 +7,7 @@ using pbr = global::Google.Protobuf.Reflection;
 namespace Obvino.Proto.Envelope1
 {
 	[DebuggerDisplay("{ToString(),nq}")]
-	public sealed class EncryptedKek : global::Obvino.Common.Proto.ProtoBase, pb::IMessage<EncryptedKek>, pb::IBufferMessage
+	public sealed class EncryptedKek : global::Obvino.Proto.ProtoBase, pb::IMessage<EncryptedKek>, pb::IBufferMessage
 	{
 		private pb::UnknownFieldSet _unknownFields;
 

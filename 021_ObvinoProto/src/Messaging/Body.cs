@@ -9,7 +9,7 @@ namespace Obvino.Proto.Messaging;
 /// The debugger shows the JSON diagnostic text from ToString, so each display runs the formatter.
 /// </summary>
 [DebuggerDisplay("{ToString(),nq}")]
-public sealed class Body : Obvino.Common.Proto.ProtoBase, IMessage<Body>, IEquatable<Body>, IDeepCloneable<Body>, IBufferMessage
+public sealed class Body : Obvino.Proto.ProtoBase, IMessage<Body>, IEquatable<Body>, IDeepCloneable<Body>, IBufferMessage
 {
   /// <summary>
   /// A null, empty or whitespace string returns null instead of throwing. Text that is not valid
