@@ -1,10 +1,11 @@
 using Google.Protobuf;
 using Obvino.Common.Client.Api;
 using Obvino.Common.Crypto;
-using Obvino.Common.Http;
-using Obvino.Common.Proto;
+using Obvino.Models.Http;
+using Obvino.Proto;
 using Obvino.Common.Proto.Crypto;
-using Obvino.Common.Utils;
+using Obvino.Shared.Core;
+using Obvino.Proto.Zenvafen;
 using Zenvafen.Discovery.Client;
 using Zenvafen.Proto.Api;
 using Zenvafen.Tunnel.Client;
@@ -19,7 +20,7 @@ using Zenvafen.Shared.Discovery;
 
 namespace Zenvafen.Client.Context
 {
-    public class ClientContext : CommonContext
+    public partial class ClientContext : CommonContext
     {
         public readonly string AppName;
         public int CommandCount;
@@ -92,7 +93,7 @@ namespace Zenvafen.Client.Context
             // address can be determined.
             if (tunnelServiceUri.Contains("%localip%"))
             {
-                string? localIp = Obvino.Common.Utils.NetworkUtils.GetLocalIPAddress()?.ToString();
+                string? localIp = Obvino.Shared.Core.NetworkUtils.GetLocalIPAddress()?.ToString();
                 if (string.IsNullOrWhiteSpace(localIp))
                 {
                     return ErrorStringResponse($"Cannot determine local IP address which is needed to calculate TunnelServiceUri based on the template '{tunnelServiceUriTemplate}'");

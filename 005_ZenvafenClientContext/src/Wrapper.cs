@@ -1,4 +1,4 @@
-using Obvino.Common.Proto;
+using Obvino.Proto;
 using Zenvafen.Proto;
 namespace Zenvafen.Client.Context
 {

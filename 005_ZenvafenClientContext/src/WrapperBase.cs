@@ -1,7 +1,7 @@
 using Google.Protobuf;
 using Obvino.Common;
-using Obvino.Common.Http;
-using Obvino.Common.Proto;
+using Obvino.Models.Http;
+using Obvino.Proto;
 using Obvino.Common.Proto.Crypto;
 using Zenvafen.Proto;
 
@@ -21,7 +21,7 @@ namespace Zenvafen.Client.Context
 
         public CryptoKey DEK = null;
 
-        public Obvino.Common.Http.ResponseModel Status;
+        public Obvino.Models.Http.ResponseModel Status;
         /// <summary>
         /// Set by the caller and not computed here.
         /// </summary>
@@ -31,7 +31,7 @@ namespace Zenvafen.Client.Context
         public WrapperBase(string appName)
         {
             AppName = appName;
-            Status = new Obvino.Common.Http.ResponseModel();
+            Status = new Obvino.Models.Http.ResponseModel();
         }
 
         public virtual string GetPayloadType() // Derived MUST override to create the appropriate derived type name string.

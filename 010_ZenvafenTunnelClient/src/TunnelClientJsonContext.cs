@@ -18,8 +18,8 @@ namespace Zenvafen.Tunnel.Client
     [JsonSourceGenerationOptionsAttribute(WriteIndented = true)]
     [JsonSerializableAttribute(typeof(global::Zenvafen.Tunnel.Shared.Models.MessageSendPollRequest))]
     [JsonSerializableAttribute(typeof(global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse))]
-    [JsonSerializableAttribute(typeof(global::Obvino.Common.Http.ResponseModelBase))]
-    [JsonSerializableAttribute(typeof(global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>))]
+    [JsonSerializableAttribute(typeof(global::Obvino.Models.Http.ResponseModelBase))]
+    [JsonSerializableAttribute(typeof(global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>))]
     public class TunnelClientJsonContext : JsonSerializerContext, IJsonTypeInfoResolver
     {
         /// <summary>
@@ -31,8 +31,8 @@ namespace Zenvafen.Tunnel.Client
 
         private JsonTypeInfo<bool>? _Boolean;
         private JsonTypeInfo<byte[]>? _ByteArray;
-        private JsonTypeInfo<global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>>? _HttpResponseModelMessageSendPollResponse;
-        private JsonTypeInfo<global::Obvino.Common.Http.ResponseModelBase>? _ResponseModelBase;
+        private JsonTypeInfo<global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>>? _HttpResponseModelMessageSendPollResponse;
+        private JsonTypeInfo<global::Obvino.Models.Http.ResponseModelBase>? _ResponseModelBase;
         private JsonTypeInfo<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollRequest>? _MessageSendPollRequest;
         private JsonTypeInfo<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>? _MessageSendPollResponse;
         private JsonTypeInfo<int>? _Int32;
@@ -83,37 +83,37 @@ namespace Zenvafen.Tunnel.Client
         }
 
         /// <summary>
-        /// Gets the JsonTypeInfo for <see cref="global::Obvino.Common.Http.HttpResponseModel&lt;global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse&gt;"/>.
+        /// Gets the JsonTypeInfo for <see cref="global::Obvino.Models.Http.HttpResponseModel&lt;global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse&gt;"/>.
         /// </summary>
-        public JsonTypeInfo<global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>> HttpResponseModelMessageSendPollResponse
+        public JsonTypeInfo<global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>> HttpResponseModelMessageSendPollResponse
         {
             // This is cached on first read. The value comes from Options, so it reflects any
             // converter registered there and not only the metadata below.
-            get => _HttpResponseModelMessageSendPollResponse ??= (JsonTypeInfo<global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>>)Options.GetTypeInfo(typeof(global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>));
+            get => _HttpResponseModelMessageSendPollResponse ??= (JsonTypeInfo<global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>>)Options.GetTypeInfo(typeof(global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>));
         }
 
-        private JsonTypeInfo<global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>> Create_HttpResponseModelMessageSendPollResponse(JsonSerializerOptions options)
+        private JsonTypeInfo<global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>> Create_HttpResponseModelMessageSendPollResponse(JsonSerializerOptions options)
         {
             // The same override rule applies here. If any registered converter claims this closed
             // wrapper type, it is treated as an opaque value, and none of the member metadata or
             // the fast path below is used.
-            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>>(options, out JsonTypeInfo<global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>> jsonTypeInfo))
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>>(options, out JsonTypeInfo<global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>> jsonTypeInfo))
             {
                 // Reading creates the object with its parameterless constructor, then assigns
                 // members one by one through the setters below. A member missing from the JSON
                 // keeps whatever that constructor left in it.
-                JsonObjectInfoValues<global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>> objectInfo = new()
+                JsonObjectInfoValues<global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>> objectInfo = new()
                 {
-                    ObjectCreator = static () => new global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>(),
+                    ObjectCreator = static () => new global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>(),
                     SerializeHandler = HttpResponseModelMessageSendPollResponseSerializeHandler,
                     NumberHandling = JsonNumberHandling.Strict,
                     PropertyMetadataInitializer = _ => HttpResponseModelMessageSendPollResponsePropInit(options),
-                    ConstructorAttributeProviderFactory = () => typeof(global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>).GetConstructor(global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, global::System.Array.Empty<global::System.Type>(), null),
+                    ConstructorAttributeProviderFactory = () => typeof(global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>).GetConstructor(global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, global::System.Array.Empty<global::System.Type>(), null),
                 };
 
                 // Member metadata is built lazily through PropertyMetadataInitializer, so the
                 // array is created only when the type's members are first needed.
-                jsonTypeInfo = JsonMetadataServices.CreateObjectInfo<global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>>(options, objectInfo);
+                jsonTypeInfo = JsonMetadataServices.CreateObjectInfo<global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>>(options, objectInfo);
                 // Strict is passed in only to build the info. Clearing it leaves no type-level
                 // override, so the options-level NumberHandling governs numbers inside this type.
                 jsonTypeInfo.NumberHandling = null;
@@ -139,17 +139,17 @@ namespace Zenvafen.Tunnel.Client
                 IsProperty = true,
                 IsPublic = true,
                 IsVirtual = false,
-                DeclaringType = typeof(global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>),
+                DeclaringType = typeof(global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>),
                 Converter = null,
-                Getter = static obj => ((global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>)obj).Data,
-                Setter = static (obj, value) => ((global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>)obj).Data = value!,
+                Getter = static obj => ((global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>)obj).Data,
+                Setter = static (obj, value) => ((global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>)obj).Data = value!,
                 IgnoreCondition = null,
                 HasJsonInclude = false,
                 IsExtensionData = false,
                 NumberHandling = null,
                 PropertyName = "Data",
                 JsonPropertyName = null,
-                AttributeProviderFactory = static () => typeof(global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>).GetProperty("Data", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse), global::System.Array.Empty<global::System.Type>(), null),
+                AttributeProviderFactory = static () => typeof(global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>).GetProperty("Data", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse), global::System.Array.Empty<global::System.Type>(), null),
             };
 
             // Each entry is built against the same options as the owning type.
@@ -163,17 +163,17 @@ namespace Zenvafen.Tunnel.Client
                 IsProperty = true,
                 IsPublic = true,
                 IsVirtual = false,
-                DeclaringType = typeof(global::Obvino.Common.Http.ResponseModelBase),
+                DeclaringType = typeof(global::Obvino.Models.Http.ResponseModelBase),
                 Converter = null,
-                Getter = static obj => ((global::Obvino.Common.Http.ResponseModelBase)obj).Status,
-                Setter = static (obj, value) => ((global::Obvino.Common.Http.ResponseModelBase)obj).Status = value!,
+                Getter = static obj => ((global::Obvino.Models.Http.ResponseModelBase)obj).Status,
+                Setter = static (obj, value) => ((global::Obvino.Models.Http.ResponseModelBase)obj).Status = value!,
                 IgnoreCondition = null,
                 HasJsonInclude = false,
                 IsExtensionData = false,
                 NumberHandling = null,
                 PropertyName = "Status",
                 JsonPropertyName = null,
-                AttributeProviderFactory = static () => typeof(global::Obvino.Common.Http.ResponseModelBase).GetProperty("Status", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
+                AttributeProviderFactory = static () => typeof(global::Obvino.Models.Http.ResponseModelBase).GetProperty("Status", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
             };
 
             properties[1] = JsonMetadataServices.CreatePropertyInfo(options, info1);
@@ -183,17 +183,17 @@ namespace Zenvafen.Tunnel.Client
                 IsProperty = true,
                 IsPublic = true,
                 IsVirtual = false,
-                DeclaringType = typeof(global::Obvino.Common.Http.ResponseModelBase),
+                DeclaringType = typeof(global::Obvino.Models.Http.ResponseModelBase),
                 Converter = null,
-                Getter = static obj => ((global::Obvino.Common.Http.ResponseModelBase)obj).Message,
-                Setter = static (obj, value) => ((global::Obvino.Common.Http.ResponseModelBase)obj).Message = value,
+                Getter = static obj => ((global::Obvino.Models.Http.ResponseModelBase)obj).Message,
+                Setter = static (obj, value) => ((global::Obvino.Models.Http.ResponseModelBase)obj).Message = value,
                 IgnoreCondition = null,
                 HasJsonInclude = false,
                 IsExtensionData = false,
                 NumberHandling = null,
                 PropertyName = "Message",
                 JsonPropertyName = null,
-                AttributeProviderFactory = static () => typeof(global::Obvino.Common.Http.ResponseModelBase).GetProperty("Message", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
+                AttributeProviderFactory = static () => typeof(global::Obvino.Models.Http.ResponseModelBase).GetProperty("Message", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
             };
 
             properties[2] = JsonMetadataServices.CreatePropertyInfo(options, info2);
@@ -203,17 +203,17 @@ namespace Zenvafen.Tunnel.Client
                 IsProperty = true,
                 IsPublic = true,
                 IsVirtual = false,
-                DeclaringType = typeof(global::Obvino.Common.Http.ResponseModelBase),
+                DeclaringType = typeof(global::Obvino.Models.Http.ResponseModelBase),
                 Converter = null,
-                Getter = static obj => ((global::Obvino.Common.Http.ResponseModelBase)obj).FriendlyMessage,
-                Setter = static (obj, value) => ((global::Obvino.Common.Http.ResponseModelBase)obj).FriendlyMessage = value,
+                Getter = static obj => ((global::Obvino.Models.Http.ResponseModelBase)obj).FriendlyMessage,
+                Setter = static (obj, value) => ((global::Obvino.Models.Http.ResponseModelBase)obj).FriendlyMessage = value,
                 IgnoreCondition = null,
                 HasJsonInclude = false,
                 IsExtensionData = false,
                 NumberHandling = null,
                 PropertyName = "FriendlyMessage",
                 JsonPropertyName = null,
-                AttributeProviderFactory = static () => typeof(global::Obvino.Common.Http.ResponseModelBase).GetProperty("FriendlyMessage", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
+                AttributeProviderFactory = static () => typeof(global::Obvino.Models.Http.ResponseModelBase).GetProperty("FriendlyMessage", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
             };
 
             properties[3] = JsonMetadataServices.CreatePropertyInfo(options, info3);
@@ -226,7 +226,7 @@ namespace Zenvafen.Tunnel.Client
         /// is always emitted, nulls included. A null wrapper becomes the literal null, not an empty
         /// object.
         /// </summary>
-        private void HttpResponseModelMessageSendPollResponseSerializeHandler(Utf8JsonWriter writer, global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>? value)
+        private void HttpResponseModelMessageSendPollResponseSerializeHandler(Utf8JsonWriter writer, global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>? value)
         {
             if (value is null)
             {
@@ -249,29 +249,29 @@ namespace Zenvafen.Tunnel.Client
         }
 
         /// <summary>
-        /// Gets the JsonTypeInfo for <see cref="global::Obvino.Common.Http.ResponseModelBase"/>.
+        /// Gets the JsonTypeInfo for <see cref="global::Obvino.Models.Http.ResponseModelBase"/>.
         /// </summary>
-        public JsonTypeInfo<global::Obvino.Common.Http.ResponseModelBase> ResponseModelBase => _ResponseModelBase ??= (JsonTypeInfo<global::Obvino.Common.Http.ResponseModelBase>)Options.GetTypeInfo(typeof(global::Obvino.Common.Http.ResponseModelBase));
+        public JsonTypeInfo<global::Obvino.Models.Http.ResponseModelBase> ResponseModelBase => _ResponseModelBase ??= (JsonTypeInfo<global::Obvino.Models.Http.ResponseModelBase>)Options.GetTypeInfo(typeof(global::Obvino.Models.Http.ResponseModelBase));
 
         /// <summary>
         /// This is the metadata for the base type used on its own. Only its three members are
         /// known, so a derived instance written through this info emits just Status, Message and
         /// FriendlyMessage.
         /// </summary>
-        private JsonTypeInfo<global::Obvino.Common.Http.ResponseModelBase> Create_ResponseModelBase(JsonSerializerOptions options)
+        private JsonTypeInfo<global::Obvino.Models.Http.ResponseModelBase> Create_ResponseModelBase(JsonSerializerOptions options)
         {
-            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Obvino.Common.Http.ResponseModelBase>(options, out JsonTypeInfo<global::Obvino.Common.Http.ResponseModelBase> jsonTypeInfo))
+            if (!TryGetTypeInfoForRuntimeCustomConverter<global::Obvino.Models.Http.ResponseModelBase>(options, out JsonTypeInfo<global::Obvino.Models.Http.ResponseModelBase> jsonTypeInfo))
             {
-                JsonObjectInfoValues<global::Obvino.Common.Http.ResponseModelBase> objectInfo = new()
+                JsonObjectInfoValues<global::Obvino.Models.Http.ResponseModelBase> objectInfo = new()
                 {
-                    ObjectCreator = static () => new global::Obvino.Common.Http.ResponseModelBase(),
+                    ObjectCreator = static () => new global::Obvino.Models.Http.ResponseModelBase(),
                     SerializeHandler = ResponseModelBaseSerializeHandler,
                     NumberHandling = JsonNumberHandling.Strict,
                     PropertyMetadataInitializer = _ => ResponseModelBasePropInit(options),
-                    ConstructorAttributeProviderFactory = () => typeof(global::Obvino.Common.Http.ResponseModelBase).GetConstructor(global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, global::System.Array.Empty<global::System.Type>(), null),
+                    ConstructorAttributeProviderFactory = () => typeof(global::Obvino.Models.Http.ResponseModelBase).GetConstructor(global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, global::System.Array.Empty<global::System.Type>(), null),
                 };
 
-                jsonTypeInfo = JsonMetadataServices.CreateObjectInfo<global::Obvino.Common.Http.ResponseModelBase>(options, objectInfo);
+                jsonTypeInfo = JsonMetadataServices.CreateObjectInfo<global::Obvino.Models.Http.ResponseModelBase>(options, objectInfo);
                 // As for the wrapper, no type-level number handling remains after creation.
                 jsonTypeInfo.NumberHandling = null;
             }
@@ -291,17 +291,17 @@ namespace Zenvafen.Tunnel.Client
                 IsProperty = true,
                 IsPublic = true,
                 IsVirtual = false,
-                DeclaringType = typeof(global::Obvino.Common.Http.ResponseModelBase),
+                DeclaringType = typeof(global::Obvino.Models.Http.ResponseModelBase),
                 Converter = null,
-                Getter = static obj => ((global::Obvino.Common.Http.ResponseModelBase)obj).Status,
-                Setter = static (obj, value) => ((global::Obvino.Common.Http.ResponseModelBase)obj).Status = value!,
+                Getter = static obj => ((global::Obvino.Models.Http.ResponseModelBase)obj).Status,
+                Setter = static (obj, value) => ((global::Obvino.Models.Http.ResponseModelBase)obj).Status = value!,
                 IgnoreCondition = null,
                 HasJsonInclude = false,
                 IsExtensionData = false,
                 NumberHandling = null,
                 PropertyName = "Status",
                 JsonPropertyName = null,
-                AttributeProviderFactory = static () => typeof(global::Obvino.Common.Http.ResponseModelBase).GetProperty("Status", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
+                AttributeProviderFactory = static () => typeof(global::Obvino.Models.Http.ResponseModelBase).GetProperty("Status", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
             };
 
             properties[0] = JsonMetadataServices.CreatePropertyInfo(options, info0);
@@ -311,17 +311,17 @@ namespace Zenvafen.Tunnel.Client
                 IsProperty = true,
                 IsPublic = true,
                 IsVirtual = false,
-                DeclaringType = typeof(global::Obvino.Common.Http.ResponseModelBase),
+                DeclaringType = typeof(global::Obvino.Models.Http.ResponseModelBase),
                 Converter = null,
-                Getter = static obj => ((global::Obvino.Common.Http.ResponseModelBase)obj).Message,
-                Setter = static (obj, value) => ((global::Obvino.Common.Http.ResponseModelBase)obj).Message = value,
+                Getter = static obj => ((global::Obvino.Models.Http.ResponseModelBase)obj).Message,
+                Setter = static (obj, value) => ((global::Obvino.Models.Http.ResponseModelBase)obj).Message = value,
                 IgnoreCondition = null,
                 HasJsonInclude = false,
                 IsExtensionData = false,
                 NumberHandling = null,
                 PropertyName = "Message",
                 JsonPropertyName = null,
-                AttributeProviderFactory = static () => typeof(global::Obvino.Common.Http.ResponseModelBase).GetProperty("Message", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
+                AttributeProviderFactory = static () => typeof(global::Obvino.Models.Http.ResponseModelBase).GetProperty("Message", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
             };
 
             properties[1] = JsonMetadataServices.CreatePropertyInfo(options, info1);
@@ -331,17 +331,17 @@ namespace Zenvafen.Tunnel.Client
                 IsProperty = true,
                 IsPublic = true,
                 IsVirtual = false,
-                DeclaringType = typeof(global::Obvino.Common.Http.ResponseModelBase),
+                DeclaringType = typeof(global::Obvino.Models.Http.ResponseModelBase),
                 Converter = null,
-                Getter = static obj => ((global::Obvino.Common.Http.ResponseModelBase)obj).FriendlyMessage,
-                Setter = static (obj, value) => ((global::Obvino.Common.Http.ResponseModelBase)obj).FriendlyMessage = value,
+                Getter = static obj => ((global::Obvino.Models.Http.ResponseModelBase)obj).FriendlyMessage,
+                Setter = static (obj, value) => ((global::Obvino.Models.Http.ResponseModelBase)obj).FriendlyMessage = value,
                 IgnoreCondition = null,
                 HasJsonInclude = false,
                 IsExtensionData = false,
                 NumberHandling = null,
                 PropertyName = "FriendlyMessage",
                 JsonPropertyName = null,
-                AttributeProviderFactory = static () => typeof(global::Obvino.Common.Http.ResponseModelBase).GetProperty("FriendlyMessage", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
+                AttributeProviderFactory = static () => typeof(global::Obvino.Models.Http.ResponseModelBase).GetProperty("FriendlyMessage", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance, null, typeof(string), global::System.Array.Empty<global::System.Type>(), null),
             };
 
             properties[2] = JsonMetadataServices.CreatePropertyInfo(options, info2);
@@ -353,7 +353,7 @@ namespace Zenvafen.Tunnel.Client
         /// Writes exactly the base members. A derived object passed here loses its extra members in
         /// the output.
         /// </summary>
-        private void ResponseModelBaseSerializeHandler(Utf8JsonWriter writer, global::Obvino.Common.Http.ResponseModelBase? value)
+        private void ResponseModelBaseSerializeHandler(Utf8JsonWriter writer, global::Obvino.Models.Http.ResponseModelBase? value)
         {
             if (value is null)
             {
@@ -993,12 +993,12 @@ namespace Zenvafen.Tunnel.Client
             }
 
             // Only the wrapper closed over MessageSendPollResponse is known here.
-            if (type == typeof(global::Obvino.Common.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>))
+            if (type == typeof(global::Obvino.Models.Http.HttpResponseModel<global::Zenvafen.Tunnel.Shared.Models.MessageSendPollResponse>))
             {
                 return Create_HttpResponseModelMessageSendPollResponse(options);
             }
 
-            if (type == typeof(global::Obvino.Common.Http.ResponseModelBase))
+            if (type == typeof(global::Obvino.Models.Http.ResponseModelBase))
             {
                 return Create_ResponseModelBase(options);
             }

@@ -2,7 +2,7 @@ using Google.Protobuf;
 using Obvino.Common;
 using Obvino.Common.Client;
 using Obvino.Common.Crypto;
-using Obvino.Common.Proto;
+using Obvino.Proto;
 using Obvino.Common.Proto.Crypto;
 using System.Text.Json;
 
@@ -18,7 +18,7 @@ public class AsymKeyItem
     public CryptoKey GetPairsPrivateKey() => this.KeyPair?.PrivateKey;
     public CryptoKey GetPairsPublicKey() => this.KeyPair?.PublicKey;
 
-    public AsymKeyItem(CanonicalCrypto.EccKeyPair keyPair) : this(CryptoKeyPair.Create(keyPair)) { }
+    public AsymKeyItem(Obvino.Common.Proto.CanonicalCrypto.EccKeyPair keyPair) : this(CryptoKeyPair.Create(keyPair)) { }
 
     public AsymKeyItem(CryptoKeyPair keyPair)
     {

@@ -183,7 +183,16 @@ namespace Obvino.Common.Proto.Crypto
 
   public sealed partial class CertificateSigningRequest : ProtoBase<CertificateSigningRequest> { }
 
-  public sealed partial class SymEncryptedBytes : ProtoBase<SymEncryptedBytes> { }
+  public sealed partial class SymEncryptedBytes : ProtoBase<SymEncryptedBytes>
+  {
+    /// <summary>
+    /// The associated data that the key holder bound this wrapped key to; null when it has none.
+    /// </summary>
+    public Obvino.Proto.Zenvafen.AssociatedDataDek GetAssociatedDataDek()
+    {
+      return AssociatedData.IsEmpty ? null : Obvino.Proto.Zenvafen.AssociatedData.Create(AssociatedData).GetAssociatedDataDek();
+    }
+  }
 
   public sealed partial class AsymEncryptedBytes : ProtoBase<AsymEncryptedBytes>
   {
@@ -254,6 +263,22 @@ namespace Obvino.Common.Proto.Crypto
       var list = new TypedDataList();
       list.Items.Add(item);
       return list;
+    }
+  }
+}
+
+namespace Obvino.Proto
+{
+  public sealed partial class TypedMessage : ProtoBase<TypedMessage>
+  {
+    public static TypedMessage Create(string messageType, byte[] messageBytes)
+    {
+      return new TypedMessage { MessageType = messageType, MessageBytes = ByteString.CopyFrom(messageBytes) };
+    }
+
+    public static TypedMessage Create(string messageType, ProtoBase message)
+    {
+      return new TypedMessage { MessageType = messageType, MessageBytes = message.GetByteString() };
     }
   }
 }

@@ -4,13 +4,13 @@ using System.Runtime.InteropServices;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Obvino.Shared.Core.Api;
+using Obvino.Common.Client.Api;
 using Obvino.Models.Http;
-using Obvino.Models.Discovery;
-using Obvino.Proto.Discovery;
+using Zenvafen.Shared.Discovery;
+using Zenvafen.Proto.Discovery;
 
 namespace Zenvafen.Discovery.Client {
-    public class DiscoveryClient : ApiClientBase, IZenvafenDiscovery {
+    public class DiscoveryClient : CommonContext, IZenvafenDiscovery {
         public static DiscoveryClient Instance = new DiscoveryClient();
 
         private readonly ConcurrentDictionary<string, HttpResponseModel<ZenvafenDiscoveryResponse>> cache;
@@ -68,6 +68,8 @@ namespace Zenvafen.Discovery.Client {
             var serviceUri = await response.Content.ReadAsStringAsync ();
             res.Data.ZenvafenConfiguration = new ZenvafenConfiguration ();
             res.Data.ZenvafenConfiguration.BlindServiceUri = serviceUri;
+            res.Data.ZenvafenConfiguration.TunnelServiceUri = serviceUri;
+            res.Data.ZenvafenConfiguration.Domain = domain;
             return res;
         }
 

@@ -20,6 +20,9 @@ namespace Obvino.Models.Data
         public string Server { get => GetParam("server"); set => SetParam("server", value); }
         public string ClientPub { get => GetParam("clientpub"); set => SetParam("clientpub", value); }
         public string SessionKey { get => GetParam("sessionkey"); set => SetParam("sessionkey", value); }
+        public string QrVer { get => GetParam("qrver"); set => SetParam("qrver", value); }
+        public string ClientPubHash { get => GetParam("clientpubhash"); set => SetParam("clientpubhash", value); }
+        public string ClientProtocolVersion { get => GetParam("clientprotocolversion"); set => SetParam("clientprotocolversion", value); }
         public bool IsValidCmd { get => IsValid; }
     }
 }

@@ -1,16 +1,18 @@
 using Obvino.Proto;
 
-namespace Obvino.BlindApi.Models.BlindSession
+namespace Zenvafen.Tunnel.Shared.Models
 {
 	/// <summary>
 	/// One call may both send a message and wait for the reply.
 	/// </summary>
 	public class MessageSendPollRequest 
 	{
-		public string PubKey { get; set; }
+		public string TunnelHashId { get; set; }
+		public byte[] SenderPubKeyBytes { get; set; }
 		public string AppName { get; set; }
 		public string Message { get; set; }
 		public int MessageNumber { get; set; }
+		public string MessageProtocolVersion { get; set; }
 
 		public string Direction { get; set; }
 		public int PollingTimeout { get; set; }

@@ -1,6 +1,6 @@
 using Obvino.Proto;
 
-namespace Obvino.BlindApi.Models.BlindSession
+namespace Zenvafen.Tunnel.Shared.Models
 {
 	
 	/// <summary>
@@ -9,7 +9,14 @@ namespace Obvino.BlindApi.Models.BlindSession
 	public class MessageSendPollResponse : BaseData
     {
 		public string Message { get; set; }
+		public byte[] SenderPubKeyBytes { get; set; }
 		public int MessageNumber { get; set; }
+		public string MessageProtocolVersion { get; set; }
 		public string Status { get; set; }
+		public string ServerProtocolVersion { get; set; }
+
+		public bool IsTimeout() {
+			return Status == "TIMEOUT";
+		}
 	}
 }
