@@ -15,6 +15,9 @@ namespace Zenvafen.Client.Context
       None,
       Resealing,
       Full,
+      MustHaveSameCarriedOverFields,
+      CanStartNewDekChain,
+      MustHaveSameInvalidCarriedOverFields,
   }
 
   /// <summary>

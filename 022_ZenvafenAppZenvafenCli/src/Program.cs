@@ -1,7 +1,7 @@
 using Microsoft.Extensions.Configuration;
-using Obvino.Client.Core;
+using Obvino.Common.Client.Cookie;
 using Zenvafen.App.ZenvafenCli.ConsoleCommands;
-using Zenvafen.BlindApi.Client;
+using Zenvafen.Tunnel.Client;
 using Spectre.Console.Cli;
 
 namespace Zenvafen.App.ZenvafenCli
@@ -10,7 +10,7 @@ namespace Zenvafen.App.ZenvafenCli
     /// Console implementation of the user-interaction interface; the shared library drives pairing
     /// and QR approval through these callbacks.
     /// </summary>
-    public class Program : Obvino.Models.UI.IUserInteraction
+    public class Program : Obvino.Common.Client.UI.IUserInteraction
     {
 
         public const string ENVIRONMENT_NAME = "prod";
@@ -97,28 +97,28 @@ namespace Zenvafen.App.ZenvafenCli
             throw new NotImplementedException();
         }
 
-        void Obvino.Models.UI.IUserInteraction.HideQrCodeWindow(string sessionId)
+        void Obvino.Common.Client.UI.IUserInteraction.HideQrCodeWindow(string sessionId)
         {
             Invoked_HideQrCodeWindow(sessionId);
         }
 
-        void Obvino.Models.UI.IUserInteraction.ShowQrCodeWindow(string sessionId, string qrString)
+        void Obvino.Common.Client.UI.IUserInteraction.ShowQrCodeWindow(string sessionId, string qrString)
         {
             Invoked_ShowQrCodeWindow(sessionId, qrString);
         }
-        Task Obvino.Models.UI.IUserInteraction.ShowQrCodeWindowAsync(string sessionId, string qrString)
+        Task Obvino.Common.Client.UI.IUserInteraction.ShowQrCodeWindowAsync(string sessionId, string qrString)
         {
             Invoked_ShowQrCodeWindow(sessionId, qrString);
 
             return Task.CompletedTask;
         }
 
-        void Obvino.Models.UI.IUserInteraction.ShowError(string message)
+        void Obvino.Common.Client.UI.IUserInteraction.ShowError(string message)
         {
             Invoked_ShowMessage(message, true);
         }
 
-        void Obvino.Models.UI.IUserInteraction.ShowMessage(string message)
+        void Obvino.Common.Client.UI.IUserInteraction.ShowMessage(string message)
         {
             Invoked_ShowMessage(message, false);
         }
@@ -150,21 +150,30 @@ namespace Zenvafen.App.ZenvafenCli
             Spectre.Console.AnsiConsole.Clear();
         }
 
-        void Obvino.Models.UI.IUserInteraction.ShowMessageWindow(string title)
+        void Obvino.Common.Client.UI.IUserInteraction.ShowMessageWindow(string title)
         {
             ConsoleWriteLine("ShowMessageWindow()");
         }
 
-        void Obvino.Models.UI.IUserInteraction.HideMessageWindow()
+        void Obvino.Common.Client.UI.IUserInteraction.HideMessageWindow()
         {
             ConsoleWriteLine("HideMessageWindow()");
+        }
+
+        void Obvino.Common.Client.UI.IUserInteraction.SetDescription(string title, string subtitle)
+        {
+            ConsoleWriteLine(title + " - " + subtitle);
+        }
+
+        void Obvino.Common.Client.UI.IUserInteraction.SetTunnelServiceUri(string tunnelServiceUri)
+        {
         }
 
         /// <summary>
         /// Asks for the pairing code shown on the phone; empty or whitespace input cancels pairing
         /// and returns an error response instead of throwing.
         /// </summary>
-        async Task<Obvino.Models.Http.HttpResponseModel<Obvino.Models.Http.StringResponse>> Obvino.Models.UI.IUserInteraction.GetUserInputAsync(string inputContext)
+        async Task<Obvino.Models.Http.HttpResponseModel<Obvino.Models.Http.StringResponse>> Obvino.Common.Client.UI.IUserInteraction.GetUserInputAsync(string inputContext)
         {
 
             Spectre.Console.AnsiConsole.Clear();
@@ -176,9 +185,9 @@ namespace Zenvafen.App.ZenvafenCli
             string pc = Spectre.Console.AnsiConsole.Ask<string>("Enter the [green]Pairing Code[/] displayed by your phone (3 characters, or empty to cancel): ", string.Empty);
             if (string.IsNullOrWhiteSpace(pc))
             {
-                return Context.ErrorStringResponse("Pairing has been cancelled (by user entering an empty Pairing Code)");
+                return ZenvafenCliContext.ErrorStringResponse("Pairing has been cancelled (by user entering an empty Pairing Code)");
             }
-            return Context.SuccessStringResponse(pc);
+            return ZenvafenCliContext.SuccessStringResponse(pc);
         }
 
     }

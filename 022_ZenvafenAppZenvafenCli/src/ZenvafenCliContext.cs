@@ -1,8 +1,7 @@
 using Zenvafen.Client.Context;
-using Zenvafen.Client.Mvvm;
-using Obvino.Models.UI;
+using Obvino.Common.Client.UI;
 using Spectre.Console;
-using Zenvafen.BlindApi.Client;
+using Zenvafen.Tunnel.Client;
 using Obvino.Shared.Core;
 using Obvino.Models;
 using Obvino.Proto;
@@ -10,8 +9,7 @@ using Obvino.Proto.Zenvafen;
 using Obvino.Models.Data;
 using YamlDotNet.Serialization;
 using YamlDotNet.Serialization.NamingConventions;
-using Obvino.Proto.Crypto;
-using Obvino.Models.Qr;
+using Obvino.Common.Proto.Crypto;
 using Spectre.Console.Rendering;
 using Obvino.Models.Http;
 using Zenvafen.App.ZenvafenCli.Models;
@@ -35,7 +33,7 @@ namespace Zenvafen.App.ZenvafenCli
         public string TunnelServiceUri { get; set; }
         public string TunnelServiceDomain { get; set; }
 
-        public ZenvafenCliContext(IUserInteraction ui, string tunnelServiceDomain, string tunnelServiceUri, IAsymKeyItemProvider asymKeyItemProvider, Obvino.Client.Core.ICookieProvider cookieProvider) :
+        public ZenvafenCliContext(IUserInteraction ui, string tunnelServiceDomain, string tunnelServiceUri, IAsymKeyItemProvider asymKeyItemProvider, Obvino.Common.Client.Cookie.ICookieProvider cookieProvider) :
             base(appName: APP_NAME, ui, asymKeyItemProvider: asymKeyItemProvider, cookieProvider: cookieProvider)
         {
             TunnelServiceDomain = tunnelServiceDomain;
@@ -69,9 +67,8 @@ namespace Zenvafen.App.ZenvafenCli
         public async Task<HttpResponseModel<StringResponse>> InitFromConfigAsync()
         {
             var response = await base.InitFromConfigAsync(TunnelServiceDomain, TunnelServiceUri);
-            // The cast assumes BlindClient is an ApiClient; if it is null the line shows an empty
-            // server.
-            WriteInfo("Tunnel Server: " + ((Obvino.Client.Core.ApiClient)BlindClient)?.BaseUrl);
+            // With no tunnel client the line shows an empty server.
+            WriteInfo("Tunnel Server: " + TunnelClient?.BaseUrl);
             return response;
         }
 

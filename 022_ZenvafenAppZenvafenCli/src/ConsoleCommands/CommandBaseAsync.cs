@@ -1,4 +1,3 @@
-using Obvino.Proto.Crypto;
 using Spectre.Console;
 using Spectre.Console.Cli;
 

@@ -1,6 +1,7 @@
 using Obvino.Models.Data;
 using Obvino.Models.Http;
-using Obvino.Proto.Crypto;
+using Obvino.Common.Crypto;
+using Obvino.Common.Proto.Crypto;
 using Obvino.Proto.Zenvafen.Api;
 using Obvino.Shared.Core;
 using Spectre.Console;
@@ -60,7 +61,7 @@ namespace Zenvafen.App.ZenvafenCli.ConsoleCommands
                         }
                         AnsiConsole.MarkupLine($"File path [red]'{filePath}'[/] does not exist, or you do not have permissions to read it. Please provide another value");
                     }
-                    item.EncryptedValue = CryptoUtils.SymEncryptPaddedString(secretValue, dek).GetBase64String();
+                    item.EncryptedValue = CryptoUtils.SymEncryptPaddedString(secretValue, dek, (byte[])null).GetBase64String();
                     ++envNotEmptyCount;
                 }
                 else

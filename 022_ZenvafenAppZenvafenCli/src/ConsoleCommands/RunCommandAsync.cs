@@ -1,6 +1,7 @@
 using Obvino.Models.Data;
 using Obvino.Models.Http;
-using Obvino.Proto.Crypto;
+using Obvino.Common.Crypto;
+using Obvino.Common.Proto.Crypto;
 using Obvino.Proto.Zenvafen.Api;
 using Obvino.Shared.Core;
 using Zenvafen.App.ZenvafenCli.Models;
@@ -63,7 +64,7 @@ namespace Zenvafen.App.ZenvafenCli.ConsoleCommands
                 // Same rule as init: an empty Value means the secret is read from EncryptedValue.
                 if (string.IsNullOrWhiteSpace(item.Value))
                 {
-                    var secretValue = CryptoUtils.SymDecryptPaddedString(item.EncryptedValue, dek);
+                    var secretValue = CryptoUtils.SymDecryptPaddedString(item.EncryptedValue, dek, null);
                     // Add throws on a duplicate Name, which stops the run before the process
                     // starts.
                     envars.Add(item.Name, secretValue);
