@@ -7,6 +7,14 @@ namespace Obvino.Shared.Core
     public class FileUtils
     {
         /// <summary>
+        /// A path pasted as "C:\some path\file" loses its surrounding quotes and spaces.
+        /// </summary>
+        public static string RemoveQuotes(string path)
+        {
+            return path?.Trim().Trim('"').Trim();
+        }
+
+        /// <summary>
         /// Files are copied before subdirectories. CopyTo does not overwrite, so a file already at
         /// the destination throws and stops the copy partway.
         /// </summary>

@@ -67,6 +67,11 @@ namespace Obvino.Proto
     #region Static methods
 
     /// <summary>
+    /// A typed null, for overloads that take optional ProtoBase associated data.
+    /// </summary>
+    public static ProtoBase Null => null;
+
+    /// <summary>
     /// Merging into a fresh instance has the same effect as parsing it.
     /// </summary>
     public static T Create<T>(byte[] bytes) where T : ProtoBase, new()

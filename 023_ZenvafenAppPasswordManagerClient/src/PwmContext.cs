@@ -3,13 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Google.Protobuf;
 using Obvino.Common.Client.Cookie;
 using Obvino.Common.Client.UI;
 using Obvino.Common.Crypto;
-using Obvino.Common.Http;
-using Obvino.Common.Proto;
+using Obvino.Models.Http;
+using Obvino.Proto;
+using Obvino.Proto.Zenvafen;
 using Obvino.Common.Proto.Crypto;
-using Obvino.Common.Utils;
+using Obvino.Shared.Core;
 using Zenvafen.App.PasswordManager.Client.Models;
 using Zenvafen.App.PasswordManager.Client.Proto;
 using Zenvafen.App.PasswordManager.Client.Wrappers;
@@ -400,7 +402,7 @@ public class PwmContext : ClientContext
         // decrypt the data
         var data = await File.ReadAllBytesAsync(exportFilePath);
         var ef = ExportFile.Create(data);
-        var rawData = CryptoUtils.PasswordDecrypt(PasswordEncryptedBytes.Create(ef.EncryptedData), exportFilePassword);
+        var rawData = CryptoUtils.PasswordDecrypt(PasswordEncryptedBytes.Create(ef.EncryptedData), exportFilePassword, null);
         var ed = ExportedData.Create(rawData);
         
         int countFound = 0;
@@ -413,8 +415,8 @@ public class PwmContext : ClientContext
         {
             var ri = GetResourceInfo(er);
 
-            // this is to detect conflicts
-            Folder.Searched.AddResourceInfo(ri, false);
+            // this is to detect conflicts - checked before the entry is added, which keeps an
+            // existing entry of the same Id
             if (Folder.Searched.SourceItems.ContainsKey(ri.Id))
             {
                 countFound++;
@@ -432,6 +434,7 @@ public class PwmContext : ClientContext
             {
                 countNotFound++;
             }
+            Folder.Searched.AddResourceInfo(ri, false);
         }
         
         // create the folder key which will replace the existing one

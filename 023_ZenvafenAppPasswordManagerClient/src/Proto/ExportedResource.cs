@@ -14,7 +14,7 @@ namespace Zenvafen.App.PasswordManager.Client.Proto {
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.Runtime.CompilerServices.CompilerGenerated]
   [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-  public sealed class ExportedResource : Obvino.Common.Proto.ProtoBase, pb::IMessage<ExportedResource>
+  public sealed class ExportedResource : Obvino.Proto.ProtoBase, pb::IMessage<ExportedResource>
       , pb::IBufferMessage
   {
     /// <summary>

@@ -2,6 +2,7 @@ using Obvino.Common.Proto.Crypto;
 using Zenvafen.App.PasswordManager.Client.Models;
 using Zenvafen.Client.Context;
 using Zenvafen.Proto;
+using Obvino.Proto.Zenvafen;
 
 namespace Zenvafen.App.PasswordManager.Client.Wrappers;
 /// <summary>

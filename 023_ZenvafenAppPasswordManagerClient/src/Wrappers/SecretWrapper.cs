@@ -2,6 +2,7 @@ using Obvino.Common.Proto.Crypto;
 using Zenvafen.App.PasswordManager.Client.Proto;
 using Zenvafen.Client.Context;
 using Zenvafen.Proto;
+using Obvino.Proto.Zenvafen;
 
 namespace Zenvafen.App.PasswordManager.Client.Wrappers;
 public class SecretWrapper : Wrapper<Proto.Secret>
@@ -36,17 +37,17 @@ public class SecretWrapper : Wrapper<Proto.Secret>
 
         if (!string.IsNullOrWhiteSpace(rd.ResourceName))
         {
-            res.AssociatedDataItems.Add(new() { Key = "Website / Resource", Value = rd.ResourceName });
+            res.AssociatedDataItems.Add(new AssociatedDataItem { Key = "Website / Resource", Value = rd.ResourceName });
         }
 
         if (!string.IsNullOrWhiteSpace(rd.Username))
         {
-            res.AssociatedDataItems.Add(new() { Key = "Username", Value = rd.Username });
+            res.AssociatedDataItems.Add(new AssociatedDataItem { Key = "Username", Value = rd.Username });
         }
         
         if (!string.IsNullOrWhiteSpace(rd.FilePath))
         {
-            res.AssociatedDataItems.Add(new() { Key = "File", Value = rd.FilePath });
+            res.AssociatedDataItems.Add(new AssociatedDataItem { Key = "File", Value = rd.FilePath });
         }
         
         return res;
