@@ -20,3 +20,20 @@ public sealed partial class Secret : ProtoBase<Secret>
 public sealed partial class ExportedData : ProtoBase<ExportedData> { }
 
 public sealed partial class ExportFile : ProtoBase<ExportFile> { }
+
+public sealed partial class Attachment : ProtoBase<Attachment> { }
+
+public sealed partial class AttachmentHeader : ProtoBase<AttachmentHeader>
+{
+    /// <summary>
+    /// The size for people, e.g. "512 B", "1.5 KB", "2.0 MB".
+    /// </summary>
+    public string SizeStr()
+    {
+        if (FileSize < 1024) return $"{FileSize} B";
+        if (FileSize < 1024 * 1024) return $"{FileSize / 1024.0:0.0} KB";
+        return $"{FileSize / (1024.0 * 1024.0):0.0} MB";
+    }
+}
+
+public sealed partial class AttachmentBody : ProtoBase<AttachmentBody> { }

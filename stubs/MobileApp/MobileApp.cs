@@ -86,7 +86,7 @@ public class MobileApp
             }
             if (msg.IsPairingRequestedByCa || msg.IsSwitchRejected)
             {
-                PairingCode = CryptoUtils.GetRandomLowercaseLetters(3).ToUpperInvariant();
+                PairingCode = CryptoUtils.GetRandomLowercaseLetters(3);
                 Log($"Pairing code: {PairingCode}");
                 await tunnel.EncryptSendTypedMessage(TypedMessage.Create(TunnelMessageType.PAIRING_REQUESTED_MA, new PairingRequest { PairingCode = PairingCode, PubKey = keyItem.PubKey }));
                 continue;

@@ -24,6 +24,7 @@ public class ResourceInfo
     public bool IsSecretModified { get; set; }
     public bool IsAssociatedDataModified { get; set; }
     public bool IsSecretOpen { get; set; }
+    public List<Attachment> Attachments { get; } = new();
 
     public ResourceInfo()
     {

@@ -6,8 +6,8 @@ using MudBlazor;
 using Obvino.Common.Client.Api;
 using Obvino.Common.Client.Cookie;
 using Obvino.Common.Client.UI;
-using Obvino.Common.Http;
-using Obvino.Common.Utils;
+using Obvino.Models.Http;
+using Obvino.Shared.Core;
 using Zenvafen.App.PasswordManager.Client;
 using Zenvafen.App.PasswordManager.Client.Models;
 using Zenvafen.App.PasswordManager.Client.Proto;
@@ -544,22 +544,22 @@ namespace Zenvafen.App.PasswordManager.Components.Code
         {
             switch (sortBy)
             {
-                case SortBy.Date_Asc:
+                case SortBy.CreatedAsc:
                     return "Date Asc";
 
-                case SortBy.Date_Desc:
+                case SortBy.CreatedDesc:
                     return "Date Desc";
 
-                case SortBy.Name_Asc:
+                case SortBy.NameAsc:
                     return "Name Asc";
 
-                case SortBy.Name_Desc:
+                case SortBy.NameDesc:
                     return "Name Desc";
 
-                case SortBy.Type_Asc:
+                case SortBy.TypeAsc:
                     return "Type Asc";
 
-                case SortBy.Type_Desc:
+                case SortBy.TypeDesc:
                     return "Type Desc";
 
                 default:
@@ -573,24 +573,24 @@ namespace Zenvafen.App.PasswordManager.Components.Code
         {
             switch (sortBy)
             {
-                case SortBy.Date_Asc:
+                case SortBy.CreatedAsc:
                     // The Asc entries share one arrow path and the Desc entries another, so the
                     // icon shows direction only, not the sort field.
                     return @"<path d=""M0 0h24v24H0V0z"" fill=""none""/><path d=""M20 12l-1.41-1.41L13 16.17V4h-2v12.17l-5.58-5.59L4 12l8 8 8-8z""/>";
 
-                case SortBy.Date_Desc:
+                case SortBy.CreatedDesc:
                     return @"<path d=""M0 0h24v24H0V0z"" fill=""none""/><path d=""M4 12l1.41 1.41L11 7.83V20h2V7.83l5.58 5.59L20 12l-8-8-8 8z""/>";
 
-                case SortBy.Name_Asc:
+                case SortBy.NameAsc:
                     return @"<path d=""M0 0h24v24H0V0z"" fill=""none""/><path d=""M20 12l-1.41-1.41L13 16.17V4h-2v12.17l-5.58-5.59L4 12l8 8 8-8z""/>";
 
-                case SortBy.Name_Desc:
+                case SortBy.NameDesc:
                     return @"<path d=""M0 0h24v24H0V0z"" fill=""none""/><path d=""M4 12l1.41 1.41L11 7.83V20h2V7.83l5.58 5.59L20 12l-8-8-8 8z""/>";
 
-                case SortBy.Type_Asc:
+                case SortBy.TypeAsc:
                     return @"<path d=""M0 0h24v24H0V0z"" fill=""none""/><path d=""M20 12l-1.41-1.41L13 16.17V4h-2v12.17l-5.58-5.59L4 12l8 8 8-8z""/>";
 
-                case SortBy.Type_Desc:
+                case SortBy.TypeDesc:
                     return @"<path d=""M0 0h24v24H0V0z"" fill=""none""/><path d=""M4 12l1.41 1.41L11 7.83V20h2V7.83l5.58 5.59L20 12l-8-8-8 8z""/>";
 
                 default:
@@ -640,7 +640,7 @@ namespace Zenvafen.App.PasswordManager.Components.Code
 
             // Without saved state, the folder opens with no keywords and sorted by name ascending.
             string keywords = State?.PersistentState?.SearchKeywords ?? string.Empty;
-            SortBy sortBy = (SortBy)(State?.PersistentState?.SortOrder ?? (int)SortBy.Name_Asc);
+            SortBy sortBy = (SortBy)(State?.PersistentState?.SortOrder ?? (int)SortBy.NameAsc);
             Context.Folder = await this.Context.FolderOpen(folderPath, keywords, sortBy, this.AppRootPath);
 
             if (this.Context.Folder.IsError)
@@ -1111,7 +1111,7 @@ namespace Zenvafen.App.PasswordManager.Components.Code
         {
         }
 
-        public async Task<Obvino.Common.Http.HttpResponseModel<StringResponse>> GetUserInputAsync(string inputContext)
+        public async Task<Obvino.Models.Http.HttpResponseModel<StringResponse>> GetUserInputAsync(string inputContext)
         {
             LogDebug("GetUserInputAsync - start");
             // A fresh source is created for each request, so a result from an earlier request

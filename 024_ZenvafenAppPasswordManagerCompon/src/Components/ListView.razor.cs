@@ -3,7 +3,6 @@ using MudBlazor;
 using Zenvafen.App.PasswordManager.Client.Models;
 using Zenvafen.App.PasswordManager.Components.Code;
 using Zenvafen.App.PasswordManager.Components.Code.ViewModels;
-using Zenvafen.App.PasswordManager.Components.Models;
 
 namespace Zenvafen.App.PasswordManager.Components.Components
 {

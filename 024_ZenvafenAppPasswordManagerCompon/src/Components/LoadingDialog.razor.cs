@@ -1,19 +1,14 @@
 using System.Runtime.CompilerServices;
-using Zenvafen.App.PasswordManager.Client.Code;
 using Microsoft.AspNetCore.Authorization;
 using MudBlazor;
 using Zenvafen.App.PasswordManager.Client;
 using Zenvafen.App.PasswordManager.Client.Models;
 using Zenvafen.App.PasswordManager.Client.Proto;
-using Zenvafen.App.PasswordManager.Client.Proto.Protocol;
 using Zenvafen.App.PasswordManager.Components.Code;
 using Zenvafen.App.PasswordManager.Components.Code.ViewModels;
-using BlazorZXingJs.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Obvino.Common.Proto.AppPasswordManager;
-using Zenvafen.App.PasswordManager.Components.Code.ViewModels.Models;
 
 namespace Zenvafen.App.PasswordManager.Components.Components;
 
@@ -28,7 +23,7 @@ public class LoadingDialog : ObvinoComponentBase
     /// Cascaded by MudBlazor only when this component is shown through the dialog service; Submit
     /// and Cancel dereference it without a null check.
     /// </summary>
-    [CascadingParameter] private IDialogReference? MudDialog { get; set; }
+    [CascadingParameter] private IMudDialogInstance? MudDialog { get; set; }
     [Parameter] public string Message { get; set; } = null!;
 
     private void Submit()

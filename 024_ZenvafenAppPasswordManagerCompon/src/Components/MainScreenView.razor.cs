@@ -5,7 +5,6 @@ using Google.Protobuf.Collections;
 using Obvino.Common;
 using Obvino.Common.Client.Misc;
 using Microsoft.AspNetCore.Authorization;
-using Zenvafen.App.PasswordManager.Client.Code;
 using Zenvafen.App.PasswordManager.Client.Models;
 using Zenvafen.App.PasswordManager.Client.Proto;
 using Zenvafen.App.PasswordManager.Components.Code;
@@ -112,7 +111,7 @@ public class MainScreenView : ObvinoComponentBase
         await base.OnInitializedAsync();
         // Registered after base initialisation so App can reach this view through its
         // registration.
-        await App.RegisterMainScreenView(this);
+        await App.RegisterMainScreenView(this, FolderPath);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

@@ -10,7 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Security;
 using System.Threading.Tasks;
-using Obvino.Common.Http;
+using Obvino.Models.Http;
 
 namespace Zenvafen.App.PasswordManager.Components.Components
 {

@@ -6,8 +6,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using Zenvafen.App.PasswordManager.Components.Code;
-using Zenvafen.App.PasswordManager.Components.Containers;
-using Zenvafen.App.PasswordManager.Components.Dialogs;
 
 namespace Zenvafen.App.PasswordManager.Components.Pages;
 

@@ -112,7 +112,7 @@ public class Backup : ObvinoComponentBase
                 row.AddComponentParameter(52, "ChildContent", (RenderFragment)(cell =>
                 {
                     cell.OpenComponent<MudCheckBox<bool>>(53);
-                    cell.AddComponentParameter(54, "Checked", option.IsSelected);
+                    cell.AddComponentParameter(54, "Value", option.IsSelected);
                     // Disabled so the checkbox only mirrors IsSelected; clicking anywhere on the
                     // row, via OnRowClick, is the single way to change it.
                     cell.AddComponentParameter(55, "Disabled", true);

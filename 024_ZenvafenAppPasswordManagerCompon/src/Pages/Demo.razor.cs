@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using Zenvafen.App.PasswordManager.Components.Code;
-using BC = Zenvafen.App.PasswordManager.Components.Code.DefaultMudBreadcrumbsBuilder;
 using DemoParts = Zenvafen.App.PasswordManager.Components.Demo;
 using Uri = System.Uri;
 

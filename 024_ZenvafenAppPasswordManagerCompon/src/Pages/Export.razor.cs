@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using Obvino.Common.Crypto;
 using Zenvafen.App.PasswordManager.Components.Code;
-using BC = Zenvafen.App.PasswordManager.Components.Code.DefaultMudBreadcrumbsBuilder;
 using DateTime = System.DateTime;
 
 namespace Zenvafen.App.PasswordManager.Components.Pages;

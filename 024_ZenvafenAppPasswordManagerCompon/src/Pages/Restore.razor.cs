@@ -4,7 +4,6 @@ using MudBlazor;
 using Zenvafen.App.PasswordManager.Components.Code;
 using Microsoft.AspNetCore.Components.Forms;
 using Obvino.Common.Client;
-using Zenvafen.App.PasswordManager.Client.Code;
 using Obvino.Common;
 using System.Runtime.Intrinsics.Arm;
 using Microsoft.AspNetCore.Components.Web;
@@ -92,7 +91,7 @@ namespace Zenvafen.App.PasswordManager.Components.Pages
                     row.AddAttribute(46, "ChildContent", (RenderFragment)(cell =>
                     {
                         cell.OpenComponent<MudCheckBox<bool>>(47);
-                        cell.AddComponentParameter(48, "Checked", context.IsSelected);
+                        cell.AddComponentParameter(48, "Value", context.IsSelected);
                         // Disabled so the checkbox cannot change IsSelected by itself; the row
                         // click is the one way to select.
                         cell.AddComponentParameter(49, "Disabled", true);

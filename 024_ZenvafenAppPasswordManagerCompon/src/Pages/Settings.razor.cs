@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components;
 using Zenvafen.App.PasswordManager.Components.Code;
 using Microsoft.AspNetCore.Components.Forms;
 using Obvino.Common.Client;
-using Zenvafen.App.PasswordManager.Client.Code;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Zenvafen.App.PasswordManager.Components.Components;

@@ -1,4 +1,3 @@
-using Zenvafen.Tunnel.Client.Exceptions;
 using System;
 
 namespace Zenvafen.App.PasswordManager.Components.Code.ViewModels;
