@@ -40,7 +40,43 @@ public class PagesTests(RelayFixture relay) : IDisposable
 
     public void Dispose() => sessions.ForEach(s => s.DisposeAsync().AsTask().Wait());
 
-    static void Click(IRenderedComponent<PmApp> cut, string text) => cut.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
+    static void Click(IRenderedComponent<PmApp> cut, string text) => cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent.Trim() == text).Click(), Wait);
+
+    static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    string lastQr;
+
+    /// <summary>
+    /// The user scans the QR code that the app shows next with the mobile app, and waits for it.
+    /// </summary>
+    void Scan(IRenderedComponent<PmApp> cut)
+    {
+        string qr = null;
+        cut.WaitForAssertion(() => Assert.NotEqual(lastQr, qr = cut.Find("a[href^='obvino://']").GetAttribute("href")), TimeSpan.FromSeconds(10));
+        lastQr = qr;
+        Assert.Null(new MobileApp(phoneFolder) { PollingTimeoutMs = 20000 }.RunAsync(qr["obvino://".Length..]).Result);
+    }
+
+    /// <summary>
+    /// A text field of the page, by its label.
+    /// </summary>
+    static AngleSharp.Dom.IElement Field(IRenderedComponent<PmApp> cut, string label) =>
+        cut.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input, textarea");
+
+    static void Type(IRenderedComponent<PmApp> cut, string label, string value) => cut.WaitForAssertion(() => Field(cut, label).Change(value), Wait);
+
+    string[] ListedNames(IRenderedComponent<PmApp> cut) => cut.FindAll("tbody tr").Select(r => r.Children[2].TextContent.Trim()).ToArray();
+
+    void SaveNew(IRenderedComponent<PmApp> cut, string name, string username, string password)
+    {
+        Click(cut, "New");
+        Type(cut, "Website / Resource", name);
+        Type(cut, "Username", username);
+        Type(cut, "Password", password);
+        Click(cut, "Save");
+        Scan(cut);
+        cut.WaitForAssertion(() => Assert.Contains(name, ListedNames(cut)), Wait);
+    }
 
     /// <summary>
     /// A new user confirms the settings with the relay's URI; the next session pairs with the
@@ -86,5 +122,92 @@ public class PagesTests(RelayFixture relay) : IDisposable
             nav.NavigateTo(route);
             cut.WaitForAssertion(() => Assert.Contains(text, cut.Markup, StringComparison.OrdinalIgnoreCase));
         }
+    }
+
+    [Fact]
+    public void Entries_AreListed_Searched_Sorted_Shown_Edited_AndDeleted()
+    {
+        var (ctx, cut) = StartAsNewUser();
+        SaveNew(cut, "Mail", "alice", "m41l");
+        SaveNew(cut, "Bank", "bob", "b4nk");
+        Assert.Equal(["Bank", "Mail"], ListedNames(cut).OrderBy(n => n));
+
+        // search
+        cut.Find(".mud-table-toolbar input, input[type='text']").Input("bo");
+        cut.WaitForAssertion(() => Assert.Equal(["Bank"], ListedNames(cut)));
+        cut.Find("input[type='text']").Input("");
+        cut.WaitForAssertion(() => Assert.Equal(2, ListedNames(cut).Length));
+
+        // sort
+        foreach (var (item, first) in new[] { ("Name Asc", "Bank"), ("Name Desc", "Mail") })
+        {
+            Click(cut, ctx.Services.GetRequiredService<ApplicationService>().GetSortText(ctx.Services.GetRequiredService<ApplicationService>().Context.Folder.Searched.Criteria.SortBy));
+            cut.WaitForAssertion(() => cut.FindAll(".mud-menu-item").First(i => i.TextContent.Trim() == item).Click());
+            cut.WaitForAssertion(() => Assert.Equal(first, ListedNames(cut)[0]));
+        }
+
+        // show, edit, cancel, delete
+        cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Bank")).Click();
+        cut.WaitForAssertion(() => Assert.Equal("bob", Field(cut, "Username").GetAttribute("value")));
+        Click(cut, "Edit");
+        Type(cut, "Username", "bobby");
+        Click(cut, "Cancel");
+        cut.WaitForAssertion(() => Assert.Equal("bob", Field(cut, "Username").GetAttribute("value")));
+        Click(cut, "Edit");
+        Type(cut, "Website / Resource", "Bank 2");
+        Click(cut, "Save");
+        Scan(cut);
+        cut.WaitForAssertion(() => Assert.Contains("Bank 2", ListedNames(cut)), Wait);
+        Click(cut, "Delete");
+        Click(cut, "Yes");
+        cut.WaitForAssertion(() => Assert.Equal(["Mail"], ListedNames(cut)), Wait);
+        Assert.Single(Directory.GetFiles(ctx.Services.GetRequiredService<ApplicationService>().Context.Folder.FolderPath, "*.zenvafen2"));
+    }
+
+    [Fact]
+    public void Secret_IsShown_Hidden_Generated_ImportedFromAndExportedToAFile()
+    {
+        var (ctx, cut) = StartAsNewUser();
+        SaveNew(cut, "Mail", "alice", "m41l");
+        Click(cut, "Reload");
+        Scan(cut);
+        cut.WaitForAssertion(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Mail")).Click(), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("Password - HIDDEN", cut.Markup), Wait);
+
+        Click(cut, "Show");
+        Scan(cut);
+        cut.WaitForAssertion(() => Assert.Equal("m41l", Field(cut, "Password").GetAttribute("value")), Wait);
+        Click(cut, "Hide");
+        cut.WaitForAssertion(() => Assert.Contains("Password - HIDDEN", cut.Markup));
+
+        Click(cut, "Show");
+        Scan(cut);
+        Click(cut, "Edit");
+        cut.WaitForAssertion(() => Field(cut, "Password").ParentElement.ParentElement.QuerySelector("button").Click(), Wait);
+        var generated = Field(cut, "Password").GetAttribute("value");
+        Assert.Equal(20, generated.Length);
+
+        var source = Path.Combine(phoneFolder, "key.pem");
+        File.WriteAllText(source, "-----BEGIN KEY-----");
+        Type(cut, "File Path", source);
+        Click(cut, "Import");
+        Click(cut, "OK");
+        var target = Path.Combine(phoneFolder, "exported.pem");
+        Type(cut, "File Path", target);
+        Click(cut, "Export");
+        Click(cut, "OK");
+        Assert.Equal("-----BEGIN KEY-----", File.ReadAllText(target));
+        // The file path is associated data of the secret, so the mobile app wraps its key again.
+        Click(cut, "Save");
+        Scan(cut);
+        cut.WaitForAssertion(() => Assert.Contains("Viewing", cut.Markup), Wait);
+
+        Click(cut, "Reload");
+        Scan(cut);
+        cut.WaitForAssertion(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Mail")).Click(), Wait);
+        Click(cut, "Show");
+        Scan(cut);
+        cut.WaitForAssertion(() => Assert.Equal(generated, Field(cut, "Password").GetAttribute("value")), Wait);
+        Assert.Contains("19 bytes", Field(cut, "File Content").GetAttribute("value") ?? Field(cut, "File Content").TextContent);
     }
 }
