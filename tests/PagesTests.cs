@@ -40,7 +40,63 @@ public class PagesTests(RelayFixture relay) : IDisposable
 
     public void Dispose() => sessions.ForEach(s => s.DisposeAsync().AsTask().Wait());
 
-    static void Click(IRenderedComponent<PmApp> cut, string text) => cut.WaitForAssertion(() => cut.FindAll("button").First(b => b.TextContent.Trim() == text).Click(), Wait);
+    /// <summary>
+    /// Presses a button; the task ends when its handler has ended.
+    /// </summary>
+    static Task Press(IRenderedComponent<PmApp> cut, string text)
+    {
+        Task handler = null;
+        cut.WaitForAssertion(() =>
+        {
+            var button = cut.FindAll("button").First(b => b.TextContent.Trim() == text && !b.HasAttribute("disabled"));
+            // Started on the renderer's thread, as the browser's events are, so that the handler
+            // goes on there after each await.
+            handler = cut.InvokeAsync(() => button.ClickAsync(new()));
+        }, Wait);
+        return handler;
+    }
+
+    static void Click(IRenderedComponent<PmApp> cut, string text) => Assert.True(Press(cut, text).Wait(Wait));
+
+    /// <summary>
+    /// Presses a button whose handler asks the mobile app, scans its QR code, and waits for the handler.
+    /// </summary>
+    void ClickAndScan(IRenderedComponent<PmApp> cut, string text)
+    {
+        var handler = Press(cut, text);
+        Scan(cut);
+        Assert.True(handler.Wait(Wait));
+    }
+
+    /// <summary>
+    /// Waits for the page to show what the assertion expects. The page is rendered again while it
+    /// waits, since the tunnel's replies arrive on other threads than the renderer's.
+    /// </summary>
+    static void Eventually(IRenderedComponent<PmApp> cut, Action assertion)
+    {
+        for (var until = DateTime.UtcNow + Wait; ; Thread.Sleep(100))
+        {
+            cut.Render();
+            try
+            {
+                assertion();
+                return;
+            }
+            catch (Exception) when (DateTime.UtcNow < until)
+            {
+            }
+        }
+    }
+
+    /// <summary>
+    /// Presses a button whose handler ends with a message box, then the box's button.
+    /// </summary>
+    static void ClickAndAnswer(IRenderedComponent<PmApp> cut, string text, string answer)
+    {
+        var handler = Press(cut, text);
+        Click(cut, answer);
+        Assert.True(handler.Wait(Wait));
+    }
 
     static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
@@ -63,7 +119,11 @@ public class PagesTests(RelayFixture relay) : IDisposable
     static AngleSharp.Dom.IElement Field(IRenderedComponent<PmApp> cut, string label) =>
         cut.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input, textarea");
 
-    static void Type(IRenderedComponent<PmApp> cut, string label, string value) => cut.WaitForAssertion(() => Field(cut, label).Change(value), Wait);
+    static void Type(IRenderedComponent<PmApp> cut, string label, string value) => cut.WaitForAssertion(() =>
+    {
+        var field = Field(cut, label);
+        cut.InvokeAsync(() => field.ChangeAsync(new() { Value = value })).Wait();
+    }, Wait);
 
     string[] ListedNames(IRenderedComponent<PmApp> cut) => cut.FindAll("tbody tr").Select(r => r.Children[2].TextContent.Trim()).ToArray();
 
@@ -73,10 +133,21 @@ public class PagesTests(RelayFixture relay) : IDisposable
         Type(cut, "Website / Resource", name);
         Type(cut, "Username", username);
         Type(cut, "Password", password);
-        Click(cut, "Save");
-        Scan(cut);
-        cut.WaitForAssertion(() => Assert.Contains(name, ListedNames(cut)), Wait);
+        ClickAndScan(cut, "Save");
+        Eventually(cut, () =>
+        {
+            Assert.Contains(name, ListedNames(cut));
+            Assert.Contains("Viewing", cut.Find("h6").TextContent);
+            Assert.Equal(name, Field(cut, "Website / Resource").GetAttribute("value"));
+        });
+        Settle();
     }
+
+    /// <summary>
+    /// The list's search field reports its text 300 ms after the list renders, and the search then
+    /// selects the first entry; a user's next click comes after that.
+    /// </summary>
+    static void Settle() => Thread.Sleep(600);
 
     /// <summary>
     /// A new user confirms the settings with the relay's URI; the next session pairs with the
@@ -104,6 +175,7 @@ public class PagesTests(RelayFixture relay) : IDisposable
         Click(cut, "Continue");
         Assert.Null(run.Result);
         cut.WaitForAssertion(() => Assert.EndsWith("/inbox", ctx.Services.GetRequiredService<NavigationManager>().Uri), TimeSpan.FromSeconds(20));
+        Settle();
         return (ctx, cut);
     }
 
@@ -155,11 +227,9 @@ public class PagesTests(RelayFixture relay) : IDisposable
         cut.WaitForAssertion(() => Assert.Equal("bob", Field(cut, "Username").GetAttribute("value")));
         Click(cut, "Edit");
         Type(cut, "Website / Resource", "Bank 2");
-        Click(cut, "Save");
-        Scan(cut);
+        ClickAndScan(cut, "Save");
         cut.WaitForAssertion(() => Assert.Contains("Bank 2", ListedNames(cut)), Wait);
-        Click(cut, "Delete");
-        Click(cut, "Yes");
+        ClickAndAnswer(cut, "Delete", "Yes");
         cut.WaitForAssertion(() => Assert.Equal(["Mail"], ListedNames(cut)), Wait);
         Assert.Single(Directory.GetFiles(ctx.Services.GetRequiredService<ApplicationService>().Context.Folder.FolderPath, "*.zenvafen2"));
     }
@@ -169,19 +239,16 @@ public class PagesTests(RelayFixture relay) : IDisposable
     {
         var (ctx, cut) = StartAsNewUser();
         SaveNew(cut, "Mail", "alice", "m41l");
-        Click(cut, "Reload");
-        Scan(cut);
+        ClickAndScan(cut, "Reload");
         cut.WaitForAssertion(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Mail")).Click(), Wait);
         cut.WaitForAssertion(() => Assert.Contains("Password - HIDDEN", cut.Markup), Wait);
 
-        Click(cut, "Show");
-        Scan(cut);
+        ClickAndScan(cut, "Show");
         cut.WaitForAssertion(() => Assert.Equal("m41l", Field(cut, "Password").GetAttribute("value")), Wait);
         Click(cut, "Hide");
         cut.WaitForAssertion(() => Assert.Contains("Password - HIDDEN", cut.Markup));
 
-        Click(cut, "Show");
-        Scan(cut);
+        ClickAndScan(cut, "Show");
         Click(cut, "Edit");
         cut.WaitForAssertion(() => Field(cut, "Password").ParentElement.ParentElement.QuerySelector("button").Click(), Wait);
         var generated = Field(cut, "Password").GetAttribute("value");
@@ -190,23 +257,18 @@ public class PagesTests(RelayFixture relay) : IDisposable
         var source = Path.Combine(phoneFolder, "key.pem");
         File.WriteAllText(source, "-----BEGIN KEY-----");
         Type(cut, "File Path", source);
-        Click(cut, "Import");
-        Click(cut, "OK");
+        ClickAndAnswer(cut, "Import", "OK");
         var target = Path.Combine(phoneFolder, "exported.pem");
         Type(cut, "File Path", target);
-        Click(cut, "Export");
-        Click(cut, "OK");
+        ClickAndAnswer(cut, "Export", "OK");
         Assert.Equal("-----BEGIN KEY-----", File.ReadAllText(target));
         // The file path is associated data of the secret, so the mobile app wraps its key again.
-        Click(cut, "Save");
-        Scan(cut);
+        ClickAndScan(cut, "Save");
         cut.WaitForAssertion(() => Assert.Contains("Viewing", cut.Markup), Wait);
 
-        Click(cut, "Reload");
-        Scan(cut);
+        ClickAndScan(cut, "Reload");
         cut.WaitForAssertion(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Mail")).Click(), Wait);
-        Click(cut, "Show");
-        Scan(cut);
+        ClickAndScan(cut, "Show");
         cut.WaitForAssertion(() => Assert.Equal(generated, Field(cut, "Password").GetAttribute("value")), Wait);
         Assert.Contains("19 bytes", Field(cut, "File Content").GetAttribute("value") ?? Field(cut, "File Content").TextContent);
     }
