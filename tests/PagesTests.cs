@@ -272,4 +272,106 @@ public class PagesTests(RelayFixture relay) : IDisposable
         cut.WaitForAssertion(() => Assert.Equal(generated, Field(cut, "Password").GetAttribute("value")), Wait);
         Assert.Contains("19 bytes", Field(cut, "File Content").GetAttribute("value") ?? Field(cut, "File Content").TextContent);
     }
+
+    /// <summary>
+    /// Presses a button whose handler shows a message box, checks the box's text, and answers it.
+    /// </summary>
+    static void ClickAndRead(IRenderedComponent<PmApp> cut, string text, string expected)
+    {
+        var handler = Press(cut, text);
+        cut.WaitForAssertion(() => Assert.Contains(expected, cut.Find(".mud-dialog").TextContent), Wait);
+        Click(cut, "OK");
+        Assert.True(handler.Wait(Wait));
+    }
+
+    /// <summary>
+    /// Chooses an item of the layout's menu (the button at the end of the app bar).
+    /// </summary>
+    static Task Menu(IRenderedComponent<PmApp> cut, string item)
+    {
+        cut.InvokeAsync(() => cut.FindAll(".mud-appbar button").Last().ClickAsync(new())).Wait();
+        Task handler = null;
+        cut.WaitForAssertion(() =>
+        {
+            var menuItem = cut.FindAll(".mud-menu-item").First(i => i.TextContent.Trim() == item);
+            handler = cut.InvokeAsync(() => menuItem.ClickAsync(new()));
+        }, Wait);
+        return handler;
+    }
+
+    [Fact]
+    public void Folder_IsExported_OnlyWithOpenSecrets_AndImported_WithItsPassword()
+    {
+        var (ctx, cut) = StartAsNewUser();
+        SaveNew(cut, "Mail", "alice", "m41l");
+        ClickAndScan(cut, "Reload");
+
+        Assert.True(Menu(cut, "Export").Wait(Wait));
+        var exportFile = Path.Combine(phoneFolder, "main.export");
+        Type(cut, "Export File", exportFile);
+        Type(cut, "File Password", "pw 1234");
+        ClickAndRead(cut, "Export", "secret is NOT open");
+        Assert.False(File.Exists(exportFile));
+
+        var opening = Menu(cut, "Open All Secrets");
+        Scan(cut);
+        cut.WaitForAssertion(() => Assert.Contains("Successfully opened all secrets", cut.Find(".mud-dialog").TextContent), Wait);
+        Click(cut, "OK");
+        Assert.True(opening.Wait(Wait));
+        ClickAndRead(cut, "Export", "Export completed successfully");
+        Assert.True(File.Exists(exportFile));
+
+        Assert.True(Menu(cut, "Import").Wait(Wait));
+        Type(cut, "Export File", exportFile);
+        Type(cut, "File Password", "wrong");
+        ClickAndRead(cut, "Import", "wrong File Password");
+        Type(cut, "File Password", "pw 1234");
+        var importing = Press(cut, "Import");
+        Scan(cut);
+        Scan(cut);
+        cut.WaitForAssertion(() => Assert.Contains("Found:1, Not Found:0, Equal:1, Different:0", cut.Find(".mud-dialog").TextContent), Wait);
+        Click(cut, "OK");
+        Assert.True(importing.Wait(Wait));
+    }
+
+    [Fact]
+    public void Settings_AreShownAndSaved_DataIsBackedUp_AndRestored()
+    {
+        var (ctx, cut) = StartAsNewUser();
+        SaveNew(cut, "Mail", "alice", "m41l");
+        var app = ctx.Services.GetRequiredService<ApplicationService>();
+        var first = Path.Combine(home, "backup-1");
+        var second = Path.Combine(home, "backup-2");
+        Directory.CreateDirectory(first);
+        Directory.CreateDirectory(second);
+        // The user lists the backup destinations in the settings file.
+        app.Settings.BackupFolders = first + ";" + second;
+        app.Settings.SelectedBackupFolders = first;
+
+        var nav = ctx.Services.GetRequiredService<NavigationManager>();
+        nav.NavigateTo("/settings");
+        cut.WaitForAssertion(() => Assert.Contains(app.SettingsFilePath, cut.Markup));
+        Assert.Equal(relay.Uri, Field(cut, "Tunnel Server Url").GetAttribute("value"));
+        Click(cut, "Cancel");
+        Assert.Contains("backup-2", File.ReadAllText(app.SettingsFilePath));
+
+        nav.NavigateTo("/backup");
+        bool[] Checked() => cut.FindAll("tbody tr").Select(r => r.QuerySelector("input[type='checkbox']").HasAttribute("checked")).ToArray();
+        cut.WaitForAssertion(() => Assert.Equal([true, false], Checked()));
+        cut.InvokeAsync(() => cut.FindAll("tbody tr")[1].ClickAsync(new())).Wait();
+        cut.WaitForAssertion(() => Assert.Equal([true, true], Checked()));
+        ClickAndRead(cut, "Backup", "Backup - Success");
+        var backups = new[] { first, second }.Select(d => Assert.Single(Directory.GetDirectories(d))).ToArray();
+        Assert.All(backups, b => Assert.Single(Directory.GetFiles(b, "*.zenvafen2")));
+
+        File.Delete(Directory.GetFiles(app.Settings.DataPath, "*.zenvafen2").Single());
+        nav.NavigateTo("/restore");
+        cut.WaitForAssertion(() => cut.InvokeAsync(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains(backups[0])).ClickAsync(new())).Wait());
+        var restoring = Press(cut, "Restore");
+        cut.WaitForAssertion(() => Assert.Contains("Successfully restored", cut.Find(".mud-dialog").TextContent), Wait);
+        Click(cut, "OK");
+        Scan(cut);
+        Assert.True(restoring.Wait(Wait));
+        Eventually(cut, () => Assert.Equal(["Mail"], ListedNames(cut)));
+    }
 }

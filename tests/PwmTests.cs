@@ -1,5 +1,4 @@
 using Obvino.Common.Client.Cookie;
-using Org.BouncyCastle.Crypto;
 using Zenvafen.App.PasswordManager.Client;
 using Zenvafen.App.PasswordManager.Client.Models;
 using Zenvafen.Tunnel.Client;
@@ -80,7 +79,7 @@ public class PwmTests(RelayFixture relay)
         Assert.True((await reopened.ExportFolder($"\"{exportFile}\"", "export pw")).IsSuccess());
 
         var other = await OpenAsync("other");
-        await Assert.ThrowsAsync<InvalidCipherTextException>(() => other.ImportFolder(exportFile, "wrong pw", root));
+        Assert.Contains("wrong File Password", (await other.ImportFolder(exportFile, "wrong pw", root)).Message);
         var imported = await other.ImportFolder(exportFile, "export pw", root);
         Assert.Contains("Found:0, Not Found:1", imported.Message);
 
