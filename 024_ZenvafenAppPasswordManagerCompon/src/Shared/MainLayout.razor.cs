@@ -132,7 +132,7 @@ namespace Zenvafen.App.PasswordManager.Components.Shared
         __builder3.AddComponentParameter(67, "ClipMode", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.DrawerClipMode>(((global::MudBlazor.DrawerClipMode)(2))));
         __builder3.AddComponentParameter(68, "Elevation", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(2));
         // The drawer width is passed as a plain string in pixels.
-        __builder3.AddComponentParameter(69, "Width", (object)"80px");
+        __builder3.AddComponentParameter(69, "DrawerWidthLeft", (object)"80");
         // Open and OpenChanged form a two-way binding. The drawer writes back to _drawerOpen when
         // it closes itself, so the flag and what the user sees stay in step with the toggle
         // button.
