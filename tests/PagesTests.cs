@@ -189,11 +189,41 @@ public class PagesTests(RelayFixture relay) : IDisposable
 
         var nav = ctx.Services.GetRequiredService<NavigationManager>();
         foreach (var (route, text) in new[] { ("/export", "Export to File"), ("/import", "Import from File"), ("/backup", "Backup your password data"), ("/restore", "Cannot find any backup folders"),
-            ("/settings", "Tunnel Server Url"), ("/demo", "Upload Files"), ("/zzz", "MudBlazor is"), ("/sentbox", "resourceboxview"), ("/NewMessage", "resourceboxview"), ("/", "0 items") })
+            ("/settings", "Tunnel Server Url"), ("/about", "Zenvafen Password Manager (Dev4)"), ("/demo", "Upload Files"), ("/zzz", "MudBlazor is"), ("/sentbox", "resourceboxview"), ("/NewMessage", "resourceboxview"), ("/", "0 items") })
         {
             nav.NavigateTo(route);
             cut.WaitForAssertion(() => Assert.Contains(text, cut.Markup, StringComparison.OrdinalIgnoreCase));
         }
+
+        // A new session opened on /settings goes through the start-up page first.
+        var again = NewSession();
+        var browser = new BrowserNavigation(again, "/settings");
+        again.Services.AddSingleton<NavigationManager>(browser);
+        var settings = again.Render<PmApp>();
+        Scan(settings);
+        settings.WaitForAssertion(() => Assert.EndsWith("/inbox", browser.Uri), Wait);
+        browser.NavigateTo("/settings");
+        settings.WaitForAssertion(() => Assert.Contains("Tunnel Server Url", settings.Markup), Wait);
+    }
+
+    /// <summary>
+    /// Navigation as the browser reports it: after the render that asked for it.
+    /// </summary>
+    class BrowserNavigation : NavigationManager
+    {
+        readonly BunitContext session;
+
+        public BrowserNavigation(BunitContext session, string path)
+        {
+            this.session = session;
+            Initialize("http://localhost/", "http://localhost" + path);
+        }
+
+        protected override void NavigateToCore(string uri, NavigationOptions options) => Task.Run(() => session.Renderer.Dispatcher.InvokeAsync(() =>
+        {
+            Uri = ToAbsoluteUri(uri).ToString();
+            NotifyLocationChanged(false);
+        }));
     }
 
     [Fact]
