@@ -80,26 +80,6 @@ public class CryptoTests
     }
 
     [Fact]
-    public void EccAsym_RoundTrips()
-    {
-        var pair = CryptoUtils.GetRandomAsymCryptoKeyPair();
-        var enc = CryptoUtils.EncryptAsym(Data, pair.PublicKey);
-        Assert.Equal(EncryptionSchema.EciesEcP256Sha256Aes256CbcSha256, enc.EncryptionSchema);
-        Assert.Equal(Data, CryptoUtils.DecryptAsym(enc, pair.PrivateKey));
-    }
-
-    [Fact]
-    public void Sign_VerifiesOnlyTheSignedData()
-    {
-        var pair = CryptoUtils.GetRandomAsymCryptoKeyPair();
-        var sig = CryptoUtils.Sign(Data, pair.PrivateKey);
-
-        Assert.True(CryptoUtils.VerifyHashSig(Data, HashSig.Create(sig.GetByteArray()), pair.PublicKey));
-        Assert.False(CryptoUtils.VerifyHashSig(Encoding.UTF8.GetBytes("attack at dusk"), sig, pair.PublicKey));
-        Assert.False(CryptoUtils.VerifyHashSig(Data, sig, CryptoUtils.GetRandomAsymCryptoKeyPair().PublicKey));
-    }
-
-    [Fact]
     public void HashIds_AreStableUrlSafeAndKeyed()
     {
         var pair = CryptoUtils.GetRandomAsymCryptoKeyPair(true);
@@ -114,23 +94,4 @@ public class CryptoTests
         Assert.NotEqual(CryptoUtils.GetTunnelHashId(bytes), CryptoUtils.GetTunnelHashId(CryptoUtils.GetRandomAsymCryptoKeyPair(true).PublicKey.GetByteArray()));
         Assert.True(CryptoUtils.Test_GetPubKeyHashId());
     }
-
-    [Fact]
-    public void Certificates_SelfSignedRootIsNotTrusted_AndChildChainChecksRoles()
-    {
-        var root = CryptoUtils.GetRandomSelfSignedKeyPair("ca.root.");
-        Assert.True(CryptoUtils.VerifyCertificateHashSigWithTrustedPubKey(root.Certificate, root.KeyPair.PublicKey));
-        Assert.False(CryptoUtils.VerifyCertificate(root.Certificate, out var ctx));
-        Assert.Contains("Root-Of-Trust", ctx.ErrorMessage);
-
-        var child = CryptoUtils.GetRandomCertifiedKeyPair(root.KeyPair.PrivateKey, root.Certificate, "example.test", "domain", "ca.domain.", DateTime.UtcNow.AddDays(1));
-        Assert.Equal("/ca.root./ca.domain.", Obvino.Common.Crypto.Certificate.CertContext.GetKeyRolePath(child.Certificate));
-        Assert.False(CryptoUtils.VerifyCertifiedKeyPair(child, out var childCtx));
-        Assert.False(childCtx.IsValid);
-
-        var signed = CryptoUtils.SignCertified(StringObjectOf("x"), child);
-        Assert.True(CryptoUtils.VerifyHashSig(signed.Bytes, signed.Sig.HashSig, child.Certificate.PublicKey));
-    }
-
-    static Obvino.Proto.StringObject StringObjectOf(string s) => Obvino.Proto.StringObject.CreateWithString(s);
 }

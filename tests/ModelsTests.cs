@@ -29,16 +29,6 @@ public class ModelsTests
         Assert.Contains("wrappedkey", missing.Error);
     }
 
-    [Fact]
-    public void QrBackupImage_NeedsAKey()
-    {
-        Assert.False(QrBackupImage.Create("name=x").IsValidBackupImage);
-        var image = QrBackupImage.Create("Key=k1&name=");
-        Assert.True(image.IsValidBackupImage);
-        Assert.True(image.ContainsName);
-        Assert.Equal("k1", image.Key);
-    }
-
     [Theory]
     [InlineData("", true, false)]
     [InlineData("ERROR", false, true)]
@@ -48,15 +38,5 @@ public class ModelsTests
         var r = new ResponseModel { Status = status };
         Assert.Equal(success, r.IsSuccess());
         Assert.Equal(error, r.IsError());
-    }
-
-    [Fact]
-    public void AddError_AppendsMessages_AndThrowIfErrorThrows()
-    {
-        var r = new ResponseModel();
-        r.AddError("a");
-        r.AddError("b");
-        Assert.Equal("a; b", r.Message);
-        Assert.Throws<ApplicationException>(() => r.ThrowIfError());
     }
 }

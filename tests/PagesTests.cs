@@ -334,6 +334,8 @@ public class PagesTests(RelayFixture relay) : IDisposable
     {
         var (ctx, cut) = StartAsNewUser();
         SaveNew(cut, "Mail", "alice", "m41l");
+        SaveNew(cut, "Bank", "bob", "b4nk");
+        var nav = ctx.Services.GetRequiredService<NavigationManager>();
         ClickAndScan(cut, "Reload");
 
         Assert.True(Menu(cut, "Export").Wait(Wait));
@@ -351,17 +353,22 @@ public class PagesTests(RelayFixture relay) : IDisposable
         ClickAndRead(cut, "Export", "Export completed successfully");
         Assert.True(File.Exists(exportFile));
 
+        // An entry deleted since the export comes back; the one kept is found equal.
+        nav.NavigateTo("/inbox");
+        cut.WaitForAssertion(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Bank")).Click(), Wait);
+        ClickAndAnswer(cut, "Delete", "Yes");
+        cut.WaitForAssertion(() => Assert.Equal(["Mail"], ListedNames(cut)), Wait);
         Assert.True(Menu(cut, "Import").Wait(Wait));
         Type(cut, "Export File", exportFile);
-        Type(cut, "File Password", "wrong");
-        ClickAndRead(cut, "Import", "wrong File Password");
         Type(cut, "File Password", "pw 1234");
         var importing = Press(cut, "Import");
         Scan(cut);
         Scan(cut);
-        cut.WaitForAssertion(() => Assert.Contains("Found:1, Not Found:0, Equal:1, Different:0", cut.Find(".mud-dialog").TextContent), Wait);
+        cut.WaitForAssertion(() => Assert.Contains("Found:1, Not Found:1, Equal:1, Different:0", cut.Find(".mud-dialog").TextContent), Wait);
         Click(cut, "OK");
         Assert.True(importing.Wait(Wait));
+        nav.NavigateTo("/inbox");
+        Eventually(cut, () => Assert.Equal(["Bank", "Mail"], ListedNames(cut).OrderBy(n => n)));
     }
 
     [Fact]

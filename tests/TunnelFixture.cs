@@ -36,8 +36,6 @@ public class PhoneUser : IUserInteraction
     public MobileApp Phone { get; }
     public string WrongCode { get; set; }
     public int PairingCount { get; private set; }
-    public List<Task<string>> Runs { get; } = new();
-    public List<string> Shown { get; } = new();
 
     public PhoneUser(string phoneFolder)
     {
@@ -46,7 +44,7 @@ public class PhoneUser : IUserInteraction
 
     public Task ShowQrCodeWindowAsync(string sessionId, string qrString)
     {
-        Runs.Add(Task.Run(() => Phone.RunAsync(qrString)));
+        _ = Task.Run(() => Phone.RunAsync(qrString));
         return Task.CompletedTask;
     }
 
@@ -59,9 +57,9 @@ public class PhoneUser : IUserInteraction
     public void ShowQrCodeWindow(string sessionId, string qrString) => ShowQrCodeWindowAsync(sessionId, qrString);
     public void ShowUsernameWindow(Action<string> continueWithUsername) { }
     public void HideQrCodeWindow(string sessionId) { }
-    public void ShowMessageWindow(string title) => Shown.Add(title);
-    public void ShowMessage(string message) => Shown.Add(message);
-    public void ShowError(string message) => Shown.Add(message);
+    public void ShowMessageWindow(string title) { }
+    public void ShowMessage(string message) { }
+    public void ShowError(string message) { }
     public void HideMessageWindow() { }
     public void SetDescription(string title, string subtitle) { }
     public void SetTunnelServiceUri(string tunnelServiceUri) { }

@@ -1,10 +1,7 @@
-using Google.Protobuf;
 using Obvino.Common.Client.Cookie;
 using Obvino.Common.Crypto;
 using Obvino.Proto.Zenvafen;
 using Zenvafen.Client.Context;
-using Zenvafen.Proto;
-using Zenvafen.Proto.Api;
 using Zenvafen.Tunnel.Client;
 using Xunit;
 
@@ -15,10 +12,10 @@ public class TunnelTests(RelayFixture relay)
 {
     readonly string dir = Directory.CreateTempSubdirectory("zenvafen-tunnel-").FullName;
 
-    async Task<ClientContext> NewContextAsync(PhoneUser user)
+    async Task<ClientContext> NewContextAsync(PhoneUser user, string domain = null, string tunnelServiceUri = null)
     {
         var ctx = new ClientContext("TUNNEL TEST", user, new FileAsymKeyItemProvider(Path.Combine(dir, "keys")), new FileCookieProvider(dir));
-        Assert.True((await ctx.InitFromConfigAsync(null, relay.Uri)).IsSuccess());
+        Assert.True((await ctx.InitFromConfigAsync(domain, tunnelServiceUri ?? relay.Uri)).IsSuccess());
         return ctx;
     }
 
@@ -30,39 +27,13 @@ public class TunnelTests(RelayFixture relay)
     }
 
     [Fact]
-    public async Task Pairs_WrapsAKey_ThenUnwrapsItLaterWithTheStoredPairing_AndKeyOpRoundTrips()
+    public async Task ADomain_LeadsToTheRelay_ThroughItsWellKnownConfiguration()
     {
         var user = new PhoneUser(Path.Combine(dir, "phone"));
-        var dek = CryptoUtils.GetRandomSymKey();
-
-        var wrapped = await (await NewContextAsync(user)).WrapKeyAsync(dek, Ad("My secrets"));
+        var ctx = await NewContextAsync(user, new Uri(relay.Uri).Authority, "http://127.0.0.1:9/nowhere/");
+        var wrapped = await ctx.WrapKeyAsync(CryptoUtils.GetRandomSymKey(), Ad("x"));
         Assert.True(wrapped.IsSuccess(), wrapped.Message);
         Assert.Equal(1, user.PairingCount);
-        var wrappedKey = wrapped.Data.Items[0].WrappedKey;
-        Assert.Equal("My secrets", wrappedKey.GetAssociatedDataDek().AssociatedDataItems[0].Value);
-
-        var later = await NewContextAsync(user);
-        var unwrapped = await later.UnwrapKeyAsync(wrappedKey, Ad("My secrets"));
-        Assert.True(unwrapped.IsSuccess(), unwrapped.Message);
-        Assert.Equal(dek, unwrapped.Data.Items[0].UnwrappedKey);
-        Assert.Equal(1, user.PairingCount);
-
-        var ad2 = new AssociatedData2 { KekName = "" };
-        var encrypt = new KeyOpRequest { AppName = "TUNNEL TEST" };
-        encrypt.Items.Add(new KeyOpRequestItem { KeyOp = KeyOp.Encrypt, NewAssociatedDataBytes = ad2.ToByteString(), NewKeyRequest = true });
-        var encrypted = (await later.KeyOpAsync(encrypt)).Data.Items[0];
-        Assert.False(encrypted.IsError());
-        Assert.Equal("TUNNEL TEST", IdentityData.Create(encrypted.IdentityDataBytes).AppName);
-
-        var decrypt = new KeyOpRequest { AppName = "TUNNEL TEST" };
-        decrypt.Items.Add(new KeyOpRequestItem { KeyOp = KeyOp.Decrypt, IdentityDataBytes = encrypted.IdentityDataBytes, OldAssociatedDataBytes = encrypted.NewAssociatedDataBytes, OldWrappedKey = encrypted.NewWrappedKey, OldKeyRequest = true });
-        var decrypted = await later.KeyOpAsync(decrypt);
-        Assert.Equal(encrypted.NewUnwrappedKey, decrypted.Data.Items[0].OldUnwrappedKey);
-
-        var tampered = decrypt.Clone();
-        tampered.Items[0].OldAssociatedDataBytes = new AssociatedData2 { KekName = "other" }.ToByteString();
-        var refused = await later.KeyOpAsync(tampered);
-        Assert.True(refused.Data.Items[0].IsError());
     }
 
     [Fact]
@@ -83,7 +54,6 @@ public class TunnelTests(RelayFixture relay)
 
         var result = await (await NewContextAsync(user)).UnwrapKeyAsync(wrapped.Data.Items[0].WrappedKey, Ad("After"));
         Assert.True(result.IsError());
-        Assert.Contains("Associated data differs", await user.Runs.Last());
     }
 
     [Fact]

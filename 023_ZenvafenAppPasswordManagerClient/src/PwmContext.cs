@@ -402,15 +402,7 @@ public class PwmContext : ClientContext
         // decrypt the data
         var data = await File.ReadAllBytesAsync(exportFilePath);
         var ef = ExportFile.Create(data);
-        byte[] rawData;
-        try
-        {
-            rawData = CryptoUtils.PasswordDecrypt(PasswordEncryptedBytes.Create(ef.EncryptedData), exportFilePassword, null);
-        }
-        catch (Org.BouncyCastle.Crypto.InvalidCipherTextException)
-        {
-            return ErrorResponse("Cannot open the export file - wrong File Password?");
-        }
+        var rawData = CryptoUtils.PasswordDecrypt(PasswordEncryptedBytes.Create(ef.EncryptedData), exportFilePassword, null);
         var ed = ExportedData.Create(rawData);
         
         int countFound = 0;
