@@ -2,7 +2,13 @@ using System.Text;
 using Google.Protobuf;
 using Obvino.Common.Crypto;
 using Obvino.Common.Proto.Crypto;
+using Obvino.Common.Crypto.Certificate;
+using Org.BouncyCastle.Asn1.Sec;
 using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Crypto.Signers;
+using Org.BouncyCastle.Security;
 using Xunit;
 
 namespace Zenvafen.Tests;
@@ -93,5 +99,35 @@ public class CryptoTests
         Assert.Equal(CryptoUtils.GetTunnelHashId(bytes), CryptoUtils.GetTunnelHashId((byte[])bytes.Clone()));
         Assert.NotEqual(CryptoUtils.GetTunnelHashId(bytes), CryptoUtils.GetTunnelHashId(CryptoUtils.GetRandomAsymCryptoKeyPair(true).PublicKey.GetByteArray()));
         Assert.True(CryptoUtils.Test_GetPubKeyHashId());
+    }
+
+    [Fact]
+    public void EcDsa_VerifiesTheWholeSignedTextOnly()
+    {
+        var generator = new ECKeyPairGenerator();
+        generator.Init(new ECKeyGenerationParameters(SecObjectIdentifiers.SecP256r1, new SecureRandom()));
+        var pair = generator.GenerateKeyPair();
+        var signer = new ECDsaSigner();
+        signer.Init(true, pair.Private);
+        var text = new string('x', 40) + " signed";
+        var sig = signer.GenerateSignature(DigestUtilities.CalculateDigest("SHA-256", Encoding.UTF8.GetBytes(text)));
+
+        Assert.True(CryptoUtils.VerifyEcDsa(text, sig, (ECPublicKeyParameters)pair.Public));
+        Assert.False(CryptoUtils.VerifyEcDsa(new string('x', 40) + " forged", sig, (ECPublicKeyParameters)pair.Public));
+    }
+
+    [Fact]
+    public void ACachedCertificate_ThatHasSinceExpired_IsRefused()
+    {
+        var root = CryptoUtils.GetRandomSelfSignedKeyPair("ca.root.");
+        var cert = CryptoUtils.GetRandomCertifiedKeyPair(root.KeyPair.PrivateKey, root.Certificate, "example.test", "ca", "ca.public.", DateTime.UtcNow.AddDays(-1)).Certificate;
+        // It was validated and cached while it was still in date.
+        var cache = new CertCache();
+        cache.AddItem(new CertCacheItem { CertificateData = cert.CertificateData, Key32 = cert.CertificateData.GetHashCode(), Subjects = new SubjectsList(null) });
+
+        var context = new CertContext();
+        context.Validate(cert, cache);
+        Assert.False(context.IsValid);
+        Assert.Contains("expired", context.ErrorMessage);
     }
 }

@@ -1,4 +1,6 @@
+using Obvino.Common.Client.Cookie;
 using Obvino.Models.Http;
+using Zenvafen.App.PasswordManager.Client.Models;
 using Zenvafen.Shared.Data;
 using Xunit;
 
@@ -21,12 +23,29 @@ public class ModelsTests
     }
 
     [Fact]
-    public void QrParse_RejectsNonAsciiAndPartsWithoutEquals()
+    public void QrParse_RejectsNonAsciiPartsWithoutEqualsAndRepeatedKeys()
     {
+        Assert.False(KeyString.Create("keytype=zenvafen&KeyType=other").IsValidCmd);
         Assert.False(KeyString.Create("keytype=zenvafen&wrappedkey=\u00e9").IsValidCmd);
         var missing = KeyString.Create("keytype=zenvafen&wrappedkey");
         Assert.False(missing.IsValidCmd);
         Assert.Contains("wrappedkey", missing.Error);
+    }
+
+    [Fact]
+    public void ACookieClearedByANewProvider_StaysCleared()
+    {
+        var dir = Directory.CreateTempSubdirectory("zenvafen-cookie-").FullName;
+        new FileCookieProvider(dir).SetCookie("relay.test", "abc");
+        new FileCookieProvider(dir).SetCookie("relay.test", null);
+        Assert.True(string.IsNullOrEmpty(new FileCookieProvider(dir).GetCookie("relay.test")));
+    }
+
+    [Fact]
+    public void AFolderOutsideTheAppRoot_KeepsItsWholePath()
+    {
+        Assert.Equal("/main", new Folder("/data/app/main", "/data/app").InvariantFolderPath);
+        Assert.Equal("/data/apple", new Folder("/data/apple", "/data/app").InvariantFolderPath);
     }
 
     [Theory]

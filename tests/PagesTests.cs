@@ -1,6 +1,7 @@
 using Bunit;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using Zenvafen.App.PasswordManager.Components;
 using Zenvafen.App.PasswordManager.Components.Code;
@@ -186,6 +187,9 @@ public class PagesTests(RelayFixture relay) : IDisposable
         cut.WaitForAssertion(() => Assert.Contains("0 items", cut.Markup));
         var app = ctx.Services.GetRequiredService<ApplicationService>();
         Assert.True(File.Exists(app.Context.Folder.GetFolderKeyFileName()));
+        // The user counts as signed in once the folder is open, and not before.
+        Assert.True(ctx.Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync().Result.User.Identity.IsAuthenticated);
+        Assert.False(NewSession().Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync().Result.User.Identity.IsAuthenticated);
 
         var nav = ctx.Services.GetRequiredService<NavigationManager>();
         foreach (var (route, text) in new[] { ("/export", "Export to File"), ("/import", "Import from File"), ("/backup", "Backup your password data"), ("/restore", "Cannot find any backup folders"),
@@ -237,6 +241,8 @@ public class PagesTests(RelayFixture relay) : IDisposable
         // search
         cut.Find(".mud-table-toolbar input, input[type='text']").Input("bo");
         cut.WaitForAssertion(() => Assert.Equal(["Bank"], ListedNames(cut)));
+        cut.Find("input[type='text']").Input("(");
+        cut.WaitForAssertion(() => Assert.Contains("0 items", cut.Markup));
         cut.Find("input[type='text']").Input("");
         cut.WaitForAssertion(() => Assert.Equal(2, ListedNames(cut).Length));
 
@@ -358,6 +364,29 @@ public class PagesTests(RelayFixture relay) : IDisposable
         cut.WaitForAssertion(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains("Bank")).Click(), Wait);
         ClickAndAnswer(cut, "Delete", "Yes");
         cut.WaitForAssertion(() => Assert.Equal(["Mail"], ListedNames(cut)), Wait);
+
+        // An import whose new folder key the user cancels at its QR code changes no file.
+        Assert.True(Menu(cut, "Import").Wait(Wait));
+        Type(cut, "Export File", exportFile);
+        Type(cut, "File Password", "pw 1234");
+        var cancelled = Press(cut, "Import");
+        Scan(cut);
+        cut.WaitForAssertion(() => Assert.NotEqual(lastQr, cut.Find("a[href^='obvino://']").GetAttribute("href")), Wait);
+        Click(cut, "Cancel");
+        cut.WaitForAssertion(() => Assert.Contains("Error", cut.Find(".mud-dialog").TextContent), Wait);
+        Click(cut, "OK");
+        Assert.True(cancelled.Wait(Wait));
+        // The folder keeps its key: an entry saved now still opens after a reload.
+        nav.NavigateTo("/inbox");
+        SaveNew(cut, "Shop", "carol", "5h0p");
+        ClickAndScan(cut, "Reload");
+        Eventually(cut, () => Assert.Equal(["Mail", "Shop"], ListedNames(cut).OrderBy(n => n)));
+
+        var reopening = Menu(cut, "Open All Secrets");
+        Scan(cut);
+        cut.WaitForAssertion(() => Assert.Contains("Successfully opened all secrets", cut.Find(".mud-dialog").TextContent), Wait);
+        Click(cut, "OK");
+        Assert.True(reopening.Wait(Wait));
         Assert.True(Menu(cut, "Import").Wait(Wait));
         Type(cut, "Export File", exportFile);
         Type(cut, "File Password", "pw 1234");
@@ -368,7 +397,7 @@ public class PagesTests(RelayFixture relay) : IDisposable
         Click(cut, "OK");
         Assert.True(importing.Wait(Wait));
         nav.NavigateTo("/inbox");
-        Eventually(cut, () => Assert.Equal(["Bank", "Mail"], ListedNames(cut).OrderBy(n => n)));
+        Eventually(cut, () => Assert.Equal(["Bank", "Mail", "Shop"], ListedNames(cut).OrderBy(n => n)));
     }
 
     [Fact]
@@ -401,8 +430,15 @@ public class PagesTests(RelayFixture relay) : IDisposable
         var backups = new[] { first, second }.Select(d => Assert.Single(Directory.GetDirectories(d))).ToArray();
         Assert.All(backups, b => Assert.Single(Directory.GetFiles(b, "*.zenvafen2")));
 
-        File.Delete(Directory.GetFiles(app.Settings.DataPath, "*.zenvafen2").Single());
+        // A backup whose file can't be read fails to restore, and the data stays as it was.
+        var broken = Directory.CreateDirectory(Path.Combine(first, "broken")).FullName;
+        File.CreateSymbolicLink(Path.Combine(broken, "gone.zenvafen2"), Path.Combine(broken, "missing"));
         nav.NavigateTo("/restore");
+        cut.WaitForAssertion(() => cut.InvokeAsync(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains(broken)).ClickAsync(new())).Wait());
+        ClickAndRead(cut, "Restore", "Restore Failed");
+        Assert.True(File.Exists(app.Context.Folder.GetFolderKeyFileName()));
+
+        File.Delete(Directory.GetFiles(app.Settings.DataPath, "*.zenvafen2").Single());
         cut.WaitForAssertion(() => cut.InvokeAsync(() => cut.FindAll("tbody tr").First(r => r.TextContent.Contains(backups[0])).ClickAsync(new())).Wait());
         var restoring = Press(cut, "Restore");
         cut.WaitForAssertion(() => Assert.Contains("Successfully restored", cut.Find(".mud-dialog").TextContent), Wait);

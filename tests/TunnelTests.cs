@@ -1,7 +1,12 @@
+using System.Net;
+using System.Net.Sockets;
 using Obvino.Common.Client.Cookie;
 using Obvino.Common.Crypto;
+using Obvino.Proto;
 using Obvino.Proto.Zenvafen;
 using Zenvafen.Client.Context;
+using Zenvafen.Discovery.Client;
+using Zenvafen.Proto;
 using Zenvafen.Tunnel.Client;
 using Xunit;
 
@@ -34,6 +39,29 @@ public class TunnelTests(RelayFixture relay)
         var wrapped = await ctx.WrapKeyAsync(CryptoUtils.GetRandomSymKey(), Ad("x"));
         Assert.True(wrapped.IsSuccess(), wrapped.Message);
         Assert.Equal(1, user.PairingCount);
+    }
+
+    [Fact]
+    public async Task ADomainThatDidNotAnswer_IsAskedAgainLater()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var domain = $"127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
+        listener.Stop();
+        var discovery = new DiscoveryClient();
+        Assert.True((await discovery.GetDomainZenvafenConfigurationAsync(domain)).IsError());
+
+        await using var relayOnThatPort = Zenvafen.Stubs.TunnelRelay.Program.Build(["--urls", $"http://{domain}"]);
+        await relayOnThatPort.StartAsync();
+        Assert.True((await discovery.GetDomainZenvafenConfigurationAsync(domain)).IsSuccess());
+    }
+
+    [Fact]
+    public void ASwitchRequest_InTheSymmetricLayerOnly_IsRead()
+    {
+        var msg = new MsgHelper { TypedMessageSym = TypedMessage.Create(TunnelMessageType.SWITCH_PUBKEY_REQUESTED, StringObject.CreateWithString("key-1")) };
+        Assert.True(msg.IsSwitchRequested);
+        Assert.Equal("key-1", msg.GetSwitchPubKeyRequest());
     }
 
     [Fact]

@@ -16,7 +16,7 @@ namespace Zenvafen.Client.Context
         public bool IsModifiedPayload;
         public bool IsModifiedAssociatedData;
         public bool IsDekOpen;
-        public bool GenerateNewDekOnModifiedPayload; // Default: true. Rare override false when client application must generate new Id and maintain insert order - eg blockchain of data transitions.
+        public bool GenerateNewDekOnModifiedPayload = true; // Default: true. Rare override false when client application must generate new Id and maintain insert order - eg blockchain of data transitions.
 
         /// <summary>
         /// Only key needs call for app commands; a change to associated data alone still needs the

@@ -49,8 +49,8 @@ namespace Obvino.Client.Core
         public void SetCookie(string host, string cookie)
         {
             // Null and empty count as the same value, so clearing a cookie that is already empty
-            // writes no file.
-            var curC = _cache.GetCookie(host) ?? string.Empty;
+            // writes no file. The current value is read through the file on a cache miss.
+            var curC = GetCookie(host) ?? string.Empty;
             var newC = cookie ?? string.Empty;
             if (curC != newC)
             {

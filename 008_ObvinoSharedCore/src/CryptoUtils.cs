@@ -604,8 +604,8 @@ namespace Obvino.Shared.Core
             return isValidSignature;
         }
 
-        public bool VerifyEcDsa(string text, BigInteger[] sig, ECPrivateKeyParameters pubKey) {
-            var dataBytes = System.Text.Encoding.UTF8.GetBytes(text);
+        public bool VerifyEcDsa(string text, BigInteger[] sig, ECPublicKeyParameters pubKey) {
+            var dataBytes = DigestUtilities.CalculateDigest("SHA-256", System.Text.Encoding.UTF8.GetBytes(text));
             var verifier = new ECDsaSigner();
             verifier.Init(false, pubKey);
             var result = verifier.VerifySignature(dataBytes, sig[0], sig[1]);

@@ -79,9 +79,9 @@ namespace Obvino.Shared.Core
 
             if (string.IsNullOrWhiteSpace(appRootPath)) return folderPath;
 
-            // This is a plain string prefix test, so root "/app" also matches "/apple", which
-            // gives "le".
-            if (!folderPath.StartsWith(appRootPath)) return folderPath;
+            // The root must be the whole folder or end at a '/' in it, so root "/app" does not
+            // match "/apple".
+            if (folderPath != appRootPath && !folderPath.StartsWith(appRootPath + "/")) return folderPath;
 
             return folderPath.Substring(appRootPath.Length);
         }

@@ -215,6 +215,7 @@ public class MsgHelper : ProtoBase
 
     public string GetSwitchPubKeyRequest()
     {
-        return StringObject.Create(this.TypedMessageAsym.MessageBytes).Value;
+        // Read from whichever layer IsSwitchRequested found the request in.
+        return StringObject.Create(this.TypedMessage.MessageBytes).Value;
     }
 }

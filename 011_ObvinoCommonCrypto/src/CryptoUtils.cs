@@ -715,9 +715,9 @@ namespace Obvino.Common.Crypto
 
         public static bool IsValidHmac(byte[] data, byte[] key, Obvino.Common.Proto.Crypto.CryptoHmac hmac)
         {
-            // The full CryptoHmac objects are compared, so both the algorithm and the bytes must
-            // match.
-            return GetHmac(data, key, hmac.HashAlgo).Equals(hmac);
+            // The tag is recomputed with the algorithm the hmac names, and the bytes are compared
+            // in constant time.
+            return System.Security.Cryptography.CryptographicOperations.FixedTimeEquals(GetHmac(data, key, hmac.HashAlgo).HmacBytes.Span, hmac.HmacBytes.Span);
         }
 
         public static bool IsValidHmac(Obvino.Common.Proto.Crypto.HmacBytes hmacBytes, byte[] key)
@@ -1090,16 +1090,16 @@ namespace Obvino.Common.Crypto
         }
 
         /// <summary>
-        /// The key passed in is a private key parameter object, and it is used to verify.
+        /// The key passed in is a public key parameter object, and it is used to verify.
         /// </summary>
-        public static bool VerifyEcDsa(string text, Org.BouncyCastle.Math.BigInteger[] sig, ECPrivateKeyParameters pubKey)
+        public static bool VerifyEcDsa(string text, Org.BouncyCastle.Math.BigInteger[] sig, ECPublicKeyParameters pubKey)
         {
             var msg = System.Text.Encoding.UTF8.GetBytes(text);
 
             var verifier = new Org.BouncyCastle.Crypto.Signers.ECDsaSigner();
             verifier.Init(false, pubKey);
-            // The signature is verified over the raw UTF-8 bytes, with no hashing first.
-            return verifier.VerifySignature(msg, sig[0], sig[1]);
+            // The signature is verified over the SHA-256 hash of the UTF-8 bytes, so all of the text counts.
+            return verifier.VerifySignature(DigestUtilities.CalculateDigest("SHA-256", msg), sig[0], sig[1]);
         }
         #endregion
 

@@ -22,6 +22,7 @@ namespace Zenvafen.BlindApi.Client
 	public partial class BlindClient : ApiClient
 	{
 		private PollingClient _pollingClient;
+		private Task _pollingClientInit = Task.CompletedTask;
 		private int _expectedResponseNumber;
 		private int _messageNumber;
 		private CryptoKey _sessionKey;
@@ -37,7 +38,7 @@ namespace Zenvafen.BlindApi.Client
 		public int ExpectedResponseNumber { [MethodImpl(MethodImplOptions.NoInlining)] get => _expectedResponseNumber; [MethodImpl(MethodImplOptions.NoInlining)] set => _expectedResponseNumber = value; }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private async void InitPollingClient()
+		private async Task InitPollingClient()
 		{
 			var tunnel = await GetTunnelByPubKey(TunnelPubKey);
 			_pollingClient = new PollingClient
@@ -61,10 +62,9 @@ namespace Zenvafen.BlindApi.Client
 			
 			SenderAsym = senderKeyItem;
 			ReceiverAsym = AsymGenerator.GenerateItem(AsymKeyType.X25519);
-			// InitPollingClient is async void and is not awaited, so _pollingClient may still be
-			// null when this method returns; calling AddMessage or SetProfile before the tunnel
-			// lookup completes would throw.
-			InitPollingClient();
+			// The tunnel lookup goes on after this method returns; AddMessage and SetProfile await
+			// it before they use _pollingClient, and a lookup error surfaces there.
+			_pollingClientInit = InitPollingClient();
 			ResetMessageNumbers();
 			if (qc.CommandType == CommandType.SessionRequest)
 				InitRandomSenderKeys();
@@ -127,6 +127,7 @@ namespace Zenvafen.BlindApi.Client
 			// 0.
 			request.MsgCntr = ++MessageNumber;
 			request.DataCatalogType = _dataPackageRepository.GetDataCatalogType();
+			await _pollingClientInit;
 			await _pollingClient.AsynchronousRequest(request);
 		}
 
@@ -138,6 +139,7 @@ namespace Zenvafen.BlindApi.Client
 				Type = MessagingRequestType.Generic,
 				Generic = new MessagingRequest.Types.Generic() { Content = ByteString.CopyFromUtf8(profileData.ProtoData()) }
 			};
+			await _pollingClientInit;
 			var response = await _pollingClient.SynchronousRequest(request);
 			// Single throws if no member, or more than one, has this fingerprint; the returned
 			// profile is read from the locally stored building, not from the response.

@@ -7,7 +7,7 @@ using Obvino.Models.Http;
 
 namespace Obvino.BlindClient.Client
 {
-	public class BlindClient : ApiClient
+	public partial class BlindClient : ApiClient
 	{
 		private HttpClient pollingClient;
 

@@ -258,6 +258,7 @@ namespace Obvino.Client.Context
             else
             {
                 ObvinoCommandStatus = ObvinoCommandStatus.Error;
+                UI.HideQrCodeWindow(SessionId);
                 UI.ShowError(sessionRespose.Message);
                 return this.ErrorResponse<QrCommandResponse>(sessionRespose.Message);
             }

@@ -48,8 +48,7 @@ namespace Obvino.Discovery.Client {
 
             // step 1: check local cache
             if (cache.ContainsKey(domain) ) {
-                // The cache holds error responses as well as successes, so a domain that failed
-                // once keeps returning that same error for the life of this instance.
+                // Only successes are cached, so a domain that failed is discovered again next time.
                 return cache[domain];
             }
 
@@ -57,7 +56,7 @@ namespace Obvino.Discovery.Client {
             var response = await DiscoverDomainConfigurationAsync(domain);
 
             // step 3: update local cache
-            cache[domain] = response;
+            if (response.IsSuccess()) cache[domain] = response;
 
             // return
             return response;

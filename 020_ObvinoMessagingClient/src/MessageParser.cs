@@ -27,7 +27,16 @@ namespace Obvino.Messaging.Client
             SignedHeader = GetSignedHeader(Receiver);
             if(SignedHeader == null)
             {
-                Error = "Cannot find SignedHeader for Receiver='" + Receiver + "'";
+                Error ??= "Cannot find SignedHeader for Receiver='" + Receiver + "'";
+                return false;
+            }
+
+            // The signed header binds the encrypted body by its hash; headers sent before the hash
+            // was filled in carry an empty one.
+            var bodyHash = SignedHeader.HashOfEncryptedBody;
+            if (bodyHash != null && !bodyHash.HashBytes.IsEmpty && !CryptoUtils.GetHash(Message.EncryptedBody, bodyHash.HashAlgo).Equals(bodyHash))
+            {
+                Error = "The encrypted body does not match its hash in SignedHeader for Receiver='" + Receiver + "'";
                 return false;
             }
 
@@ -47,6 +56,12 @@ namespace Obvino.Messaging.Client
                 SignedHeader header = SignedHeader.Create(sbytes.Bytes);
                 if (header.Receiver == receiver)
                 {
+                    // The header counts only when the sender's signature over it verifies.
+                    if (!CryptoUtils.VerifyCryptoSig(sbytes.Bytes, sbytes.Sig, Message.SenderCertificate.PublicKey))
+                    {
+                        Error = "Invalid signature of SignedHeader for Receiver='" + receiver + "'";
+                        return null;
+                    }
                     return header;
                 }
             }

@@ -79,7 +79,7 @@ namespace Obvino.Messaging.Client
                     continue;
                 }
                     
-                m.Certificates.Add(r, res.Data);
+                m.Certificates[r] = res.Data;
             }
         }
 
@@ -125,7 +125,7 @@ namespace Obvino.Messaging.Client
             Body body = Body.Create(contentType, contentBytes);
             message.EncryptedBody = CryptoUtils.SymEncrypt(body.GetByteArray(), bodySym).GetByteString();
 
-            CryptoHash bodyHash = new CryptoHash();
+            CryptoHash bodyHash = CryptoUtils.GetHash(message.EncryptedBody);
             
             EncryptedHeader eHeader = new EncryptedHeader();
             eHeader.RepToken = new RepToken();

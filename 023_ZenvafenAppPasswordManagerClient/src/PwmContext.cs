@@ -158,10 +158,13 @@ public class PwmContext : ClientContext
     /// </summary>
     public async Task CreateNewFolderKey(Folder res, string folderKeyFile)
     {
+        var previousFolderKey = res.FolderKeyWrapper.Payload;
         res.FolderKeyWrapper.Payload = CryptoUtils.GetRandomSymKey();
         var resp = await WrapNewPayload(res.FolderKeyWrapper);
         if (resp.IsError())
         {
+            // The folder keeps the key that its key file holds.
+            res.FolderKeyWrapper.Payload = previousFolderKey;
             res.ErrorMessage = resp.Message;
             return;
         }
@@ -437,24 +440,29 @@ public class PwmContext : ClientContext
             Folder.Searched.AddResourceInfo(ri, false);
         }
         
-        // create the folder key which will replace the existing one
-        await CreateNewFolderKey(Folder, Folder.GetFolderKeyFileName());
-        
         // now wrap all of them in bulk
         var rins = Folder.Searched.SourceAsResourceInfos;
         // Every entry in the list is wrapped and rewritten, not only the imported ones, because
-        // the folder key file has just been replaced and each file must open with the new key.
+        // the folder key file is replaced below and each file must open with the new key.
         var wrappers = rins.Select(ri =>
         {
             ri.SecretWrapper.ZenvafenEnvelope = ZenvafenEnvelope.Create(ri.ResourceData.SecretEnvelopeBytes);
             return ri.SecretWrapper;
         }).ToList();
         var res = await WrapNewPayload(wrappers);
-        // On a wrap error no entry file is written, but the new folder key file is already on
-        // disk.
+        // On a wrap error no file is written: the folder key is replaced only after this.
         if (res.IsError())
         {
             return res;
+        }
+
+        // create the folder key which will replace the existing one; if the mobile app does not
+        // wrap it, no file is written either
+        Folder.ErrorMessage = null;
+        await CreateNewFolderKey(Folder, Folder.GetFolderKeyFileName());
+        if (Folder.IsError)
+        {
+            return ErrorResponse(Folder.ErrorMessage);
         }
         
         // now save them individually

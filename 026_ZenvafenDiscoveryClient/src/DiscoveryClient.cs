@@ -33,7 +33,7 @@ namespace Zenvafen.Discovery.Client {
                 return cache[domain];
             }
             var dannouCfg = await DiscoverDomainConfigurationAsync(domain);
-            cache [domain] = dannouCfg;
+            if (dannouCfg.IsSuccess()) cache [domain] = dannouCfg;
             return dannouCfg;
         }
 

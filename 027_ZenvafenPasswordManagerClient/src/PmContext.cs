@@ -131,6 +131,8 @@ namespace Zenvafen.PasswordManager.Client
                 // name, username or file path are bound into the resealed DEK.
                 var responseWrapGetAad = GetAdDekForResource(envelope.EncryptedDek, rd.ResourceId, rd.FilePath, rd.ResourceName, rd.Username,
                     Validation.StrictExceptUpdateTimestamp);  // updates skip confirmation of timestamp
+                if (responseWrapGetAad.IsError())
+                    return responseWrapGetAad.Message;
 
                 // ad is the associated data stored in the wrapped DEK and is passed as the old
                 // value. The regenerated one is passed as the new value.
@@ -429,7 +431,7 @@ namespace Zenvafen.PasswordManager.Client
                 ResourceInfo ri = new ResourceInfo();
                 ri.ZenvafenFile = file;
                 ri.Id = Path.GetFileName(file);
-                ri.Id = ri.Id.Substring(0, ri.Id.Length - 5);
+                ri.Id = ri.Id.Substring(0, ri.Id.Length - ".zenvafen2".Length);
                 ri.ResourceData = ResourceData.Create(clearBytes);
                 res.Searched.AddResourceInfo(ri, false);
                 }
@@ -478,7 +480,7 @@ namespace Zenvafen.PasswordManager.Client
                 ResourceInfo ri = new ResourceInfo();
                 ri.ZenvafenFile = file;
                 ri.Id = Path.GetFileName(file);
-                ri.Id = ri.Id.Substring(0, ri.Id.Length - 5);
+                ri.Id = ri.Id.Substring(0, ri.Id.Length - ".zenvafen2".Length);
                 ResourceData rd = ResourceData.Create(clearBytes);
                 ri.ResourceData = rd;
                 ZenvafenEnvelope env = ZenvafenEnvelope.Create(ri.ResourceData.SecretEnvelopeBytes);

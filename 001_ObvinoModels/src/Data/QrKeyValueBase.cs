@@ -56,9 +56,12 @@ namespace Obvino.Models.Data
                     var key = p.Substring(0, idx).ToLower().Trim();
                     var val = p.Substring(idx + 1);
                     val = Uri.UnescapeDataString(val);
-                    // A repeated key throws ArgumentException from Dictionary.Add instead of
-                    // setting Error.
-                    parms.Add(key, val);
+                    // A repeated key fails the whole parse.
+                    if (!parms.TryAdd(key, val))
+                    {
+                        Error = "Repeated key '" + key + "'";
+                        return;
+                    }
                 }
                 else
                 {

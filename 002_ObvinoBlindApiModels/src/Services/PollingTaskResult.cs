@@ -9,6 +9,6 @@ namespace Obvino.BlindApi.Models.Services
         public int MessageNumber { get; set; }
         public string Error { get; set; }
 
-        public bool IsError => string.IsNullOrEmpty(Error);
+        public bool IsError => !string.IsNullOrEmpty(Error);
     }
 }

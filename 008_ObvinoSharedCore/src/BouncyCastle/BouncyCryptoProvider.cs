@@ -64,8 +64,8 @@ namespace Obvino.Shared.Core.BouncyCastle
 
         /// <summary>
         /// Encrypts with the sender private key and receiver public key; DecryptByReceiver reverses
-        /// it with the mirror pair. Both sides must use the same d, e, MAC size 64 and cipher key
-        /// size 128, or the MAC check fails on decrypt.
+        /// it with the mirror pair. Both sides must use the same e, MAC size 64 and cipher key
+        /// size 128, or the MAC check fails on decrypt; d travels in the first 8 bytes.
         /// </summary>
         public byte[] EncryptBySender(string text)
         {
@@ -75,11 +75,13 @@ namespace Obvino.Shared.Core.BouncyCastle
             Kdf2BytesGenerator baseKdfSender = new Kdf2BytesGenerator(digest1);
             HMac mac1 = new HMac(digest1);
             IesEngine senderEngine = new IesEngine(agreementSender, baseKdfSender, mac1, senderCipher);
-            byte[] d = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 };
+            // A random derivation value per message gives each message its own cipher and MAC
+            // keys; it travels in front of the ciphertext.
+            byte[] d = SecureRandom.GetNextBytes(new SecureRandom(), 8);
             byte[] e = new byte[] { 0x08, 0x07, 0x06, 0x05, 0x04, 0x03, 0x02, 0x01 };
             IesWithCipherParameters p = new IesWithCipherParameters(d, e, 64, 128);
             senderEngine.Init(true, senderKeyPair.Private, receiverKeyPair.Public, p);
-            return senderEngine.ProcessBlock(plainText, 0, plainText.Length);
+            return d.Concat(senderEngine.ProcessBlock(plainText, 0, plainText.Length)).ToArray();
         }
 
         /// <summary>
@@ -93,11 +95,11 @@ namespace Obvino.Shared.Core.BouncyCastle
             Kdf2BytesGenerator baseKdfReceiver = new Kdf2BytesGenerator(digest2);
             HMac mac2 = new HMac(digest2);
             IesEngine receiverEngine = new IesEngine(agreementReceiver, baseKdfReceiver, mac2, receiverCipher);
-            byte[] d = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 };
+            byte[] d = ciphertext.Take(8).ToArray();
             byte[] e = new byte[] { 0x08, 0x07, 0x06, 0x05, 0x04, 0x03, 0x02, 0x01 };
             IesWithCipherParameters p = new IesWithCipherParameters(d, e, 64, 128);
             receiverEngine.Init(false, receiverKeyPair.Private, senderKeyPair.Public, p);
-            byte[] decipheredText = receiverEngine.ProcessBlock(ciphertext, 0, ciphertext.Length);
+            byte[] decipheredText = receiverEngine.ProcessBlock(ciphertext, 8, ciphertext.Length - 8);
             return System.Text.Encoding.UTF8.GetString(decipheredText);
         }
 
@@ -114,11 +116,13 @@ namespace Obvino.Shared.Core.BouncyCastle
             Kdf2BytesGenerator baseKdfSender = new Kdf2BytesGenerator(digest1);
             HMac mac1 = new HMac(digest1);
             IesEngine senderEngine = new IesEngine(agreementSender, baseKdfSender, mac1);
-            byte[] d = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 };
+            // As in EncryptBySender, a random derivation value per message gives each message its
+            // own mask.
+            byte[] d = SecureRandom.GetNextBytes(new SecureRandom(), 8);
             byte[] e = new byte[] { 0x08, 0x07, 0x06, 0x05, 0x04, 0x03, 0x02, 0x01 };
             IesParameters p = new IesParameters(d, e, 64);
             senderEngine.Init(true, senderKeyPair.Private, receiverKeyPair.Public, p);
-            return senderEngine.ProcessBlock(plainText, 0, plainText.Length);
+            return d.Concat(senderEngine.ProcessBlock(plainText, 0, plainText.Length)).ToArray();
         }
 
         public string DecryptByReceiverKdfXor(byte[] ciphertext)
@@ -128,11 +132,11 @@ namespace Obvino.Shared.Core.BouncyCastle
             Kdf2BytesGenerator baseKdfReceiver = new Kdf2BytesGenerator(digest2);
             HMac mac2 = new HMac(digest2);
             IesEngine receiverEngine = new IesEngine(agreementReceiver, baseKdfReceiver, mac2);
-            byte[] d = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 };
+            byte[] d = ciphertext.Take(8).ToArray();
             byte[] e = new byte[] { 0x08, 0x07, 0x06, 0x05, 0x04, 0x03, 0x02, 0x01 };
             IesParameters p = new IesParameters(d, e, 64);
             receiverEngine.Init(false, receiverKeyPair.Private, senderKeyPair.Public, p);
-            byte[] decipheredText = receiverEngine.ProcessBlock(ciphertext, 0, ciphertext.Length);
+            byte[] decipheredText = receiverEngine.ProcessBlock(ciphertext, 8, ciphertext.Length - 8);
             return System.Text.Encoding.UTF8.GetString(decipheredText);
         }
 
@@ -159,19 +163,20 @@ namespace Obvino.Shared.Core.BouncyCastle
         }
         
         /// <summary>
-        /// Returns the two ECDSA values r and s; VerifyEcDsa reads them as sig[0] and sig[1].
+        /// Returns the two ECDSA values r and s over the SHA-256 hash of the text; VerifyEcDsa
+        /// reads them as sig[0] and sig[1].
         /// </summary>
         public BigInteger[] SignEcDsa(string text, ECPrivateKeyParameters privKey)
         {
-            byte[] message = System.Text.Encoding.UTF8.GetBytes(text);
+            byte[] message = DigestUtilities.CalculateDigest("SHA-256", System.Text.Encoding.UTF8.GetBytes(text));
             ECDsaSigner signer = new ECDsaSigner();
             signer.Init(true, privKey);
             return signer.GenerateSignature(message);
         }
 
-        public bool VerifyEcDsa(string text, BigInteger[] sig, ECPrivateKeyParameters pubKey)
+        public bool VerifyEcDsa(string text, BigInteger[] sig, ECPublicKeyParameters pubKey)
         {
-            byte[] message = System.Text.Encoding.UTF8.GetBytes(text);
+            byte[] message = DigestUtilities.CalculateDigest("SHA-256", System.Text.Encoding.UTF8.GetBytes(text));
             ECDsaSigner verifier = new ECDsaSigner();
             verifier.Init(false, pubKey);
             return verifier.VerifySignature(message, sig[0], sig[1]);

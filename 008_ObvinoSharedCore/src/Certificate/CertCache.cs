@@ -130,7 +130,8 @@ namespace Obvino.Common.Crypto.Certificate
 
         /// <summary>
         /// Walks from the leaf toward the root. It stops early at a certificate already in the
-        /// cache, whose stored Subjects then seed the subject list. Only newly verified
+        /// cache, once the dates of it and its issuers still hold, whose stored Subjects then seed
+        /// the subject list. Only newly verified
         /// certificates are cached, root-to-leaf, after every check has passed.
         /// </summary>
         public void Validate(Proto.Crypto.Certificate certificate, CertCache cache)
@@ -158,7 +159,18 @@ namespace Obvino.Common.Crypto.Certificate
                 int hash = loopCert.CertificateData.GetHashCode();
                 lastDivertedCommonBlockCertCacheItem = cache.GetItem(hash, loopCert.CertificateData);
                 if (lastDivertedCommonBlockCertCacheItem != null)
+                {
+                    // A cached chain skips the signature checks, not the dates: it may have expired since.
+                    for (var c = loopCert; c != null && !c.IsRootOfChain; c = c.IssuerCertificate)
+                    {
+                        if (DateTime.UtcNow > c.AsCertifiedPublicKey.NotAfterOrMin || DateTime.UtcNow < c.AsCertifiedPublicKey.NotBeforeOrMax)
+                        {
+                            ErrorMessage = $"Certificate (KeyRole='{c.AsCertifiedPublicKey.KeyRole}') has expired or is before its active date";
+                            return;
+                        }
+                    }
                     break;
+                }
 
                 // A root of trust is not verified or cached here. It ends the walk and adds no
                 // subject.

@@ -53,9 +53,9 @@ public class FileCookieProvider : ICookieProvider
 
     public void SetCookie(string host, string cookie)
     {
-        var existing = _cache.GetCookie(host) ?? string.Empty;
+        var existing = GetCookie(host) ?? string.Empty;
         // Null and empty are treated as equal, so clearing an absent cookie writes no file; an
-        // unchanged value is not rewritten.
+        // unchanged value is not rewritten. The current value is read through the file on a cache miss.
         if (existing != (cookie ?? string.Empty))
         {
             _cache.SetCookie(host, cookie);

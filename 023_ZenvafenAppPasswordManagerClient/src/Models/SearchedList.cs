@@ -98,9 +98,8 @@ public class SearchedList
     }
     public void Search()
     {
-        // Keywords is used as a regex pattern, so special characters are pattern syntax, and an
-        // invalid pattern throws before Items is cleared.
-        Regex findRegex = new Regex(Criteria.Keywords ?? String.Empty, RegexOptions.IgnoreCase);
+        // Keywords are matched as literal text, so characters such as '(' need no escaping.
+        Regex findRegex = new Regex(Regex.Escape(Criteria.Keywords ?? String.Empty), RegexOptions.IgnoreCase);
         Items.Clear();
 
         foreach (KeyValuePair<string, ResourceItem> keyValue in SourceItems)

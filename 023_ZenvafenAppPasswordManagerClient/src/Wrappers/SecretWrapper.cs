@@ -26,8 +26,8 @@ public class SecretWrapper : Wrapper<Proto.Secret>
 
     /// <summary>
     /// Items are added only for a non-blank name, username and file path, so an entry with none of
-    /// them gets an empty item list. Editing these fields changes the data the secret envelope is
-    /// bound to.
+    /// them, or with no data, gets an empty item list. Editing these fields changes the data the
+    /// secret envelope is bound to.
     /// </summary>
     public override AssociatedData2 GetAssociatedData2()
     {
@@ -35,17 +35,17 @@ public class SecretWrapper : Wrapper<Proto.Secret>
         ResourceData rd = ResourceInfo?.ResourceData;
         res.KekName = string.Empty;
 
-        if (!string.IsNullOrWhiteSpace(rd.ResourceName))
+        if (!string.IsNullOrWhiteSpace(rd?.ResourceName))
         {
             res.AssociatedDataItems.Add(new AssociatedDataItem { Key = "Website / Resource", Value = rd.ResourceName });
         }
 
-        if (!string.IsNullOrWhiteSpace(rd.Username))
+        if (!string.IsNullOrWhiteSpace(rd?.Username))
         {
             res.AssociatedDataItems.Add(new AssociatedDataItem { Key = "Username", Value = rd.Username });
         }
         
-        if (!string.IsNullOrWhiteSpace(rd.FilePath))
+        if (!string.IsNullOrWhiteSpace(rd?.FilePath))
         {
             res.AssociatedDataItems.Add(new AssociatedDataItem { Key = "File", Value = rd.FilePath });
         }

@@ -167,9 +167,9 @@ namespace Zenvafen.App.PasswordManager.Components.Code
         }
         private async Task SetCookieJs(string value)
         {
-            // The value is placed inside a double-quoted JS string without escaping, so a value
-            // containing a double quote or backslash changes the script.
-            await JS.InvokeVoidAsync("eval", "document.cookie = \"" + value + "\"");
+            // The value goes into the script as a JSON-escaped string literal, so no character of it
+            // can change the script.
+            await JS.InvokeVoidAsync("eval", "document.cookie = " + System.Text.Json.JsonSerializer.Serialize(value));
         }
         private async Task<string> GetCookieJs()
         {
@@ -1071,17 +1071,22 @@ namespace Zenvafen.App.PasswordManager.Components.Code
                 return "Cannot restore from a folder that does NOT contain any *.zenvafen1 or *.zenvafen2 files: '" + backupPath + "'";
             }
 
-            // The current data is deleted before the copy, so a failed copy leaves the data folder
-            // holding only what was copied. Delete throws if DataPath does not exist.
-            Directory.Delete(Settings.DataPath, recursive: true); // delete all previous items
+            // The backup is copied beside the data folder first, and the current data is deleted
+            // only once the copy is complete, so a failed copy leaves the data as it was. Delete
+            // throws if DataPath does not exist.
+            string restoredPath = Path.TrimEndingDirectorySeparator(Settings.DataPath) + "_restoring";
+            if (Directory.Exists(restoredPath)) Directory.Delete(restoredPath, recursive: true);
             try
             {
-                FileUtils.CopyDirectory(backupPath, Settings.DataPath, recursive: true);
+                FileUtils.CopyDirectory(backupPath, restoredPath, recursive: true);
             }
             catch(Exception ex)
             {
+                if (Directory.Exists(restoredPath)) Directory.Delete(restoredPath, recursive: true);
                 return "Backup Error - " + ex.Message;
             }
+            Directory.Delete(Settings.DataPath, recursive: true); // delete all previous items
+            Directory.Move(restoredPath, Settings.DataPath);
             // An empty string means success; any other value is the message to show.
             return string.Empty;
         }

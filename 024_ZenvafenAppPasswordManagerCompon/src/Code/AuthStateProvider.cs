@@ -15,8 +15,10 @@ public class AuthStateProvider : AuthenticationStateProvider
     public override async Task<AuthenticationState> GetAuthenticationStateAsync()
     {
         // The identity name is the open folder path, or "unknown_identity" when no context or
-        // folder is loaded, so the name always holds some text.
-        var identity = new ClaimsIdentity(Appl.Context?.Folder?.FolderPath ?? "unknown_identity");
+        // folder is loaded, so the name always holds some text; only a folder whose key is open
+        // signs the user in.
+        var folder = Appl.Context?.Folder;
+        var identity = new ClaimsIdentity(new[] { new Claim(ClaimTypes.Name, folder?.FolderPath ?? "unknown_identity") }, folder?.FolderKey == null ? null : "folder");
         var user = new ClaimsPrincipal(identity);
 
         // Must wrap the return in Task.FromResult in order to avoid compilation warning about not having 'await'

@@ -33,8 +33,8 @@ public class ObvinoComponent<P> : ObvinoComponentBase
     public string GetParentTag()
     {
         if (Parent == null) return "Parent is null";
-        // Throws when Parent is set but is not a ObvinoComponentBase, because ParentQc is then null.
-        return ParentQc.Tag;
+        // ParentQc is null when Parent is set but is not a ObvinoComponentBase.
+        return ParentQc?.Tag ?? "Parent is not a ObvinoComponentBase";
     }
 
 }

@@ -32,15 +32,23 @@ public partial class AttachmentDrop : ObvinoComponentBase
     {
         App.ShowProcessing();
         ClearDragClass();
-        // GetMultipleFiles throws if the drop holds more than 10 files, so such a drop adds no
-        // attachments.
-        var files = e.GetMultipleFiles(10);
-        foreach (var file in files)
+        try
         {
-            // Files are read one after another, so attachments are appended in the order the
-            // browser lists them.
-            Attachment attachment = await App.GetAttachmentAsync(file);
-            Message.Attachments.Add(attachment);
+            // GetMultipleFiles throws if the drop holds more than 10 files, so such a drop adds no
+            // attachments.
+            var files = e.GetMultipleFiles(10);
+            foreach (var file in files)
+            {
+                // Files are read one after another, so attachments are appended in the order the
+                // browser lists them.
+                Attachment attachment = await App.GetAttachmentAsync(file);
+                Message.Attachments.Add(attachment);
+            }
+        }
+        catch (Exception ex)
+        {
+            // The error is shown, the files read before it stay, and the drop still ends below.
+            Snackbar.Add(ex.Message, Severity.Error);
         }
         // The parent is told about the new files before the drag ends, so it can react while the
         // drop area is still shown.
@@ -49,7 +57,7 @@ public partial class AttachmentDrop : ObvinoComponentBase
         App.HideProcessing();
     }
     /****************************************************************************************************/
-    private void  SetDragClass  () { DragClass = DefaultDragClass ?? "";         }    
+    private void  SetDragClass  () { DragClass = $"{DefaultDragClass} mud-border-primary"; }    
     private void ClearDragClass () { DragClass = DefaultDragClass;               }
 
     private void DragStart (DragEventArgs e)

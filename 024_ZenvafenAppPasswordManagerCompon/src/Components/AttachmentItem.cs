@@ -43,11 +43,11 @@ public partial class AttachmentItem:ObvinoComponentBase
     private async void DownloadAttachment()
     {
         byte[]? content = Attachment?.Body?.Content?.ToByteArray();
-        // Missing content only shows an error, and the download is never attempted.
-        if (content == null)
+        // Missing content or header only shows an error, and the download is never attempted.
+        if (content == null || Attachment.Header == null)
         {
             Snackbar.Configuration.PositionClass = Defaults.Classes.Position.TopCenter; 
-            Snackbar.Add("Attachment content is missing", Severity.Error);
+            Snackbar.Add("Attachment content or header is missing", Severity.Error);
             return;
         }
         var stream = new MemoryStream(content!);

@@ -172,11 +172,10 @@ public class Export : ObvinoComponentBase
 
     protected override async Task OnInitializedAsync()
     {
-        // The proposed name uses the local time, e.g. 14:05 on 3 March 2025 gives
-        // "PwM_2025.03.03_02.05.export". "hh" is a 12-hour clock with no AM/PM, so 02:05 and 14:05
-        // on the same day produce the same name. The ! asserts that AppRootPath is set by the time
+        // The proposed name uses the local time on a 24-hour clock, e.g. 14:05 on 3 March 2025
+        // gives "PwM_2025.03.03_14.05.export". The ! asserts that AppRootPath is set by the time
         // the page loads.
-        ExportFile = Path.Combine(App.AppRootPath!, "PwM_"+DateTime.Now.ToString("yyyy.MM.dd_hh.mm")+".export");
+        ExportFile = Path.Combine(App.AppRootPath!, "PwM_"+DateTime.Now.ToString("yyyy.MM.dd_HH.mm")+".export");
         // Proposes a fresh random 12-character password on each page load; it is shown in plain
         // text so the user can copy it.
         ExportPassword = CryptoUtils.GetRandomPassword(12);

@@ -64,6 +64,7 @@ public class DetailsVm : ViewModel<ResourceItem>
         DataModel.PrepareObjects();
 
         SecretVm = new SecretVm();
+        SecretVm.DataModelSet(DataModel.ResourceInfo, EditMode.New);
 
         Mode = EditMode.New;
     }
