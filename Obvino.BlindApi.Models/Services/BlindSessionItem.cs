@@ -21,7 +21,7 @@ namespace Obvino.BlindApi.Models.Services
         public ConcurrentStack<MessageItem> MessageItems { get; set; }
 
         public DateTime CreateDate { get; set; }
-        public DateTime? LongPoolingStartDate { get; set; }
+        public DateTime? LongPollingStartDate { get; set; }
 
         public BlindSessionItem() {
             CreateDate = DateTime.Now;
