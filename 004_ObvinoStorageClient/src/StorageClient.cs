@@ -44,18 +44,12 @@ namespace Obvino.Storage.Client
 
         public async Task<HttpResponseModel<BlobGetByFolderResponse>> BlobGetByFolderAsync(int folderId)
         {
-            var q = new BlobGetByFolderRequest();
-            q.CommandName = "BlobGetByFolder";
-            q.FolderId = folderId;
+            var request = new BlobGetByFolderRequest();
+            request.CommandName = "BlobGetByFolder";
+            request.FolderId = folderId;
 
             // The response is returned as is, including failures.
-            var r = await HttpCommandAsync<BlobGetByFolderRequest, BlobGetByFolderResponse>("api/Blob/GetByFolder", q);
-            if (r.IsSuccess())
-            {
-                var data = r.Data;
-            }
-
-            return r;
+            return await HttpCommandAsync<BlobGetByFolderRequest, BlobGetByFolderResponse>("api/Blob/GetByFolder", request);
         }
 
         public async Task<HttpResponseModel<FolderGetOrCreateResponse>> FolderGetOrCreateAsync(string folder)
@@ -71,17 +65,11 @@ namespace Obvino.Storage.Client
         /// </summary>
         public async Task<HttpResponseModel<FolderGetOrCreateResponse>> FolderGetOrCreateAsync(List<string> folders)
         {
-            var q = new FolderGetOrCreateRequest();
-            q.CommandName = "FolderGetOrCreate";
-            q.Folders = folders;
+            var request = new FolderGetOrCreateRequest();
+            request.CommandName = "FolderGetOrCreate";
+            request.Folders = folders;
 
-            var r = await HttpCommandAsync<FolderGetOrCreateRequest, FolderGetOrCreateResponse>("api/Folder/GetOrCreate", q);
-            if (r.IsSuccess())
-            {
-                var data = r.Data;
-            }
-
-            return r;
+            return await HttpCommandAsync<FolderGetOrCreateRequest, FolderGetOrCreateResponse>("api/Folder/GetOrCreate", request);
         }
     }
 }
