@@ -16,6 +16,7 @@ using static Zenvafen.Tunnel.Client.TunnelClient;
 using Zenvafen.Proto;
 using Zenvafen.Proto.Discovery;
 using Zenvafen.Shared.Discovery;
+using Zenvafen.Tunnel.Shared;
 
 
 namespace Zenvafen.Client.Context
@@ -70,7 +71,7 @@ namespace Zenvafen.Client.Context
 
             this.Config = zenvafenConfig;
             this.Domain = Config.Domain;
-            this.TunnelClient = new TunnelClient(Config.TunnelServiceUri, AppName, "CA2MA", CookieProvider);
+            this.TunnelClient = new TunnelClient(Config.TunnelServiceUri, AppName, ZenvafenTunnelProtocol.DirectionCA2MA, CookieProvider);
             // An API key given by the caller takes precedence over the one from the discovered
             // configuration.
             this.TunnelClient.ApiKey = !string.IsNullOrWhiteSpace(this.ApiKey) ? this.ApiKey : zenvafenConfig.ApiKey;
@@ -100,7 +101,7 @@ namespace Zenvafen.Client.Context
                 }
                 tunnelServiceUri = tunnelServiceUri.Replace("%localip%", localIp);
             }
-            this.TunnelClient = new TunnelClient(tunnelServiceUri, AppName, "CA2MA", CookieProvider);
+            this.TunnelClient = new TunnelClient(tunnelServiceUri, AppName, ZenvafenTunnelProtocol.DirectionCA2MA, CookieProvider);
             this.TunnelClient.ApiKey = this.ApiKey;
 
             return SuccessStringResponse();
@@ -310,8 +311,7 @@ namespace Zenvafen.Client.Context
 
             if (pairingRequest == null)
             {
-                TypedMessage congifuredParam = messageToMobileApp;
-                HttpResponseModel<MsgHelper> msgResult = await TunnelClient.EncryptSendPollDecryptTypedMessage(congifuredParam, TimeoutMs);
+                HttpResponseModel<MsgHelper> msgResult = await TunnelClient.EncryptSendPollDecryptTypedMessage(messageToMobileApp, TimeoutMs);
                 if (msgResult.IsError())
                 {
                     return ErrorResponse<TypedMessage>(msgResult);
@@ -331,13 +331,13 @@ namespace Zenvafen.Client.Context
                 pairingRequest = msg.GetPairingRequest();
             }
 
-            HttpResponseModel<StringResponse> sr = await UI.GetUserInputAsync("pairing-code");
-            if (sr.IsError())
+            HttpResponseModel<StringResponse> userInput = await UI.GetUserInputAsync("pairing-code");
+            if (userInput.IsError())
             {
-                return ErrorResponse<TypedMessage>(sr);
+                return ErrorResponse<TypedMessage>(userInput);
             }
 
-            string pairingCode = sr.Data.StringValue;
+            string pairingCode = userInput.Data.StringValue;
             // The code typed by the user must equal the phone's code; this confirms that the
             // public key came from the phone the user is holding.
             if (pairingCode != pairingRequest.PairingCode)
@@ -368,14 +368,14 @@ namespace Zenvafen.Client.Context
 
         public bool SwitchPubKey(string proposedKeyId)
         {
-            AsymKeyItem re = AsymKeyItemProvider.Get(proposedKeyId);
+            AsymKeyItem receiverAsym = AsymKeyItemProvider.Get(proposedKeyId);
 
-            if (re == null)
+            if (receiverAsym == null)
             {
                 return false;
             }
 
-            TunnelClient.ReceiverAsym = re;
+            TunnelClient.ReceiverAsym = receiverAsym;
             AsymKeyItemProvider.SetMostRecentKeyId(TunnelClient.ReceiverAsym.KeyHashId);
             return true;
         }

@@ -79,12 +79,12 @@ namespace Zenvafen.Client.Context
         public bool IsValidIdentityData(out string errorMessage)
         {
             // No identity requirement if wrapped payload doesnt define immutable value aka empty ByteString.
-            ByteString whatINeed = GetImmutableDekId();
+            ByteString immutableDekId = GetImmutableDekId();
             // An empty expected DekId skips this check, so low assurance payloads accept any
             // DekId.
-            if (!whatINeed.IsEmpty && IDPAY != null && !IDPAY.DekId.Equals(whatINeed))
+            if (!immutableDekId.IsEmpty && IDPAY != null && !IDPAY.DekId.Equals(immutableDekId))
             {
-                errorMessage = $"Invalid ZenvafenEnvelope.DekId='{IDPAY.DekId.ToBase64()}' which is different from expected immutable value provided by wrapper ='{whatINeed.ToBase64()}'";
+                errorMessage = $"Invalid ZenvafenEnvelope.DekId='{IDPAY.DekId.ToBase64()}' which is different from expected immutable value provided by wrapper ='{immutableDekId.ToBase64()}'";
                 return false;
             }
             if (IDPAY == null)
