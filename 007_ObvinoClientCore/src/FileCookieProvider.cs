@@ -50,9 +50,9 @@ namespace Obvino.Client.Core
         {
             // Null and empty count as the same value, so clearing a cookie that is already empty
             // writes no file. The current value is read through the file on a cache miss.
-            var curC = GetCookie(host) ?? string.Empty;
-            var newC = cookie ?? string.Empty;
-            if (curC != newC)
+            var currentCookie = GetCookie(host) ?? string.Empty;
+            var newCookie = cookie ?? string.Empty;
+            if (currentCookie != newCookie)
             {
                 _cache.SetCookie(host, cookie);
                 // The file holds the raw cookie text; GetCookie reads it back on a cache miss, so

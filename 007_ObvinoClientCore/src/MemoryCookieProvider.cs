@@ -31,7 +31,7 @@ namespace Obvino.Client.Core
         public void SetCookie(string host, string cookie)
         {
             var realHost = GetHost(host);
-            _cookies[GetHost(realHost)] = cookie ?? string.Empty;
+            _cookies[realHost] = cookie ?? string.Empty;
         }
     }
 }
