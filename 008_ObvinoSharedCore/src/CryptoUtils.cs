@@ -49,8 +49,7 @@ namespace Obvino.Shared.Core
 
         public static string GetRandomBytesToString(int bytesLength) {
             var randomBytes = GetRandomBytes(bytesLength);
-            var result = Convert.ToBase64String(randomBytes);
-            return result;
+            return Convert.ToBase64String(randomBytes);
         }
 
         public static string GetRandomBytesToStringLength(int stringLength) {
@@ -58,8 +57,7 @@ namespace Obvino.Shared.Core
             // Base64 yields 4 characters per 3 bytes, so n random bytes always give at least n
             // characters. For example, 10 bytes give 16 characters, cut to 10. The output uses the
             // Base64 alphabet, including '+', '/' and possibly '='.
-            var result = Convert.ToBase64String(randomBytes).Substring(0, stringLength);
-            return result;
+            return Convert.ToBase64String(randomBytes).Substring(0, stringLength);
         }
 
         private const string LOWERCASE_CHARS = "abcdefghijklmnopqrstuvwxyz";
@@ -129,8 +127,7 @@ namespace Obvino.Shared.Core
 		#region Conversion Utils
 
 		public static byte[] GetBytesFromUtfString(string utf8String) {
-			var result = Encoding.UTF8.GetBytes(utf8String);
-			return result;
+			return Encoding.UTF8.GetBytes(utf8String);
 		}
 
 		public static string GetUtfStringFromBytes(byte[] bytes) {
@@ -450,8 +447,7 @@ namespace Obvino.Shared.Core
 
             var bytes = pubKey.ToByteArray();
             var hash = GetHash(bytes, HashAlgo.ShA256);
-            var result = hash.GetBase64Safe();
-            return result;
+            return hash.GetBase64Safe();
         }
 
         public static CryptoHash GetHash( ByteString data ) {
@@ -468,8 +464,7 @@ namespace Obvino.Shared.Core
 
         public static CryptoHash GetHash(byte[] data, HashAlgo hashAlgo) {
             var digest = GetDigestImplementation(hashAlgo);
-            var result = CryptoHash.CreateHash(GetHashBytes(data, digest), hashAlgo);
-            return result;
+            return CryptoHash.CreateHash(GetHashBytes(data, digest), hashAlgo);
         }
         /// <summary>
         /// ShA256 maps to a SHA3-256 digest, not SHA-2. Existing hashes and key ids depend on this
@@ -608,8 +603,7 @@ namespace Obvino.Shared.Core
             var dataBytes = DigestUtilities.CalculateDigest("SHA-256", System.Text.Encoding.UTF8.GetBytes(text));
             var verifier = new ECDsaSigner();
             verifier.Init(false, pubKey);
-            var result = verifier.VerifySignature(dataBytes, sig[0], sig[1]);
-            return result;
+            return verifier.VerifySignature(dataBytes, sig[0], sig[1]);
         }
 
         public static bool ExplainCertificate(Obvino.Proto.Crypto.Certificate cert, out CertContext certContext) {
@@ -663,8 +657,7 @@ namespace Obvino.Shared.Core
 
         public static string SignObvinoConfiguration(ObvinoConfiguration obvinoConfig, CertifiedKeyPair certifiedKeyPair) {
             var json = JsonSerializer.Serialize(obvinoConfig);
-            var result = SignCertified(StringObject.CreateWithString(json), certifiedKeyPair).GetBase64String();
-            return result;
+            return SignCertified(StringObject.CreateWithString(json), certifiedKeyPair).GetBase64String();
         }
 
         public static ObvinoConfiguration VerifyObvinoConfiguration(string obvinoConfigBase64, string domain, out string errorMessage) {
@@ -862,8 +855,7 @@ namespace Obvino.Shared.Core
             // The key is rederived from the stored salt. A wrong password surfaces as a tag
             // failure in SymDecrypt.
             var key = DeriveAesKey(password, encData.Salt);
-            var result = SymDecrypt(encData.Bytes, key);
-            return result;
+            return SymDecrypt(encData.Bytes, key);
         }
         
         public static PasswordEncryptedBytes PasswordEncryptTypedData(TypedDataList typedData, string password, ProtoBase associatedData = null) {
@@ -979,16 +971,14 @@ namespace Obvino.Shared.Core
         }
 
         public static AsymEncryptedBytes EncryptAsymTyped(ProtoBase obj, CryptoKey receiverPubKey) {
-            var result = EncryptAsym(TypedData.Create(obj).GetByteArray(), receiverPubKey);
-            return result;
+            return EncryptAsym(TypedData.Create(obj).GetByteArray(), receiverPubKey);
         }
 
         public static Message DecryptEnvelopeAsMessage(ByteString csbBytes, CryptoKey receiverPrivKey) {
             var innerCsb = AsymEncryptedBytes.Create(csbBytes);
             var decInner = DecryptAsym(innerCsb, receiverPrivKey);
             var typedDm = TypedData.Create(decInner);
-            var result = Message.Create(typedDm.DataBytes);
-            return result;
+            return Message.Create(typedDm.DataBytes);
         }
 
         public static byte[] DecryptAsym(AsymEncryptedBytes data, CryptoKey receiverPrivKey) {

@@ -34,8 +34,7 @@ namespace Obvino.Shared.Core
         /// </summary>
         public static bool IsIpAddressV4(string hostNameOrIpAddress)
         {
-            var tmp = hostNameOrIpAddress.ToCharArray();
-            foreach (char c in tmp)
+            foreach (char c in hostNameOrIpAddress.ToCharArray())
             {
                 if(!(Char.IsDigit(c) || c.Equals('.')))
                     return false;

@@ -26,8 +26,7 @@ namespace Obvino.Shared.Core
 
             // Timestamp.FromDateTime requires Kind Utc. Date and AddHours/AddMinutes keep the Utc
             // kind from UtcNow, so the call succeeds.
-            var timestamp = Timestamp.FromDateTime(rounded); // seconds and nanos are the seconds and nanos relative to 1/1/1970
-            return timestamp;
+            return Timestamp.FromDateTime(rounded); // seconds and nanos are the seconds and nanos relative to 1/1/1970
         }
 
 
