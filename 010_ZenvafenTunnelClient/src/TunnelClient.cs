@@ -250,17 +250,17 @@ namespace Zenvafen.Tunnel.Client
             MessageNumber += 1;
             var data = DoubleEncryptPayload(request);
             string payload = data.GetBase64String();
-            var ret2 = await SendPollWithCurrentMessageNumber(payload, timeoutMs);
-            if (ret2.IsError())
+            var pollResult = await SendPollWithCurrentMessageNumber(payload, timeoutMs);
+            if (pollResult.IsError())
             {
-                return ErrorResponse<MsgHelper>(ret2);
+                return ErrorResponse<MsgHelper>(pollResult);
             }
-            var senderKeyResult = EnsureReceiverPublicKeyForQrV2(ret2.Data);
+            var senderKeyResult = EnsureReceiverPublicKeyForQrV2(pollResult.Data);
             if (!string.IsNullOrWhiteSpace(senderKeyResult))
             {
                 return CommonContext.ErrorResponse<MsgHelper>(senderKeyResult);
             }
-            return DecryptIncoming(ret2.Data);
+            return DecryptIncoming(pollResult.Data);
         }       
         
         public async Task<HttpResponseModel<MsgHelper>> EncryptSendPollDecryptTypedMessage(TypedMessage request, int timeoutMs)
@@ -268,17 +268,17 @@ namespace Zenvafen.Tunnel.Client
             MessageNumber += 1;
             var data = DoubleEncryptTypedMessage(request);
             string payload = data.GetBase64String();
-            var ret2 = await SendPollWithCurrentMessageNumber(payload, timeoutMs);
-            if (ret2.IsError())
+            var pollResult = await SendPollWithCurrentMessageNumber(payload, timeoutMs);
+            if (pollResult.IsError())
             {
-                return ErrorResponse<MsgHelper>(ret2);
+                return ErrorResponse<MsgHelper>(pollResult);
             }
-            var senderKeyResult = EnsureReceiverPublicKeyForQrV2(ret2.Data);
+            var senderKeyResult = EnsureReceiverPublicKeyForQrV2(pollResult.Data);
             if (!string.IsNullOrWhiteSpace(senderKeyResult))
             {
                 return CommonContext.ErrorResponse<MsgHelper>(senderKeyResult);
             }
-            return DecryptIncoming(ret2.Data);
+            return DecryptIncoming(pollResult.Data);
         }
 
         // Fire-and-forget send: does not wait for the peer response. Returns the raw send result without
@@ -301,18 +301,18 @@ namespace Zenvafen.Tunnel.Client
 
         public async Task<HttpResponseModel<MsgHelper>> PollDecrypt(int timeoutMs)
         {
-            var ret2 = await MessagePoll(timeoutMs);
-            if (ret2.IsError())
+            var pollResult = await MessagePoll(timeoutMs);
+            if (pollResult.IsError())
             {
-                return ErrorResponse<MsgHelper>(ret2);
+                return ErrorResponse<MsgHelper>(pollResult);
             }
-            var senderKeyResult = EnsureReceiverPublicKeyForQrV2(ret2.Data);
+            var senderKeyResult = EnsureReceiverPublicKeyForQrV2(pollResult.Data);
             if (!string.IsNullOrWhiteSpace(senderKeyResult))
             {
                 return CommonContext.ErrorResponse<MsgHelper>(senderKeyResult);
             }
 
-            return DecryptIncoming(ret2.Data);
+            return DecryptIncoming(pollResult.Data);
         }
 
         // Common incoming-message handling: validate and lock the negotiated message protocol version,
@@ -331,9 +331,9 @@ namespace Zenvafen.Tunnel.Client
             // version would pass the compatibility check on its own.
             if (IsPeerMessageProtocolVersionPinned && messageProtocolVersion != PeerMessageProtocolVersion)
             {
-                return CommonContext.ErrorResponse<MsgHelper>((
-                    $"{"ZENVAFEN Client Protocol"} version of the other side has changed within the same session from " +
-                    $"'{PeerMessageProtocolVersion}' to '{Truncate(messageProtocolVersion)}'"));
+                return CommonContext.ErrorResponse<MsgHelper>(
+                    "ZENVAFEN Client Protocol version of the other side has changed within the same session from " +
+                    $"'{PeerMessageProtocolVersion}' to '{Truncate(messageProtocolVersion)}'");
             }
 
             MsgHelper msgHelper = DoubleDecrypt(
@@ -443,39 +443,39 @@ namespace Zenvafen.Tunnel.Client
 
         public MsgHelper DoubleDecrypt(SymEncryptedBytes data, CryptoKey symKey, AsymKeyItem? decryptionKey, byte[] associatedData)
         {
-            var ret = new MsgHelper();
-            var ret2 = TrySymDecrypt(data, symKey, associatedData);
-            if (ret2.IsError())
+            var msgHelper = new MsgHelper();
+            var symDecryptResult = TrySymDecrypt(data, symKey, associatedData);
+            if (symDecryptResult.IsError())
             {
-                return ret.SetError(ret2.Message);
+                return msgHelper.SetError(symDecryptResult.Message);
             }
                                        
-            ret.TypedMessageSym = TypedMessage.Create(ret2.Data.Bytes);
+            msgHelper.TypedMessageSym = TypedMessage.Create(symDecryptResult.Data.Bytes);
 
             // Only a message whose type marks an asymmetric layer gets the second decryption;
             // otherwise only the symmetric layer is filled.
-            if (ret.IsDoubleEncrypted)
+            if (msgHelper.IsDoubleEncrypted)
             {
                 // We have a typed message that transfers asymmetrically encrypted stream of typed message
-                ret.AsymEncrypted = AsymEncryptedBytesWithKeyId.Create(ret.TypedMessageSym.MessageBytes);
+                msgHelper.AsymEncrypted = AsymEncryptedBytesWithKeyId.Create(msgHelper.TypedMessageSym.MessageBytes);
                 // A double-encrypted message with no local key pair fails here rather than being
                 // returned with only its symmetric layer.
                 if (decryptionKey == null)
                 {
-                    return ret.SetError("Cannot decrypt asymmetric tunnel payload because no decryption key is available");
+                    return msgHelper.SetError("Cannot decrypt asymmetric tunnel payload because no decryption key is available");
                 }
                 // The key id carried in the payload must match the local key before decrypting, so
                 // a message sealed for another key fails with a readable error instead of a
                 // decryption exception.
-                if (ret.AsymEncrypted.KeyId != decryptionKey.KeyHashId)
+                if (msgHelper.AsymEncrypted.KeyId != decryptionKey.KeyHashId)
                 {
-                    return ret.SetError($"Asymmetric keys are not matching - payload message is encrypted with KeyHashId='{ret.AsymEncrypted.KeyId}' but we are trying to decrypt it with KeyHashId='{decryptionKey.KeyHashId}'");
+                    return msgHelper.SetError($"Asymmetric keys are not matching - payload message is encrypted with KeyHashId='{msgHelper.AsymEncrypted.KeyId}' but we are trying to decrypt it with KeyHashId='{decryptionKey.KeyHashId}'");
                 }
-                var asymDecryptedBytes = DecryptAsym(ret.AsymEncrypted.AsymEncryptedBytes, decryptionKey.GetPairsPrivateKey());
-                ret.TypedMessageAsym = TypedMessage.Create(asymDecryptedBytes);
+                var asymDecryptedBytes = DecryptAsym(msgHelper.AsymEncrypted.AsymEncryptedBytes, decryptionKey.GetPairsPrivateKey());
+                msgHelper.TypedMessageAsym = TypedMessage.Create(asymDecryptedBytes);
             }
 
-            return ret;
+            return msgHelper;
         }
 
         public async Task<HttpResponseModel<MessageSendPollResponse>> MessagePoll(int timeoutMs = 120000)
@@ -523,20 +523,20 @@ namespace Zenvafen.Tunnel.Client
             // A negative timeout means the server should not wait for a reply.
             msg.ExpectResponse = (pollingTimeoutMs >= 0);
             msg.PollingTimeout = pollingTimeoutMs;
-            var sendReceiveTask = await JsonPostAsync<MessageSendPollResponse>(JsonOptions, "api/ZenvafenTunnel/MessageSendPoll", msg, GetHttpClient(pollingTimeoutMs));
-            if (sendReceiveTask.IsError())
+            var sendPollResponse = await JsonPostAsync<MessageSendPollResponse>(JsonOptions, "api/ZenvafenTunnel/MessageSendPoll", msg, GetHttpClient(pollingTimeoutMs));
+            if (sendPollResponse.IsError())
             {
-                return ErrorResponse<MessageSendPollResponse>(sendReceiveTask);
+                return ErrorResponse<MessageSendPollResponse>(sendPollResponse);
             }
             // Server-side protocol version check
-            string? serverCompatibilityError = ValidateServerProtocolVersion(sendReceiveTask.Data?.ServerProtocolVersion);
+            string? serverCompatibilityError = ValidateServerProtocolVersion(sendPollResponse.Data?.ServerProtocolVersion);
             if (!string.IsNullOrWhiteSpace(serverCompatibilityError))
             {
                 return CommonContext.ErrorResponse<MessageSendPollResponse>(serverCompatibilityError);
             }
             // Data is dereferenced here without a null check, after the server version check has
             // already passed.
-            if (sendReceiveTask.Data.IsTimeout())
+            if (sendPollResponse.Data.IsTimeout())
             {
                 return CommonContext.ErrorResponse<MessageSendPollResponse>("Timeout - no response from ZENVAFEN mobile application");
             }
@@ -544,17 +544,17 @@ namespace Zenvafen.Tunnel.Client
             // A positive number below the expected one is rejected as stale or replayed; zero
             // passes because the tunnel itself produced the reply without knowing the receiver's
             // numbering.
-            if (ExpectedResponseNumber > sendReceiveTask.Data.MessageNumber && sendReceiveTask.Data.MessageNumber > 0)
+            if (ExpectedResponseNumber > sendPollResponse.Data.MessageNumber && sendPollResponse.Data.MessageNumber > 0)
             {
                 //The response number in the case of response number zero, this is the response(Error) form tunnel and does not know the current response number of receiver
-                return CommonContext.ErrorResponse<MessageSendPollResponse>($"Unexpected MessageNumber in response ({sendReceiveTask.Data.MessageNumber}) while expecting something >= ({ExpectedResponseNumber})");
+                return CommonContext.ErrorResponse<MessageSendPollResponse>($"Unexpected MessageNumber in response ({sendPollResponse.Data.MessageNumber}) while expecting something >= ({ExpectedResponseNumber})");
             }
             // Only a positive number advances the expectation, so a reply numbered 7 makes the
             // next expected number 8, and a zero reply leaves it unchanged.
-            if (sendReceiveTask.Data.MessageNumber > 0) {  // if 0 then sendReceiveTask is not valid (not decrypted)
-                ExpectedResponseNumber = sendReceiveTask.Data.MessageNumber + 1; 
+            if (sendPollResponse.Data.MessageNumber > 0) {  // if 0 then sendPollResponse is not valid (not decrypted)
+                ExpectedResponseNumber = sendPollResponse.Data.MessageNumber + 1; 
             }
-            return sendReceiveTask;
+            return sendPollResponse;
         }
 
 

@@ -29,17 +29,17 @@ public class AsymKeyItem
         this.PubKeyString = this.PubKey.GetBase64String();
         this.KeyHashId = CryptoUtils.GetPubKeyHashId(this.PubKey);
     }
-    public AsymKeyItem(CryptoKey crPubKey)
+    public AsymKeyItem(CryptoKey pubKey)
     {
         this.KeyPair = null;
-        this.PubKey = crPubKey;
+        this.PubKey = pubKey;
         this.PubKeyString = this.PubKey.GetBase64String();
         this.KeyHashId = CryptoUtils.GetPubKeyHashId(this.PubKey);
     }
-    public AsymKeyItem(string crPubKey)
+    public AsymKeyItem(string pubKey)
     {
         this.KeyPair = null;
-        this.PubKey = CryptoKey.Create(crPubKey);
+        this.PubKey = CryptoKey.Create(pubKey);
         this.PubKeyString = this.PubKey.GetBase64String();
         this.KeyHashId = CryptoUtils.GetPubKeyHashId(this.PubKey);
     }
@@ -108,8 +108,7 @@ public class FileAsymKeyItemProvider : IAsymKeyItemProvider
     }
     public AsymKeyItem Get(string keyId)
     {
-        string fileName = this.GetFileName(keyId);
-        return this.GetByFileName(fileName);
+        return this.GetByFileName(this.GetFileName(keyId));
     }
     public void SaveAsymKeyItem(AsymKeyItem item)
     {
