@@ -123,11 +123,9 @@ namespace Obvino.Common.Crypto
         {
             // For n random bytes, Base64 gives 4 * ceil(n/3) characters, which is at least n, so
             // the substring always fits. For example, 10 bytes give 16 characters, cut to 10.
-            byte[] rb = GetRandomBytes(stringLength);
+            byte[] randomBytes = GetRandomBytes(stringLength);
 
-            string valw = Convert.ToBase64String(rb);
-
-            return valw.Substring(0, stringLength);
+            return Convert.ToBase64String(randomBytes).Substring(0, stringLength);
         }
 
         public static string GetRandomLowercaseLetters(int length)
@@ -361,13 +359,11 @@ namespace Obvino.Common.Crypto
             // zero test.
             domain.ValidatePrivateScalar(d);
 
-            var ccPrivKey = new Obvino.Common.Proto.CanonicalCrypto.EccPrivateKey()
+            return new Obvino.Common.Proto.CanonicalCrypto.EccPrivateKey()
             {
                 D = ByteString.CopyFrom(d.ToByteArray()),
                 EccCurve = eccCurve
             };
-
-            return ccPrivKey;
         }
 
         [Conditional("DEBUG")]
@@ -420,13 +416,11 @@ namespace Obvino.Common.Crypto
         {
             byte[] keyBytes = CryptoUtils.GetRandomBytes(32);
 
-            var cryptoKeyPair = new CryptoKey
+            return new CryptoKey
             {
                 KeyAlgo = KeyAlgo.Aes256,
                 KeyBytes = ByteString.CopyFrom(keyBytes),
             };
-
-            return cryptoKeyPair;
         }
 
 
@@ -441,9 +435,9 @@ namespace Obvino.Common.Crypto
 
             // The byte count is taken from n, so the random value spans the full range before it
             // is reduced modulo n.
-            byte[] byteArog = CryptoUtils.GetRandomBytes(curveParams.N.ToByteArrayUnsigned().Length);
+            byte[] randomBytes = CryptoUtils.GetRandomBytes(curveParams.N.ToByteArrayUnsigned().Length);
 
-            BigInteger d = new BigInteger(1, byteArog).Mod(curveParams.N);
+            BigInteger d = new BigInteger(1, randomBytes).Mod(curveParams.N);
 
             if (d.CompareTo(BigInteger.One) < 0) // we hit possibility of low probability d => 0
             {
@@ -452,13 +446,11 @@ namespace Obvino.Common.Crypto
 
             domain.ValidatePrivateScalar(d);
 
-            var ccPrivKey = new Obvino.Common.Proto.CanonicalCrypto.EccPrivateKey()
+            return new Obvino.Common.Proto.CanonicalCrypto.EccPrivateKey()
             {
                 D = ByteString.CopyFrom(d.ToByteArray()),
                 EccCurve = eccCurve
             };
-
-            return ccPrivKey;
         }
 
         public static Obvino.Common.Proto.CanonicalCrypto.EccKeyPair GetRandomEccKeyPair()
@@ -479,9 +471,7 @@ namespace Obvino.Common.Crypto
             
             CryptoKeyPair mlKemKeyPair = GetRandomMlKemKeyPair();
 
-            CryptoKeyPair hybridKeyPair = CryptoKeyPair.CreateWith(eccKeyPair, mlKemKeyPair);
-
-            return hybridKeyPair;
+            return CryptoKeyPair.CreateWith(eccKeyPair, mlKemKeyPair);
         }
 
         public static CryptoKeyPair GetRandomMlKemKeyPair()
@@ -497,13 +487,11 @@ namespace Obvino.Common.Crypto
             byte[] privateKeyBytes = ((MLKemPrivateKeyParameters)kemKeyPair.Private).GetEncoded();
             byte[] publicKeyBytes = ((MLKemPublicKeyParameters)kemKeyPair.Public).GetEncoded();
 
-            CryptoKeyPair result = new CryptoKeyPair()
+            return new CryptoKeyPair()
             {
                 PrivateKey = CryptoKey.CreateWith(privateKeyBytes, KeyAlgo.MlKem768, KeyType.Private),
                 PublicKey = CryptoKey.CreateWith(publicKeyBytes, KeyAlgo.MlKem768, KeyType.Public)
             };
-
-            return result;
         }
 
         public static Obvino.Common.Proto.CanonicalCrypto.EccKeyPair GetRandomEccKeyPair(EccCurve eccCurve)
@@ -672,9 +660,7 @@ namespace Obvino.Common.Crypto
             hmac.BlockUpdate(data, 0, data.Length);
             hmac.DoFinal(raw, 0);
 
-            var cryptoHmac = Obvino.Common.Proto.Crypto.CryptoHmac.CreateHmac(raw, hashAlgo);
-
-            return cryptoHmac;
+            return Obvino.Common.Proto.Crypto.CryptoHmac.CreateHmac(raw, hashAlgo);
         }
 
         /// <summary>
@@ -1140,13 +1126,11 @@ namespace Obvino.Common.Crypto
 
         public static CertifiedSig SignCertified(byte[] data, CryptoKey privKey, Obvino.Common.Proto.Crypto.Certificate certificate)
         {
-            CertifiedSig csb = new CertifiedSig()
+            return new CertifiedSig()
             {
                 HashSig = CryptoUtils.Sign(data, privKey),
                 SigCertificate = certificate
             };
-
-            return csb;
         }
 
         public static CertifiedSig SignCertified(byte[] data, CertifiedKeyPair certifiedKeyPair)
@@ -1400,14 +1384,14 @@ namespace Obvino.Common.Crypto
             var nonce = GetRandomBytes(12);
 
             // The 16-byte counter block is the 12-byte random nonce followed by 4 zero bytes that
-            // act as the block counter. The constant only provides the length of 16.
-            byte[] preceededNonce = new byte[AES_GCM_MAC_SIZE_BYTES];
+            // act as the block counter.
+            byte[] precededNonce = new byte[16];
 
-            Array.Copy(nonce, 0, preceededNonce, 0, nonce.Length);
+            Array.Copy(nonce, 0, precededNonce, 0, nonce.Length);
 
             var cipher = new Org.BouncyCastle.Crypto.BufferedBlockCipher(new SicBlockCipher(new AesEngine()));
 
-            var keyParam = new ParametersWithIV(new KeyParameter(key), preceededNonce);
+            var keyParam = new ParametersWithIV(new KeyParameter(key), precededNonce);
 
             cipher.Init(true, keyParam);
 
@@ -1442,7 +1426,7 @@ namespace Obvino.Common.Crypto
 
             // The tag is 128 bits. The value is recorded in the output through
             // AES_GCM_MAC_SIZE_BYTES, and decryption reads it back as MacLength.
-            var param = new AeadParameters(new KeyParameter(key), 16 * 8, nonce, associatedData);
+            var param = new AeadParameters(new KeyParameter(key), AES_GCM_MAC_SIZE_BYTES * 8, nonce, associatedData);
 
             cipher.Init(true, param);
 
@@ -1489,7 +1473,7 @@ namespace Obvino.Common.Crypto
 
             var cipher = new GcmBlockCipher(new AesEngine());
 
-            var param = new AeadParameters(new KeyParameter(key), 16 * 8, nonce, associatedData);
+            var param = new AeadParameters(new KeyParameter(key), AES_GCM_MAC_SIZE_BYTES * 8, nonce, associatedData);
 
             cipher.Init(true, param);
 
@@ -1526,7 +1510,7 @@ namespace Obvino.Common.Crypto
                 throw new ApplicationException($"Nonce is too short - {nonce.Length} bytes");
             }
 
-            byte[] precededNonce = new byte[AES_GCM_MAC_SIZE_BYTES];
+            byte[] precededNonce = new byte[16];
 
             Array.Copy(nonce, precededNonce, nonce.Length);
 
@@ -1614,7 +1598,7 @@ namespace Obvino.Common.Crypto
         internal static byte[] DecryptWithAesGcmHybrid(byte[] key, byte[] nonce, byte[] ciphertext, byte[] aad)
         {
             var cipher = new GcmBlockCipher(new AesEngine());
-            var param = new AeadParameters(new KeyParameter(key), 16 * 8, nonce, aad);
+            var param = new AeadParameters(new KeyParameter(key), AES_GCM_MAC_SIZE_BYTES * 8, nonce, aad);
             cipher.Init(false, param);
 
             byte[] plain = new byte[cipher.GetOutputSize(ciphertext.Length)];
@@ -1658,13 +1642,13 @@ namespace Obvino.Common.Crypto
                 cipherReader.ReadBytes(associatedDataLength);
 
                 // Decrypt the message
-                var mac = cipherReader.ReadBytes(AES_GCM_MAC_SIZE_BYTES);
+                var nonce = cipherReader.ReadBytes(16);
                 var cipher = new GcmBlockCipher(new AesEngine());
-                var parms = new AeadParameters(new KeyParameter(key), 128, mac, associatedData);
+                var parms = new AeadParameters(new KeyParameter(key), AES_GCM_MAC_SIZE_BYTES * 8, nonce, associatedData);
                 cipher.Init(false, parms);
-                // Whatever remains after the associated data and the 16-byte field is treated as
+                // Whatever remains after the associated data and the nonce is treated as
                 // the ciphertext with its tag.
-                var cipherText = cipherReader.ReadBytes(encryptedMessage.Length - associatedDataLength - mac.Length);
+                var cipherText = cipherReader.ReadBytes(encryptedMessage.Length - associatedDataLength - nonce.Length);
                 var plainText = new byte[cipher.GetOutputSize(cipherText.Length)];
                 var len = cipher.ProcessBytes(cipherText, 0, cipherText.Length, plainText, 0);
                 len += cipher.DoFinal(plainText, len);
@@ -1694,7 +1678,7 @@ namespace Obvino.Common.Crypto
             // These are the defaults written into new PasswordEncryptedBytes. Because they are
             // stored with the data, changing them here does not affect data that already exists.
             int Iterations = 20;
-            int MemoryPow = AES_GCM_MAC_SIZE_BYTES;
+            int MemoryPow = 16;
 
             switch (kdfType)
             {
@@ -1708,8 +1692,7 @@ namespace Obvino.Common.Crypto
                         AssociatedData = ByteString.Empty
                     }.GetByteString();
                 case KdfType.Argon2ID:
-                    // Argon2ID gets its memory exponent from MemoryPow, which holds the numeric
-                    // value 16.
+                    // Argon2ID uses 2^16 KB of memory.
                     return new KdfParamsArgon2
                     {
                         Parallelism = 2,
@@ -1728,7 +1711,7 @@ namespace Obvino.Common.Crypto
         /// Upon encryption:
         /// a new random 64 byte salt is generated, and kdfParams (if null) is generated with default values:
         ///     Iterations = 20, 
-        ///     MemoryPow = AES_GCM_MAC_SIZE_BYTES, 
+        ///     MemoryPow = 16, 
         ///     Parallelism = 2);
         /// 
         /// Then AES key is derived from password, salt and kdfParams.
@@ -1952,7 +1935,7 @@ namespace Obvino.Common.Crypto
 
             // The encrypted message, not the plaintext, is signed, so the signature can be checked
             // without the receiver's private key.
-            envelope.SecureData = SignCertified((ProtoBase)encryptedMessage, signingKey);
+            envelope.SecureData = SignCertified(encryptedMessage, signingKey);
 
             return envelope;
         }
@@ -2029,8 +2012,7 @@ namespace Obvino.Common.Crypto
             byte[] cipherBytes = iesBytes.Bytes.ToByteArray();
 
             // Decrypt and return plaintext
-            byte[] plaintext = eciesEngine.ProcessBlock(cipherBytes, 0, cipherBytes.Length);
-            return plaintext;
+            return eciesEngine.ProcessBlock(cipherBytes, 0, cipherBytes.Length);
         }
 
         public static HttpResponseModel<Obvino.Models.Http.BytesResponse> TrySymDecrypt(Obvino.Common.Proto.Crypto.SymEncryptedBytes data, CryptoKey symKey, byte[] associatedData)
@@ -2349,16 +2331,13 @@ namespace Obvino.Common.Crypto
         {
             var rnd = new SecureRandom();
             // The upper bound is exclusive, so the range is min to max-1.
-            int result = rnd.Next(min, max);
-            return result;
+            return rnd.Next(min, max);
         }
 
         public static Guid GetRandomGuid()
         {
             // The Guid is built from 16 random bytes, so its version bits are not set.
-            byte[] bytes = GetRandomBytes(AES_GCM_MAC_SIZE_BYTES);
-            Guid result = new Guid(bytes);
-            return result;
+            return new Guid(GetRandomBytes(16));
         }
 
         #endregion
@@ -2387,12 +2366,12 @@ namespace Obvino.Common.Crypto
         public static AsymEncryptedBytes EncryptAsymHybrid(byte[] plaintext, CryptoKey receiverPubKey, byte[] derivation = null, byte[] associatedData = null)
         {
             // Parse hybrid public key
-            var ec = receiverPubKey.ToHybridEcMlKemPublicKey();
+            var hybridPub = receiverPubKey.ToHybridEcMlKemPublicKey();
 
-            ICipherParameters kemPub = ec.MlKemPublicKey.AsBouncyMlKemPublicKeyParams();
+            ICipherParameters kemPub = hybridPub.MlKemPublicKey.AsBouncyMlKemPublicKeyParams();
 
             // Prepare domain
-            ICipherParameters receiverEcPub = ec.EccPublicKey.AsBouncyEcPublicKeyParams();
+            ICipherParameters receiverEcPub = hybridPub.EccPublicKey.AsBouncyEcPublicKeyParams();
 
             // KEM encapsulation using receiver's ML-KEM public key
             if (derivation == null) derivation = Array.Empty<byte>();
@@ -2473,7 +2452,7 @@ namespace Obvino.Common.Crypto
             var kemPriv = hybridPriv.MlKemPrivateKey.AsBouncyMlKemPrivateKeyParams();
 
             // Extract canonical object carried in encryptedBytes.Bytes
-            var canonicalSignedData = Obvino.Common.Proto.CanonicalCrypto.HybridEcP256Mlkem768Sha256Aes256CbcSha256Bytes.Create(encryptedBytes.Bytes);
+            var hybridData = Obvino.Common.Proto.CanonicalCrypto.HybridEcP256Mlkem768Sha256Aes256CbcSha256Bytes.Create(encryptedBytes.Bytes);
 
             // KEM decapsulate
             var kemDec = new MLKemDecapsulator(MLKemParameters.ml_kem_768);
@@ -2482,12 +2461,12 @@ namespace Obvino.Common.Crypto
             // ML-KEM decapsulation does not throw on a tampered encapsulation; it yields an
             // unrelated secret. The failure only shows up later, when GCM authentication rejects
             // the message.
-            kemDec.Decapsulate(canonicalSignedData.MlKemEncapsulation.ToByteArray(), 0, canonicalSignedData.MlKemEncapsulation.Length, secret, 0, secret.Length);
+            kemDec.Decapsulate(hybridData.MlKemEncapsulation.ToByteArray(), 0, hybridData.MlKemEncapsulation.Length, secret, 0, secret.Length);
 
             // ECC shared secret using receiver private and sender ephemeral public
             var eccAgree = new ECDHBasicAgreement();
             eccAgree.Init(ecPriv);
-            var eccShared = eccAgree.CalculateAgreement(canonicalSignedData.SenderEcPublicKey.AsBouncyEcPublicKeyParams());
+            var eccShared = eccAgree.CalculateAgreement(hybridData.SenderEcPublicKey.AsBouncyEcPublicKeyParams());
             // This padding must match EncryptAsymHybrid exactly, because a single byte of
             // difference changes the derived key and GCM authentication fails.
             byte[] eccSecretBytes = Org.BouncyCastle.Utilities.BigIntegers.AsUnsignedByteArray(eccAgree.GetFieldSize(), eccShared);
@@ -2495,7 +2474,7 @@ namespace Obvino.Common.Crypto
             // Combine KEM + ECC secrets and derive AES key + nonce via HKDF
             byte[] ikm = Org.BouncyCastle.Utilities.Arrays.Concatenate(secret, eccSecretBytes);
             byte[] salt = null;
-            byte[] info = canonicalSignedData.AssociatedData.ToByteArray();
+            byte[] info = hybridData.AssociatedData.ToByteArray();
             // This has the same 32 + 12 split as the encrypt side: bytes 0 to 31 are the key and
             // bytes 32 to 43 are the nonce.
             byte[] hkdfOut = HkdfSha256(ikm, salt, info, 32 + 12);
@@ -2505,9 +2484,7 @@ namespace Obvino.Common.Crypto
             // The stored associated data is used for both the HKDF info and the GCM check,
             // mirroring encryption. A tampered field therefore fails with
             // InvalidCipherTextException from DoFinal.
-            var plain = CryptoUtils.DecryptWithAesGcmHybrid(key, nonce, canonicalSignedData.Bytes.ToByteArray(), canonicalSignedData.AssociatedData.ToByteArray());
-
-            return plain;
+            return CryptoUtils.DecryptWithAesGcmHybrid(key, nonce, hybridData.Bytes.ToByteArray(), hybridData.AssociatedData.ToByteArray());
         }
 
         #region Password hash helpers
