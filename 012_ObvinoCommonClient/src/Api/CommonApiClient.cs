@@ -149,9 +149,7 @@ public class CommonApiClient : CommonContext
 
             // Response is read as Newtonsoft JSON into the envelope; invalid JSON also ends up as
             // an error result.
-            HttpResponseModel<T> model = JsonConvert.DeserializeObject<HttpResponseModel<T>>(await response.Content.ReadAsStringAsync());
-
-            return model;
+            return JsonConvert.DeserializeObject<HttpResponseModel<T>>(await response.Content.ReadAsStringAsync());
         }
         catch (Exception e)
         {
@@ -220,7 +218,7 @@ public class CommonApiClient : CommonContext
     {
         if (CookieProvider == null)
         {
-            throw new ApplicationException($"CookieProvider is null!");
+            throw new ApplicationException("CookieProvider is null!");
         }
 
         var cookieVal = BuildCookieHeader(host);
@@ -235,7 +233,7 @@ public class CommonApiClient : CommonContext
     {
         if (CookieProvider == null)
         {
-            throw new ApplicationException($"CookieProvider is null!");
+            throw new ApplicationException("CookieProvider is null!");
         }
 
         var cookieVal = BuildCookieHeader(request.RequestUri.Host);
@@ -311,11 +309,11 @@ public class CommonApiClient : CommonContext
     /// <summary>
     /// key words: json, httpjson, json poster, json client, json http client, http get json data, json posting header content type/ 
     /// </summary>
-    public async Task<HttpResponseModel<T>> JsonPostAsync<T>(JsonSerializerOptions jso, string url, object data = null, HttpClient client = null) where T : BaseData
+    public async Task<HttpResponseModel<T>> JsonPostAsync<T>(JsonSerializerOptions jsonOptions, string url, object data = null, HttpClient client = null) where T : BaseData
     {
         // Uses System.Text.Json with the caller's options for both request and response, unlike
         // the Newtonsoft-based methods.
-        string postData = System.Text.Json.JsonSerializer.Serialize(data, jso);
+        string postData = System.Text.Json.JsonSerializer.Serialize(data, jsonOptions);
 
         CancelTokenSource = new CancellationTokenSource();
 
@@ -335,9 +333,7 @@ public class CommonApiClient : CommonContext
 
             ResponseCookieSave(response, uri.Host);
 
-            HttpResponseModel<T> model = System.Text.Json.JsonSerializer.Deserialize<HttpResponseModel<T>>(await response.Content.ReadAsStringAsync(), jso);
-
-            return model;
+            return System.Text.Json.JsonSerializer.Deserialize<HttpResponseModel<T>>(await response.Content.ReadAsStringAsync(), jsonOptions);
         }
         catch (Exception e)
         {
@@ -374,10 +370,10 @@ public class CommonApiClient : CommonContext
                 return NpErrorResponse<T>($"Cannot connect to server at '{BaseUrl}'. Please try again later");
             }
 
-            return NpErrorResponse<T>($"{e.InnerException.Message}");
+            return NpErrorResponse<T>(e.InnerException.Message);
         }
 
-        return NpErrorResponse<T>($"{e.Message}");
+        return NpErrorResponse<T>(e.Message);
     }   
 
     public async Task<ResponseModel<T>> NpGetAsync<T>(string url, HttpClient client = null)
@@ -397,9 +393,7 @@ public class CommonApiClient : CommonContext
             ResponseCookieSave(response, request.RequestUri.Host);
 
             // Deserializes into ResponseModel<T>, so T need not derive from BaseData.
-            ResponseModel<T> model = JsonConvert.DeserializeObject<ResponseModel<T>>(await response.Content.ReadAsStringAsync());
-
-            return model;
+            return JsonConvert.DeserializeObject<ResponseModel<T>>(await response.Content.ReadAsStringAsync());
         }
         catch (Exception e)
         {

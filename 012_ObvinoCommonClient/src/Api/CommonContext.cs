@@ -80,12 +80,10 @@ public class CommonContext
 
     public static StringResponse GetStringResponse(string value)
     {
-        var jobj = new StringResponse()
+        return new StringResponse()
         {
             StringValue = value
         };
-
-        return jobj;
     }
 
     public static HttpResponseModel<StringResponse> ErrorStringResponse(string error)

@@ -26,9 +26,7 @@ public class FileCookieProvider : ICookieProvider
     private string GetCookieFile(string host)
     {
         // The host is lowercased and trimmed first, so "Api.Host " and "api.host" share one file.
-        var pathfile = Path.Combine(_cookieFolder, $"_cookie_instance_idt_{GetHost(host)}");
-
-        return pathfile;
+        return Path.Combine(_cookieFolder, $"_cookie_instance_idt_{GetHost(host)}");
     }
 
     public string GetCookie(string host)

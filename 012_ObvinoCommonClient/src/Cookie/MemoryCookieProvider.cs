@@ -10,30 +10,28 @@ public class MemoryCookieProvider : ICookieProvider
     public string GetHost(string host)
     {
         // A null host maps to the empty-string key.
-        var retval = host?.ToLower()?.Trim() ?? string.Empty;
-
-        return retval;
+        return host?.ToLower()?.Trim() ?? string.Empty;
     }
 
     public string GetCookie(string host)
     {
-        var domain = GetHost(host);
+        var actualHost = GetHost(host);
 
         // Returns null only for an unknown host; a stored cookie is never null.
-        if (!_cookies.ContainsKey(domain))
+        if (!_cookies.ContainsKey(actualHost))
         {
             return null;
         }
 
-        return _cookies[domain];
+        return _cookies[actualHost];
     }
 
     public void SetCookie(string host, string cookie)
     {
-        var actualhost = GetHost(host);
+        var actualHost = GetHost(host);
 
         // Null is stored as empty, so later lookups report the host as known.
-        _cookies[GetHost(actualhost)] = cookie ?? string.Empty;
+        _cookies[actualHost] = cookie ?? string.Empty;
     }
 
     private Dictionary<string, string> _cookies = new Dictionary<string, string>();

@@ -18,12 +18,12 @@ public static class TaskExtensions
     /// </summary>
     public static Guid? ToGuidNull(this string s)
     {
-        if (!Guid.TryParse(s, out var m))
+        if (!Guid.TryParse(s, out var guid))
         {
             return null;
         }
 
-        return m;
+        return guid;
     }
 
     /// <summary>
