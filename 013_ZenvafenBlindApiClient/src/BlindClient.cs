@@ -14,7 +14,6 @@ using Zenvafen.BlindApi.Models;
 using Zenvafen.BlindApi.Services;
 using System;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
 namespace Zenvafen.BlindApi.Client
@@ -30,14 +29,13 @@ namespace Zenvafen.BlindApi.Client
 		private AsymKeyItem _receiverAsym;
 		private string _tunnelPubKey;
 
-		public CryptoKey SessionKey { [MethodImpl(MethodImplOptions.NoInlining)] get => _sessionKey; [MethodImpl(MethodImplOptions.NoInlining)] set => _sessionKey = value; }
-		public AsymKeyItem SenderAsym { [MethodImpl(MethodImplOptions.NoInlining)] get => _senderAsym; [MethodImpl(MethodImplOptions.NoInlining)] set => _senderAsym = value; }
-		public AsymKeyItem ReceiverAsym { [MethodImpl(MethodImplOptions.NoInlining)] get => _receiverAsym; [MethodImpl(MethodImplOptions.NoInlining)] set => _receiverAsym = value; }
-		public string TunnelPubKey { [MethodImpl(MethodImplOptions.NoInlining)] get => _tunnelPubKey; [MethodImpl(MethodImplOptions.NoInlining)] set => _tunnelPubKey = value; }
-		public int MessageNumber { [MethodImpl(MethodImplOptions.NoInlining)] get => _messageNumber; [MethodImpl(MethodImplOptions.NoInlining)] set => _messageNumber = value; }
-		public int ExpectedResponseNumber { [MethodImpl(MethodImplOptions.NoInlining)] get => _expectedResponseNumber; [MethodImpl(MethodImplOptions.NoInlining)] set => _expectedResponseNumber = value; }
+		public CryptoKey SessionKey { get => _sessionKey; set => _sessionKey = value; }
+		public AsymKeyItem SenderAsym { get => _senderAsym; set => _senderAsym = value; }
+		public AsymKeyItem ReceiverAsym { get => _receiverAsym; set => _receiverAsym = value; }
+		public string TunnelPubKey { get => _tunnelPubKey; set => _tunnelPubKey = value; }
+		public int MessageNumber { get => _messageNumber; set => _messageNumber = value; }
+		public int ExpectedResponseNumber { get => _expectedResponseNumber; set => _expectedResponseNumber = value; }
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private async Task InitPollingClient()
 		{
 			var tunnel = await GetTunnelByPubKey(TunnelPubKey);
@@ -48,7 +46,6 @@ namespace Zenvafen.BlindApi.Client
 			};
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void InitMobileApplication(QrCommand qc, AsymKeyItem senderKeyItem)
 		{
 			// The key type depends on the channel: a session request on the Blind channel uses
@@ -75,7 +72,6 @@ namespace Zenvafen.BlindApi.Client
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void InitClientApplication()
 		{
 			// Persists the key state set up by InitMobileApplication so a later non-request
@@ -86,14 +82,12 @@ namespace Zenvafen.BlindApi.Client
 			_BlindRepo.SaveCryptoKey(SessionKey);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ResetMessageNumbers()
 		{
 			MessageNumber = 0;
 			ExpectedResponseNumber = 0;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void InitRandomSenderKeys()
 		{
 			SenderAsym = AsymGenerator.GenerateItem(Asym.KeyType);
@@ -109,7 +103,6 @@ namespace Zenvafen.BlindApi.Client
 			};
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void InitFromQrCommand(QrCommand qc)
 		{
 			SessionKey = new CryptoKey
@@ -119,7 +112,6 @@ namespace Zenvafen.BlindApi.Client
 			};
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public async Task AddMessage(MessagingRequest request)
 		{
 			// Pre-increment, so the first message after a reset is numbered 1, the second 2, and
@@ -131,7 +123,6 @@ namespace Zenvafen.BlindApi.Client
 			await _pollingClient.AsynchronousRequest(request);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public async Task<MemberData> SetProfile(MemberData profileData)
 		{
 			var request = new MessagingRequest()
@@ -143,20 +134,16 @@ namespace Zenvafen.BlindApi.Client
 			var response = await _pollingClient.SynchronousRequest(request);
 			// Single throws if no member, or more than one, has this fingerprint; the returned
 			// profile is read from the locally stored building, not from the response.
-			var fullProfileData = _BlindRepo.GetBuilding().Members.Single(x => x.Fingerprint == profileData.Fingerprint);
-			return fullProfileData;
+			return _BlindRepo.GetBuilding().Members.Single(x => x.Fingerprint == profileData.Fingerprint);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public async Task RemoveMembership(string fingerprint)
 		{
 			await PostPackage("user", "removeMembership", new MemberData() { Fingerprint = fingerprint });
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public BuildingRequest GetBuildingFromBlindRequest() => _BlindRepo.GetBuilding();
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public async Task UpdateMemberSettings()
 		{
 			var building = _BlindRepo.GetBuilding();
@@ -167,7 +154,6 @@ namespace Zenvafen.BlindApi.Client
 			});
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public async Task PostPackage(string module, string method, GeneralRequest request)
 		{
 
