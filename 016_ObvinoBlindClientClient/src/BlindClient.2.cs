@@ -1,12 +1,10 @@
 using System;
-using System.Runtime.CompilerServices;
 using Obvino.Client.Core;
 
 namespace Obvino.BlindClient.Client
 {
     public partial class BlindClient : ApiClient
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitPollingClient()
         {
             PollingClient = new PollingClient(this);

@@ -43,10 +43,7 @@ namespace Obvino.BlindClient.Client
 			req.PubKey = pubKey;
 			req.Message = message;
 
-			HttpResponseModel<SessionStartResponse> res = await HttpPostAsync<SessionStartResponse>("api/BlindSession/SessionStart", req);
-			res.IsSuccess();
-
-			return res;
+			return await HttpPostAsync<SessionStartResponse>("api/BlindSession/SessionStart", req);
 		}
 
 		public async Task<HttpResponseModel<MessageGetResponse>> MessageGetAsync(string pubKey)
@@ -54,10 +51,7 @@ namespace Obvino.BlindClient.Client
 			MessageGetRequest req = new MessageGetRequest();
 			req.PubKey = pubKey;
 
-			HttpResponseModel<MessageGetResponse> res = await HttpPostAsync<MessageGetResponse>("api/BlindSession/MessageGet", req);
-			res.IsSuccess();
-
-			return res;
+			return await HttpPostAsync<MessageGetResponse>("api/BlindSession/MessageGet", req);
 		}
 
 		public async Task<HttpResponseModel<MessagePollResponse>> MessagePollAsync(string pubKey, int expectedNumber)
@@ -69,10 +63,7 @@ namespace Obvino.BlindClient.Client
 			// Polling uses the separate client with the 200-second timeout, so the server can hold
 			// the request open until the expected message arrives without the default client's
 			// timeout cutting it off.
-			HttpResponseModel<MessagePollResponse> res = await HttpPostAsync<MessagePollResponse>("api/BlindSession/MessagePoll", req, pollingClient);
-			res.IsSuccess();
-
-			return res;
+			return await HttpPostAsync<MessagePollResponse>("api/BlindSession/MessagePoll", req, pollingClient);
 		}
 
 		public HttpResponseModel<MessagePollResponse> MessagePoll(string pubKey, int expectedNumber)
@@ -81,10 +72,7 @@ namespace Obvino.BlindClient.Client
 			req.PubKey = pubKey;
 			req.ExpectedNumber = expectedNumber;
 
-			HttpResponseModel<MessagePollResponse> res = HttpPost<MessagePollResponse>("api/BlindSession/MessagePoll", req, pollingClient);
-			res.IsSuccess();
-
-			return res;
+			return HttpPost<MessagePollResponse>("api/BlindSession/MessagePoll", req, pollingClient);
 		}
 
 		public async Task<HttpResponseModel<MessageSendResponse>> MessageSend(string message,  string receiverPubKey, int messageNumber)
@@ -94,10 +82,7 @@ namespace Obvino.BlindClient.Client
 			req.MessageNumber = messageNumber;
 			req.Message = message;
 			
-			HttpResponseModel<MessageSendResponse> res = await HttpPostAsync<MessageSendResponse>("api/BlindSession/MessageSend", req); 
-			res.IsSuccess();
-
-			return res;
+			return await HttpPostAsync<MessageSendResponse>("api/BlindSession/MessageSend", req);
 		}
 		
 		/// <summary>
