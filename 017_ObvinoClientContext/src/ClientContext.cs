@@ -249,9 +249,9 @@ namespace Obvino.Client.Context
             await UI.ShowQrCodeWindowAsync("SessionId not used", qrCodeText);
 
             var encryptedRequest = CryptoUtils.SymEncrypt(request, SessionKey);
-            var sessionRespose = await BlindClient.SessionStartAsync(BlindClientPubKey, encryptedRequest.GetBase64String());
+            var sessionResponse = await BlindClient.SessionStartAsync(BlindClientPubKey, encryptedRequest.GetBase64String());
 
-            if (sessionRespose.IsSuccess())
+            if (sessionResponse.IsSuccess())
             {
                 ObvinoCommandStatus = ObvinoCommandStatus.ServerSessionStarted;
             }
@@ -259,10 +259,10 @@ namespace Obvino.Client.Context
             {
                 ObvinoCommandStatus = ObvinoCommandStatus.Error;
                 UI.HideQrCodeWindow(SessionId);
-                UI.ShowError(sessionRespose.Message);
-                return this.ErrorResponse<QrCommandResponse>(sessionRespose.Message);
+                UI.ShowError(sessionResponse.Message);
+                return this.ErrorResponse<QrCommandResponse>(sessionResponse.Message);
             }
-            SessionId = sessionRespose.Data.SessionId;
+            SessionId = sessionResponse.Data.SessionId;
 
             HttpResponseModel<MessagePollResponse> pollResponse;
             // Polling repeats only while the status is "TIMEOUT"; any other status, including
