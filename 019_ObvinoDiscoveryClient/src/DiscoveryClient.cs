@@ -74,7 +74,7 @@ namespace Obvino.Discovery.Client {
             }
 
             // step 2: attempt connection via HTTPS to '{domain}'
-            var response2 = await FetchDomainConfigurationAsync(domain, $"{domain}");
+            var response2 = await FetchDomainConfigurationAsync(domain, domain);
             // The dedicated subdomain takes precedence, so a domain that serves a valid file on
             // both hosts always resolves from 'obvino.{domain}'.
             if (response2.IsSuccess()) {
@@ -142,10 +142,7 @@ namespace Obvino.Discovery.Client {
             }
 
             try {
-                var hostHostAddresses = await Dns.GetHostAddressesAsync(host);
-                if (hostHostAddresses.Length > 0) {
-                    var strHostIpAddress = hostHostAddresses[0].ToString();
-                }
+                await Dns.GetHostAddressesAsync(host);
             }
             catch (Exception) {
             }
