@@ -165,14 +165,7 @@ namespace Obvino.Messaging.Client
 
             cmd.ClientOutque.EnvelopeData = env.Envelope.GetByteArray();
             cmd.ClientOutque.StoredMessageId = storedMessageId;
-            HttpResponseModel<ClientOutqueSendResponse> res = await HttpCommandAsync<ClientOutqueSendRequest, ClientOutqueSendResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                ClientOutqueSendResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<ClientOutqueSendRequest, ClientOutqueSendResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<SendResponse>> SendAsync(string contentType, byte[] contentBytes, List<string> recipients)
@@ -188,56 +181,28 @@ namespace Obvino.Messaging.Client
 
             cmd.Envelopes.Add(env.Envelope.GetBase64String());
 
-            HttpResponseModel<SendResponse> res = await HttpCommandAsync<SendRequest, SendResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                SendResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<SendRequest, SendResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<GetNewMessagesResponse>> GetNewMessagesAsync()
         {
             GetNewMessagesRequest cmd = new GetNewMessagesRequest();
 
-            HttpResponseModel<GetNewMessagesResponse> res = await HttpCommandAsync<GetNewMessagesRequest, GetNewMessagesResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                GetNewMessagesResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<GetNewMessagesRequest, GetNewMessagesResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<ClientInqueGetUnprocessedResponse>> ClientInqueGetUnprocessedAsync()
         {
             ClientInqueGetUnprocessedRequest cmd = new ClientInqueGetUnprocessedRequest();
 
-            HttpResponseModel<ClientInqueGetUnprocessedResponse> res = await HttpCommandAsync<ClientInqueGetUnprocessedRequest, ClientInqueGetUnprocessedResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                ClientInqueGetUnprocessedResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<ClientInqueGetUnprocessedRequest, ClientInqueGetUnprocessedResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<StoredMessageGetOutqueResponse>> StoredMessageGetOutqueAsync()
         {
             StoredMessageGetOutqueRequest cmd = new StoredMessageGetOutqueRequest();
 
-            HttpResponseModel<StoredMessageGetOutqueResponse> res = await HttpCommandAsync<StoredMessageGetOutqueRequest, StoredMessageGetOutqueResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                StoredMessageGetOutqueResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<StoredMessageGetOutqueRequest, StoredMessageGetOutqueResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<StoredMessageGetResponse>> StoredMessageGetAsync(string id)
@@ -245,14 +210,7 @@ namespace Obvino.Messaging.Client
             StoredMessageGetRequest cmd = new StoredMessageGetRequest();
             cmd.Id = id;
 
-            HttpResponseModel<StoredMessageGetResponse> res = await HttpCommandAsync<StoredMessageGetRequest, StoredMessageGetResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                StoredMessageGetResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<StoredMessageGetRequest, StoredMessageGetResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<StoredMessageGetPageResponse>> StoredMessageGetPageAsync(string folder, int pageNo)
@@ -261,14 +219,7 @@ namespace Obvino.Messaging.Client
             cmd.Folder = folder;
             cmd.PageNo = pageNo;
 
-            HttpResponseModel<StoredMessageGetPageResponse> res = await HttpCommandAsync<StoredMessageGetPageRequest, StoredMessageGetPageResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                StoredMessageGetPageResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<StoredMessageGetPageRequest, StoredMessageGetPageResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<StoredMessageGetUpdatesResponse>> StoredMessageGetUpdatesAsync(DateTime lastChecked)
@@ -276,14 +227,7 @@ namespace Obvino.Messaging.Client
             StoredMessageGetUpdatesRequest cmd = new StoredMessageGetUpdatesRequest();
             cmd.LastUpdated = lastChecked;
 
-            HttpResponseModel<StoredMessageGetUpdatesResponse> res = await HttpCommandAsync<StoredMessageGetUpdatesRequest, StoredMessageGetUpdatesResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                StoredMessageGetUpdatesResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<StoredMessageGetUpdatesRequest, StoredMessageGetUpdatesResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<StoredMessageSaveResponse>> StoredMessageSaveAsync(StoredMessage sm)
@@ -291,14 +235,7 @@ namespace Obvino.Messaging.Client
             StoredMessageSaveRequest cmd = new StoredMessageSaveRequest();
             cmd.StoredMessage = sm;
 
-            HttpResponseModel<StoredMessageSaveResponse> res = await HttpCommandAsync<StoredMessageSaveRequest, StoredMessageSaveResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                StoredMessageSaveResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<StoredMessageSaveRequest, StoredMessageSaveResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<StoredMessageLockResponse>> StoredMessageLockAsync(Guid Id, string folder, DateTime updateDate)
@@ -308,14 +245,7 @@ namespace Obvino.Messaging.Client
             cmd.Folder = folder;
             cmd.UpdateDate = updateDate;
 
-            HttpResponseModel<StoredMessageLockResponse> res = await HttpCommandAsync<StoredMessageLockRequest, StoredMessageLockResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                StoredMessageLockResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<StoredMessageLockRequest, StoredMessageLockResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<StoredMessageUnlockResponse>> StoredMessageUnlockAsync(Guid Id)
@@ -323,14 +253,7 @@ namespace Obvino.Messaging.Client
             StoredMessageUnlockRequest cmd = new StoredMessageUnlockRequest();
             cmd.Id = Id.ToString();
 
-            HttpResponseModel<StoredMessageUnlockResponse> res = await HttpCommandAsync<StoredMessageUnlockRequest, StoredMessageUnlockResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                StoredMessageUnlockResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<StoredMessageUnlockRequest, StoredMessageUnlockResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<ClientInqueLockResponse>> ClientInqueLockAsync(Guid Id, string folder, DateTime? updateDate)
@@ -340,14 +263,7 @@ namespace Obvino.Messaging.Client
             cmd.Folder = folder;
             cmd.UpdateDate = updateDate != null ? updateDate.GetValueOrDefault() : DateTime.MinValue;
 
-            HttpResponseModel<ClientInqueLockResponse> res = await HttpCommandAsync<ClientInqueLockRequest, ClientInqueLockResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                ClientInqueLockResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<ClientInqueLockRequest, ClientInqueLockResponse>(cmd);
         }
 
 
@@ -356,14 +272,7 @@ namespace Obvino.Messaging.Client
             ClientInqueUnlockRequest cmd = new ClientInqueUnlockRequest();
             cmd.Id = Id.ToString();
 
-            HttpResponseModel<ClientInqueUnlockResponse> res = await HttpCommandAsync<ClientInqueUnlockRequest, ClientInqueUnlockResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                ClientInqueUnlockResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<ClientInqueUnlockRequest, ClientInqueUnlockResponse>(cmd);
         }
 
         public async Task<HttpResponseModel<ServerInqueGetResponse>> ServerInqueGetAsync(string serverInqueId)
@@ -371,14 +280,7 @@ namespace Obvino.Messaging.Client
             ServerInqueGetRequest cmd = new ServerInqueGetRequest();
             cmd.ServerInqueId = serverInqueId;
 
-            HttpResponseModel<ServerInqueGetResponse> res = await HttpCommandAsync<ServerInqueGetRequest, ServerInqueGetResponse>(cmd);
-
-            if (res.IsSuccess())
-            {
-                ServerInqueGetResponse cr = res.Data;
-            }
-
-            return res;
+            return await HttpCommandAsync<ServerInqueGetRequest, ServerInqueGetResponse>(cmd);
         }
 
         public void LogKeys(List<UserKey> keys)
