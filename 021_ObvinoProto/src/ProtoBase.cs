@@ -16,7 +16,7 @@ namespace Obvino.Proto
     /// <summary>
     /// Throws InvalidCastException if the deriving class does not implement IMessage.
     /// </summary>
-    protected IMessage IM { get { return (IMessage)(object)this; } }
+    protected IMessage IM { get { return (IMessage)this; } }
 
     #endregion
 

@@ -39,14 +39,12 @@ public sealed class ExistingUserEmailResponse : EnclaveResponseBase, IMessage<Ex
 		}
 
 		var bytes = Convert.FromBase64String(base64string);
-		var data = Parser.ParseFrom(bytes);
-		return data;
+		return Parser.ParseFrom(bytes);
 	}
 
 	public static ExistingUserEmailResponse? Create(byte[] bytes)
 	{
-		var data = Parser.ParseFrom(bytes);
-		return data;
+		return Parser.ParseFrom(bytes);
 	}
 
 	public static ExistingUserEmailResponse? Create(Google.Protobuf.ByteString byteString)
