@@ -182,12 +182,12 @@ namespace Zenvafen.App.ZenvafenCli
             ConsoleWriteLine(" ");
             Context.WriteHeader("[red]PAIRING with your mobile phone[/]");
 
-            string pc = Spectre.Console.AnsiConsole.Ask<string>("Enter the [green]Pairing Code[/] displayed by your phone (3 characters, or empty to cancel): ", string.Empty);
-            if (string.IsNullOrWhiteSpace(pc))
+            string pairingCode = Spectre.Console.AnsiConsole.Ask<string>("Enter the [green]Pairing Code[/] displayed by your phone (3 characters, or empty to cancel): ", string.Empty);
+            if (string.IsNullOrWhiteSpace(pairingCode))
             {
                 return ZenvafenCliContext.ErrorStringResponse("Pairing has been cancelled (by user entering an empty Pairing Code)");
             }
-            return ZenvafenCliContext.SuccessStringResponse(pc);
+            return ZenvafenCliContext.SuccessStringResponse(pairingCode);
         }
 
     }

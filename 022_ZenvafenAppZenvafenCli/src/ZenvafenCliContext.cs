@@ -28,7 +28,7 @@ namespace Zenvafen.App.ZenvafenCli
         /// <summary>
         /// The name of the app displayed to the QC user when he's linking the QC client
         /// </summary>
-        public new const string APP_NAME = "PROCESS LAUNCHER";
+        public const string APP_NAME = "PROCESS LAUNCHER";
 
         public string TunnelServiceUri { get; set; }
         public string TunnelServiceDomain { get; set; }
@@ -91,8 +91,8 @@ namespace Zenvafen.App.ZenvafenCli
             var serializer = new SerializerBuilder()
                 .WithNamingConvention(PascalCaseNamingConvention.Instance)
                 .Build();
-            var originalFileYaml = serializer.Serialize(commandFile);
-            File.WriteAllText(file, originalFileYaml);
+            var fileYaml = serializer.Serialize(commandFile);
+            File.WriteAllText(file, fileYaml);
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Zenvafen.App.ZenvafenCli
         {
             KeyString keyString = new()
             {
-                KeyType = "zenvafen",
+                KeyType = KeyString.KEY_TYPE_ZENVAFEN,
                 WrappedKey = wrappedKey.GetBase64String()
             };
             return keyString.ToQrString();

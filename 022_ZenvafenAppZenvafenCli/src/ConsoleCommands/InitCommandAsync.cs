@@ -78,22 +78,22 @@ namespace Zenvafen.App.ZenvafenCli.ConsoleCommands
             if (envNotEmptyCount == 0)
             {
                 Context.WriteInfo($"Found no environment variables to encrypt. No changes has been done to the [blue]{settings.File}[/] file");
-                return (int)Obvino.Models.Http.ExitCode.Success;
+                return (int)ExitCode.Success;
             }
             await Context.InitFromConfigAsync();
 
             //new guid:
             commandFile.DekId = Guid.NewGuid().ToString();
 
-            var strAd = Context.GetAdDek(null, commandFile.DekId, commandFile.Title);
-            if (!strAd.IsSuccess())
+            var adDekResponse = Context.GetAdDek(null, commandFile.DekId, commandFile.Title);
+            if (!adDekResponse.IsSuccess())
             {
-                Context.WriteError(strAd.Message);
+                Context.WriteError(adDekResponse.Message);
                 return (int)ExitCode.NotFound;
             }
 
             Context.WriteHeader($"[red]Scan below QR code with ZENVAFEN app[/]");
-            HttpResponseModel<Obvino.Proto.Zenvafen.Api.WrapKeyResponse> wrapKeyResponse = await Context.WrapKeyAsync(dek, strAd.Data);
+            HttpResponseModel<Obvino.Proto.Zenvafen.Api.WrapKeyResponse> wrapKeyResponse = await Context.WrapKeyAsync(dek, adDekResponse.Data);
 
             if (!wrapKeyResponse.IsSuccess())
             {

@@ -39,16 +39,16 @@ namespace Zenvafen.App.ZenvafenCli.ConsoleCommands
 
             // The associated data is rebuilt from the stored key plus the file's DekId and Title;
             // it must match what init used, or the key is not released.
-            var strAd = Context.GetAdDek(wrappedKey, commandFile.DekId, commandFile.Title);
-            if (strAd.IsError())
+            var adDekResponse = Context.GetAdDek(wrappedKey, commandFile.DekId, commandFile.Title);
+            if (adDekResponse.IsError())
             {
-                Context.WriteError(strAd.Message);
+                Context.WriteError(adDekResponse.Message);
                 return (int)ExitCode.NotFound;
             }
 
             Context.WriteHeader($"[red]Scan below QR code with ZENVAFEN app[/]");
             HttpResponseModel<UnwrapKeyResponse> unwrapKeyResponse = 
-                await Context.UnwrapKeyAsync(wrappedKey, strAd.Data, true);
+                await Context.UnwrapKeyAsync(wrappedKey, adDekResponse.Data, true);
 
             if (!unwrapKeyResponse.IsSuccess())
             {
