@@ -99,11 +99,11 @@ public class PwmContext : ClientContext
         rd.SecretEnvelopeBytes = ri.SecretWrapper.ZenvafenEnvelope.ToByteString();
             
         // encrypt the resource data
-        SymEncryptedBytes req = CryptoUtils.SymEncrypt(ri.ResourceData, fi.FolderKey, ProtoBase.Null);
+        SymEncryptedBytes encryptedData = CryptoUtils.SymEncrypt(ri.ResourceData, fi.FolderKey, ProtoBase.Null);
 
         // save it to a file
         ri.ZenvafenFile ??= Path.Combine(fi.FolderPath, ri.ZenvafenFileName);
-        var data = req.GetByteArray();
+        var data = encryptedData.GetByteArray();
         await File.WriteAllBytesAsync(ri.ZenvafenFile, data);
 
         // Flags are cleared only after the write; if the write throws they stay set.
@@ -156,51 +156,51 @@ public class PwmContext : ClientContext
     /// Writes a fresh random key and overwrites any existing key file. On a wrap error only
     /// ErrorMessage is set and nothing is written, so callers check IsError.
     /// </summary>
-    public async Task CreateNewFolderKey(Folder res, string folderKeyFile)
+    public async Task CreateNewFolderKey(Folder folder, string folderKeyFile)
     {
-        var previousFolderKey = res.FolderKeyWrapper.Payload;
-        res.FolderKeyWrapper.Payload = CryptoUtils.GetRandomSymKey();
-        var resp = await WrapNewPayload(res.FolderKeyWrapper);
+        var previousFolderKey = folder.FolderKeyWrapper.Payload;
+        folder.FolderKeyWrapper.Payload = CryptoUtils.GetRandomSymKey();
+        var resp = await WrapNewPayload(folder.FolderKeyWrapper);
         if (resp.IsError())
         {
             // The folder keeps the key that its key file holds.
-            res.FolderKeyWrapper.Payload = previousFolderKey;
-            res.ErrorMessage = resp.Message;
+            folder.FolderKeyWrapper.Payload = previousFolderKey;
+            folder.ErrorMessage = resp.Message;
             return;
         }
         // save the folder key
-        await File.WriteAllBytesAsync(folderKeyFile, res.FolderKeyEnvelope.ToByteArray());
+        await File.WriteAllBytesAsync(folderKeyFile, folder.FolderKeyEnvelope.ToByteArray());
     }
 
     /// <summary>
     /// Rewraps the current folder key as a new payload; on failure only ErrorMessage is set and the
     /// file is left untouched.
     /// </summary>
-    public async Task SaveExistingFolderKey(Folder res, string folderKeyFile)
+    public async Task SaveExistingFolderKey(Folder folder, string folderKeyFile)
     {
-        ResponseModel resp = await WrapNewPayload(res.FolderKeyWrapper);
+        ResponseModel resp = await WrapNewPayload(folder.FolderKeyWrapper);
         if (!resp.IsSuccess())
         {
-            res.ErrorMessage = resp.Message;
+            folder.ErrorMessage = resp.Message;
             return;
         }
 
         // save the folder key
-        await File.WriteAllBytesAsync(folderKeyFile, res.FolderKeyEnvelope.ToByteArray());
+        await File.WriteAllBytesAsync(folderKeyFile, folder.FolderKeyEnvelope.ToByteArray());
     }
 
     /// <summary>
     /// Unwrap errors go to ErrorMessage, while a file read error throws.
     /// </summary>
-    public async Task LoadExistingFolderKey(Folder res, string folderKeyFile, bool validateAssociatedData)
+    public async Task LoadExistingFolderKey(Folder folder, string folderKeyFile, bool validateAssociatedData)
     {
         var bytes = File.ReadAllBytes(folderKeyFile);
         
-        res.FolderKeyWrapper.ZenvafenEnvelope = ZenvafenEnvelope.Create(bytes);
-        var resp = await UnwrapPayload(res.FolderKeyWrapper);
+        folder.FolderKeyWrapper.ZenvafenEnvelope = ZenvafenEnvelope.Create(bytes);
+        var resp = await UnwrapPayload(folder.FolderKeyWrapper);
         if (resp.IsError())
         {
-            res.ErrorMessage = resp.Message;
+            folder.ErrorMessage = resp.Message;
         }
     }
 
@@ -270,11 +270,11 @@ public class PwmContext : ClientContext
     public async Task<string> ResourceSaveForMigration(Folder fi, ResourceInfo ri)
     {
         // encrypt the resource data
-        SymEncryptedBytes req = CryptoUtils.SymEncrypt(ri.ResourceData, fi.FolderKey, ProtoBase.Null);
+        SymEncryptedBytes encryptedData = CryptoUtils.SymEncrypt(ri.ResourceData, fi.FolderKey, ProtoBase.Null);
 
         // save it to a file
         ri.ZenvafenFile ??= Path.Combine(fi.FolderPath, ri.ZenvafenFileName);
-        var data = req.GetByteArray();
+        var data = encryptedData.GetByteArray();
         await File.WriteAllBytesAsync(ri.ZenvafenFile, data);
 
         return string.Empty;

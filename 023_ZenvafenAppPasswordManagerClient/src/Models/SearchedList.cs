@@ -38,17 +38,17 @@ public class SearchedList
 
     public static int SortByResourceNameAsc(SearchedItem a, SearchedItem b)
     {
-        String firstDocje = a.ResourceItem?.ResourceInfo?.ResourceData?.ResourceName ?? String.Empty;
-        String secondDokje = b.ResourceItem?.ResourceInfo?.ResourceData?.ResourceName ?? String.Empty;
+        String first = a.ResourceItem?.ResourceInfo?.ResourceData?.ResourceName ?? String.Empty;
+        String second = b.ResourceItem?.ResourceInfo?.ResourceData?.ResourceName ?? String.Empty;
         // String.CompareTo uses current-culture rules, so order can differ between cultures.
-        int nameDiff = firstDocje.CompareTo(secondDokje);
+        int nameDiff = first.CompareTo(second);
 
         if (nameDiff != 0) return nameDiff;
 
-        firstDocje = a.ResourceItem?.ResourceInfo?.ResourceData?.Username ?? String.Empty;
-        secondDokje = b.ResourceItem?.ResourceInfo?.ResourceData?.Username ?? String.Empty;
+        first = a.ResourceItem?.ResourceInfo?.ResourceData?.Username ?? String.Empty;
+        second = b.ResourceItem?.ResourceInfo?.ResourceData?.Username ?? String.Empty;
 
-        return firstDocje.CompareTo(secondDokje);
+        return first.CompareTo(second);
     }
     public static int SortByResourceNameDesc(SearchedItem a, SearchedItem b)
     {
@@ -59,9 +59,9 @@ public class SearchedList
     {
         // Entries without data sort as the earliest; equal dates fall back to name, then user
         // name.
-        DateTime firstDocje = a.ResourceItem?.ResourceInfo?.ResourceData?.CreateDate ?? DateTime.MinValue;
-        DateTime secondDokje = b.ResourceItem?.ResourceInfo?.ResourceData?.CreateDate ?? DateTime.MinValue;
-        int dateDiff = firstDocje.CompareTo(secondDokje);
+        DateTime first = a.ResourceItem?.ResourceInfo?.ResourceData?.CreateDate ?? DateTime.MinValue;
+        DateTime second = b.ResourceItem?.ResourceInfo?.ResourceData?.CreateDate ?? DateTime.MinValue;
+        int dateDiff = first.CompareTo(second);
 
         if (dateDiff != 0) return dateDiff;
 
@@ -73,16 +73,16 @@ public class SearchedList
     }
     public static int SortByResourceTypeAsc(SearchedItem a, SearchedItem b)
     {
-        String firstDocje = a.ResourceItem?.ResourceInfo?.ResourceData?.ResourceType ?? String.Empty;
-        String secondDokje = b.ResourceItem?.ResourceInfo?.ResourceData?.ResourceType ?? String.Empty;
+        String first = a.ResourceItem?.ResourceInfo?.ResourceData?.ResourceType ?? String.Empty;
+        String second = b.ResourceItem?.ResourceInfo?.ResourceData?.ResourceType ?? String.Empty;
 
         // Equal types are broken by name only, not by user name.
-        if (firstDocje != secondDokje) return firstDocje.CompareTo(secondDokje);
+        if (first != second) return first.CompareTo(second);
 
-        firstDocje = a.ResourceItem?.ResourceInfo?.ResourceData?.ResourceName ?? String.Empty;
-        secondDokje = b.ResourceItem?.ResourceInfo?.ResourceData?.ResourceName ?? String.Empty;
+        first = a.ResourceItem?.ResourceInfo?.ResourceData?.ResourceName ?? String.Empty;
+        second = b.ResourceItem?.ResourceInfo?.ResourceData?.ResourceName ?? String.Empty;
 
-        return firstDocje.CompareTo(secondDokje);
+        return first.CompareTo(second);
     }
     public static int SortByResourceTypeDesc(SearchedItem a, SearchedItem b)
     {
@@ -176,14 +176,14 @@ public class SearchedList
         Items.Add(si);
         return Items.Count - 1;
     }
-    public int AddResourceInfo(ResourceInfo rin, bool ordered = false)
+    public int AddResourceInfo(ResourceInfo resourceInfo, bool ordered = false)
     {
-        ResourceItem rit = new()
+        ResourceItem resourceItem = new()
         {
-            ResourceInfo = rin
+            ResourceInfo = resourceInfo
         };
 
-        return AddResourceItem(rit, ordered);
+        return AddResourceItem(resourceItem, ordered);
     }
     public bool ExistsId(string id)
     {
@@ -220,19 +220,19 @@ public class SearchedList
 
         return Items[index];
     }
-    public int AddResourceItem(ResourceItem rit, bool ordered = false)
+    public int AddResourceItem(ResourceItem resourceItem, bool ordered = false)
     {
         // A duplicate id adds nothing and returns -1; ResourceInfo must be non-null.
-        if (ExistsId(rit.ResourceInfo.Id))
+        if (ExistsId(resourceItem.ResourceInfo.Id))
         {
             return -1;
         }
 
         SearchedItem searchedItem = new()
         {
-            ResourceItem = rit
+            ResourceItem = resourceItem
         };
-        SourceItems.Add(rit.ResourceInfo.Id, searchedItem.ResourceItem);
+        SourceItems.Add(resourceItem.ResourceInfo.Id, searchedItem.ResourceItem);
 
         // The search keywords are not applied, so the item appears in Items whether or not it
         // matches.
@@ -244,15 +244,15 @@ public class SearchedList
         }
     }
 
-    public int SaveResourceItem(ResourceItem rit)
+    public int SaveResourceItem(ResourceItem resourceItem)
     {
-        if (!ExistsId(rit.ResourceInfo.Id))
+        if (!ExistsId(resourceItem.ResourceInfo.Id))
         {
             // new item
 
-            SourceItems.Add(rit.ResourceInfo.Id, rit);
+            SourceItems.Add(resourceItem.ResourceInfo.Id, resourceItem);
         }
-        int index = Items.FindIndex(si => si.ResourceItem?.ResourceInfo?.Id == rit.ResourceInfo.Id);
+        int index = Items.FindIndex(si => si.ResourceItem?.ResourceInfo?.Id == resourceItem.ResourceInfo.Id);
 
         if (index >= 0)
         {
@@ -267,7 +267,7 @@ public class SearchedList
             // just add
             SearchedItem searchedItem = new()
             {
-                ResourceItem = rit
+                ResourceItem = resourceItem
             };
             return AddOrdered(searchedItem);
         }
