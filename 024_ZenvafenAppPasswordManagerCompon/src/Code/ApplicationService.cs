@@ -173,8 +173,7 @@ namespace Zenvafen.App.PasswordManager.Components.Code
         }
         private async Task<string> GetCookieJs()
         {
-            string jsRes = await JS.InvokeAsync<string>("eval", "document.cookie");
-            return jsRes;
+            return await JS.InvokeAsync<string>("eval", "document.cookie");
         }
         /// <summary>
         /// Local now plus the given days, converted to UTC and written in RFC 1123 form ("ddd, dd
@@ -680,11 +679,11 @@ namespace Zenvafen.App.PasswordManager.Components.Code
             // Form values are written into the data model before saving, since ResourceSave reads
             // the model's ResourceInfo.
             Vm.MainScreenVm.DetailsVm.SaveIntoDataModel();
-            ResponseModel resM = await this.Context.ResourceSave(this.Context.Folder, Vm.MainScreenVm.DetailsVm.DataModel.ResourceInfo);
+            ResponseModel saveResponse = await this.Context.ResourceSave(this.Context.Folder, Vm.MainScreenVm.DetailsVm.DataModel.ResourceInfo);
 
-            if (resM.IsError())
+            if (saveResponse.IsError())
             {
-                await ShowErrorAsync(resM.Message);
+                await ShowErrorAsync(saveResponse.Message);
                 Vm.MainScreenVm.DetailsVm.Mode = oldMode;
             }
             else
@@ -832,9 +831,7 @@ namespace Zenvafen.App.PasswordManager.Components.Code
         {
             get
             {
-                string folder = this.AppRootPath;
-                string fileName = Path.Combine(folder, "PersistentState.json");
-                return fileName;
+                return Path.Combine(this.AppRootPath, "PersistentState.json");
             }
         }
 
@@ -874,16 +871,14 @@ namespace Zenvafen.App.PasswordManager.Components.Code
                 string? folder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
                 // For example, Documents/ZenvafenPasswordManager/Dev4 when ENVIRONMENT_NAME is
                 // "Dev4".
-                string appRootPath = Path.Combine(folder, "ZenvafenPasswordManager", ENVIRONMENT_NAME);
-                return appRootPath;
+                return Path.Combine(folder, "ZenvafenPasswordManager", ENVIRONMENT_NAME);
             }
         }
         public string SettingsFilePath
         {
             get
             {
-                string fileName = Path.Combine(AppRootPath, "Settings.json");
-                return fileName;
+                return Path.Combine(AppRootPath, "Settings.json");
             }
         }
         public string DefaultDataPath

@@ -142,7 +142,7 @@ public class ObvinoComponentBase : ComponentBase
     protected override void OnParametersSet()
     {
         base.OnParametersSet();
-        RegisterInViewModel(); ;
+        RegisterInViewModel();
     }
 
     /// <summary>
@@ -157,7 +157,7 @@ public class ObvinoComponentBase : ComponentBase
             // The leading and trailing spaces let this be joined onto other class names directly.
             if (Visible == false)
                 return " d-none ";
-            return string.Empty; ;
+            return string.Empty;
         }
     }
 

@@ -13,7 +13,7 @@ namespace Zenvafen.App.PasswordManager.Components.Components;
 [Authorize]
 public partial class AttachmentDrop : ObvinoComponentBase
 {
-    private static string DefaultDragClass = DefaultDragClass =
+    private static string DefaultDragClass =
             "d-flex flex-grow-1 justify-center align-content-center rounded-lg border-4 border-dashed pa-4 ma-4 mud-height-full z-10";
 
     /// <summary>

@@ -140,7 +140,7 @@ public class MainScreenView : ObvinoComponentBase
                 start.AddAttribute(16, "Class", "pb-0 d-flex flex-1 mr-1");
                 start.AddAttribute(17, "Style", "background:" + Colors.BlueGray.Lighten5 + "; height:100%; overflow: hidden;");
                 start.OpenComponent<ListView>(18);
-                start.AddComponentParameter(19, "ViewModel", (ViewModelBase)Vm.ListVm);
+                start.AddComponentParameter(19, "ViewModel", Vm.ListVm);
                 start.AddComponentParameter(20, "Parent", this);
                 // The ListView and DetailsView fields are set only after the first render, so they
                 // are null during initialisation.
@@ -154,7 +154,7 @@ public class MainScreenView : ObvinoComponentBase
                 end.AddAttribute(24, "Class", "pb-0 d-flex flex-1 ml-2");
                 end.AddAttribute(25, "Style", "background:" + Colors.Gray.Lighten5 + "; height:100%;");
                 end.OpenComponent<DetailsView>(26);
-                end.AddComponentParameter(27, "ViewModel", (ViewModelBase)Vm.DetailsVm);
+                end.AddComponentParameter(27, "ViewModel", Vm.DetailsVm);
                 end.AddComponentParameter(28, "Parent", this);
                 end.AddComponentReferenceCapture(29, value => this.DetailsView = (DetailsView)value);
                 end.CloseComponent();

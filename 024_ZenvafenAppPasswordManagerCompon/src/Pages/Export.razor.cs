@@ -155,10 +155,10 @@ public class Export : ObvinoComponentBase
     /// </summary>
     public async Task ExportClick()
     {
-        var r = await App.Context.ExportFolder(ExportFile, ExportPassword);
+        var exportResult = await App.Context.ExportFolder(ExportFile, ExportPassword);
         // The error message comes straight from the export result; an error does not change the
         // fields, so the user can adjust them and try again.
-        if (r.IsError()) await App.ShowMessageBoxAsync("Error", r.Message);
+        if (exportResult.IsError()) await App.ShowMessageBoxAsync("Error", exportResult.Message);
         else await App.ShowMessageBoxAsync("Success", "Export completed successfully. Please save the file password: "+ ExportPassword);
     }
     

@@ -102,19 +102,19 @@ public class DetailsVm : ViewModel<ResourceItem>
     public override void UpdateDataFromView()
     {
 
-        string s = string.Empty;
+        string associatedDataChanges = string.Empty;
         if (DataModel.ResourceInfo.Name != ResourceName)
         {
-            s += $"DataModel.ResourceInfo.Name '{DataModel.ResourceInfo.Name}' != ResourceName '{ResourceName}'";
+            associatedDataChanges += $"DataModel.ResourceInfo.Name '{DataModel.ResourceInfo.Name}' != ResourceName '{ResourceName}'";
         }
         if (DataModel.ResourceInfo.Username != Username)
         {
-            s += $" --- DataModel.ResourceInfo.Username '{DataModel.ResourceInfo.Username}' != Username '{Username}'";
+            associatedDataChanges += $" --- DataModel.ResourceInfo.Username '{DataModel.ResourceInfo.Username}' != Username '{Username}'";
         }
 
         // Only a change in Name or Username marks associated data modified; Type and Notes changes
         // do not.
-        DataModel.ResourceInfo.IsAssociatedDataModified = string.IsNullOrWhiteSpace(s) == false;
+        DataModel.ResourceInfo.IsAssociatedDataModified = string.IsNullOrWhiteSpace(associatedDataChanges) == false;
 
 
         DataModel.ResourceInfo.Name = ResourceName;

@@ -105,8 +105,8 @@ public class SecretVm : ViewModel<ResourceInfo>
             }
         }
 
-        string s = DataModel.IsSecretModified ? "TRUE !!!!!!!!!!!!!!!!!!!!!!!!!!!!" : "false ...";
-        LogDebug("ResourceInfo.IsSecretModified = " + s);
+        string isSecretModifiedText = DataModel.IsSecretModified ? "TRUE !!!!!!!!!!!!!!!!!!!!!!!!!!!!" : "false ...";
+        LogDebug("ResourceInfo.IsSecretModified = " + isSecretModifiedText);
 
         if (DataModel?.ResourceData != null)
         {
