@@ -7,8 +7,8 @@ using System.Threading.Tasks;
 namespace Zenvafen.Client.Context
 {
     /// <summary>
-    /// The key commands of the context (the rest of the class is in 005): wrap, unwrap and reseal
-    /// a key through the mobile app.
+    /// The key commands of the context (the rest of the class is in ClientContext.cs): wrap,
+    /// unwrap and reseal a key through the mobile app.
     /// </summary>
     public partial class ClientContext
     {
