@@ -24,17 +24,16 @@ namespace Zenvafen.Discovery.Client {
              if (!res.IsSuccess()) {
                  return ErrorResponse<StringResponse>(res);
              }
-             var str = GetStringResponse(res.Data.ZenvafenConfiguration?.BlindServiceUri);
-             return SuccessResponse<StringResponse>(str);
+             return SuccessResponse<StringResponse>(GetStringResponse(res.Data.ZenvafenConfiguration?.BlindServiceUri));
         }
 
         public async Task<HttpResponseModel<ZenvafenDiscoveryResponse>> GetDomainZenvafenConfigurationAsync(string domain) {
             if (cache.ContainsKey(domain)) {
                 return cache[domain];
             }
-            var dannouCfg = await DiscoverDomainConfigurationAsync(domain);
-            if (dannouCfg.IsSuccess()) cache [domain] = dannouCfg;
-            return dannouCfg;
+            var configResponse = await DiscoverDomainConfigurationAsync(domain);
+            if (configResponse.IsSuccess()) cache [domain] = configResponse;
+            return configResponse;
         }
 
         public async Task<HttpResponseModel<ZenvafenDiscoveryResponse>> DiscoverDomainConfigurationAsync(string domain) {
@@ -78,11 +77,7 @@ namespace Zenvafen.Discovery.Client {
                 return;
             }
             try {
-                var ip = await Dns.GetHostAddressesAsync (host);
-                if (ip.Length > 0) {
-                    // First element should be the most common IPv4 addr as far as I know.
-                    var strIp = ip[0].ToString ();
-                }
+                await Dns.GetHostAddressesAsync (host);
             } catch (Exception) { } // Shouldn't fail at all (virtually)
         }
     }
