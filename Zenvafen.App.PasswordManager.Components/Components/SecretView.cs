@@ -24,259 +24,259 @@ namespace Zenvafen.App.PasswordManager.Components.Components
         {
             base.OnParametersSet();
         }
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder)
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
         {
             // Two layouts are rendered: the open one binds the password, notes and file fields to
             // the view model, while the hidden one shows disabled fields with no bound values
             // except the file path.
             if (Vm.IsSecretOpen)
             {
-                builder.OpenComponent<global::MudBlazor.MudPaper>(0);
-                builder.AddComponentParameter(1, "Width", "100%");
-                builder.AddComponentParameter(2, "Elevation", (int)(0));
-                builder.AddComponentParameter(3, "Class", "d-flex flex-row gap-2");
-                builder.AddAttribute(4, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder2) =>
+                __builder.OpenComponent<global::MudBlazor.MudPaper>(0);
+                __builder.AddComponentParameter(1, "Width", "100%");
+                __builder.AddComponentParameter(2, "Elevation", (int)(0));
+                __builder.AddComponentParameter(3, "Class", "d-flex flex-row gap-2");
+                __builder.AddAttribute(4, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                 {
-                    builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(5);
-                    builder2.AddComponentParameter(6, "Width", "100%");
-                    builder2.AddComponentParameter(7, "Class", "flex-grow-1 align-self-center ");
+                    __builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(5);
+                    __builder2.AddComponentParameter(6, "Width", "100%");
+                    __builder2.AddComponentParameter(7, "Class", "flex-grow-1 align-self-center ");
                     // Editing of password, notes and path follows the view model's read-only flag.
-                    builder2.AddComponentParameter(8, "ReadOnly", Vm.IsReadOnly);
-                    builder2.AddComponentParameter(9, "Label", "Password");
-                    builder2.AddComponentParameter(10, "AdornmentIcon", @"<g><path d=""M0,0h24v24H0V0z"" fill=""none""/></g><g><g><path d=""M2,17h20v2H2V17z M3.15,12.95L4,11.47l0.85,1.48l1.3-0.75L5.3,10.72H7v-1.5H5.3l0.85-1.47L4.85,7L4,8.47L3.15,7l-1.3,0.75 L2.7,9.22H1v1.5h1.7L1.85,12.2L3.15,12.95z M9.85,12.2l1.3,0.75L12,11.47l0.85,1.48l1.3-0.75l-0.85-1.48H15v-1.5h-1.7l0.85-1.47 L12.85,7L12,8.47L11.15,7l-1.3,0.75l0.85,1.47H9v1.5h1.7L9.85,12.2z M23,9.22h-1.7l0.85-1.47L20.85,7L20,8.47L19.15,7l-1.3,0.75 l0.85,1.47H17v1.5h1.7l-0.85,1.48l1.3,0.75L20,11.47l0.85,1.48l1.3-0.75l-0.85-1.48H23V9.22z""/></g></g>");
-                    builder2.AddComponentParameter(11, "Adornment", Adornment.End);
-                    builder2.AddComponentParameter(12, "AdornmentColor", Color.Tertiary);
-                    builder2.AddComponentParameter(13, "OnAdornmentClick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, GeneratePasswordClick));
-                    builder2.AddComponentParameter(14, "Variant", Variant.Outlined);
-                    builder2.AddComponentParameter(15, "Margin", Margin.Dense);
-                    builder2.AddComponentParameter(16, "Text", Vm.Password);
-                    builder2.AddComponentParameter(17, "TextChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, value => Vm.Password = value, Vm.Password)));
-                    builder2.CloseComponent();
-                    builder2.AddMarkupContent(18, "\n\n            ");
-                    builder2.OpenComponent<global::MudBlazor.MudPaper>(19);
-                    builder2.AddComponentParameter(20, "Height", "100%");
-                    builder2.AddComponentParameter(21, "Elevation", (int)(0));
-                    builder2.AddComponentParameter(22, "Class", "align-self-center flex-grow-0 flex-1 ");
-                    builder2.AddAttribute(23, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder3) =>
+                    __builder2.AddComponentParameter(8, "ReadOnly", Vm.IsReadOnly);
+                    __builder2.AddComponentParameter(9, "Label", "Password");
+                    __builder2.AddComponentParameter(10, "AdornmentIcon", @"<g><path d=""M0,0h24v24H0V0z"" fill=""none""/></g><g><g><path d=""M2,17h20v2H2V17z M3.15,12.95L4,11.47l0.85,1.48l1.3-0.75L5.3,10.72H7v-1.5H5.3l0.85-1.47L4.85,7L4,8.47L3.15,7l-1.3,0.75 L2.7,9.22H1v1.5h1.7L1.85,12.2L3.15,12.95z M9.85,12.2l1.3,0.75L12,11.47l0.85,1.48l1.3-0.75l-0.85-1.48H15v-1.5h-1.7l0.85-1.47 L12.85,7L12,8.47L11.15,7l-1.3,0.75l0.85,1.47H9v1.5h1.7L9.85,12.2z M23,9.22h-1.7l0.85-1.47L20.85,7L20,8.47L19.15,7l-1.3,0.75 l0.85,1.47H17v1.5h1.7l-0.85,1.48l1.3,0.75L20,11.47l0.85,1.48l1.3-0.75l-0.85-1.48H23V9.22z""/></g></g>");
+                    __builder2.AddComponentParameter(11, "Adornment", Adornment.End);
+                    __builder2.AddComponentParameter(12, "AdornmentColor", Color.Tertiary);
+                    __builder2.AddComponentParameter(13, "OnAdornmentClick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, GeneratePasswordClick));
+                    __builder2.AddComponentParameter(14, "Variant", Variant.Outlined);
+                    __builder2.AddComponentParameter(15, "Margin", Margin.Dense);
+                    __builder2.AddComponentParameter(16, "Text", Vm.Password);
+                    __builder2.AddComponentParameter(17, "TextChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Vm.Password = __value, Vm.Password)));
+                    __builder2.CloseComponent();
+                    __builder2.AddMarkupContent(18, "\n\n            ");
+                    __builder2.OpenComponent<global::MudBlazor.MudPaper>(19);
+                    __builder2.AddComponentParameter(20, "Height", "100%");
+                    __builder2.AddComponentParameter(21, "Elevation", (int)(0));
+                    __builder2.AddComponentParameter(22, "Class", "align-self-center flex-grow-0 flex-1 ");
+                    __builder2.AddAttribute(23, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
                     {
-                        builder3.OpenComponent<global::MudBlazor.MudButton>(24);
-                        builder3.AddComponentParameter(25, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, HidePasswordClick));
-                        builder3.AddComponentParameter(26, "Variant", Variant.Outlined);
-                        builder3.AddComponentParameter(27, "StartIcon", @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M12 17c1.1 0 2-.9 2-2s-.9-2-2-2-2 .9-2 2 .9 2 2 2zm6-9h-1V6c0-2.76-2.24-5-5-5S7 3.24 7 6h1.9c0-1.71 1.39-3.1 3.1-3.1 1.71 0 3.1 1.39 3.1 3.1v2H6c-1.1 0-2 .9-2 2v10c0 1.1.9 2 2 2h12c1.1 0 2-.9 2-2V10c0-1.1-.9-2-2-2zm0 12H6V10h12v10z""/>");
-                        builder3.AddComponentParameter(28, "Color", Color.Default);
-                        builder3.AddAttribute(29, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder4) =>
+                        __builder3.OpenComponent<global::MudBlazor.MudButton>(24);
+                        __builder3.AddComponentParameter(25, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, HidePasswordClick));
+                        __builder3.AddComponentParameter(26, "Variant", Variant.Outlined);
+                        __builder3.AddComponentParameter(27, "StartIcon", @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M12 17c1.1 0 2-.9 2-2s-.9-2-2-2-2 .9-2 2 .9 2 2 2zm6-9h-1V6c0-2.76-2.24-5-5-5S7 3.24 7 6h1.9c0-1.71 1.39-3.1 3.1-3.1 1.71 0 3.1 1.39 3.1 3.1v2H6c-1.1 0-2 .9-2 2v10c0 1.1.9 2 2 2h12c1.1 0 2-.9 2-2V10c0-1.1-.9-2-2-2zm0 12H6V10h12v10z""/>");
+                        __builder3.AddComponentParameter(28, "Color", Color.Default);
+                        __builder3.AddAttribute(29, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
                         {
-                            builder4.OpenComponent<global::MudBlazor.MudText>(30);
-                            builder4.AddAttribute(31, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder5) =>
+                            __builder4.OpenComponent<global::MudBlazor.MudText>(30);
+                            __builder4.AddAttribute(31, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) =>
                             {
-                                builder5.AddContent(32, "Hide");
+                                __builder5.AddContent(32, "Hide");
                             }
                             ));
-                            builder4.CloseComponent();
+                            __builder4.CloseComponent();
                         }
                         ));
-                        builder3.CloseComponent();
+                        __builder3.CloseComponent();
                     }
                     ));
-                    builder2.CloseComponent();
+                    __builder2.CloseComponent();
                 }
                 ));
-                builder.CloseComponent();
-                builder.OpenComponent<global::MudBlazor.MudPaper>(33);
-                builder.AddComponentParameter(34, "Width", "100%");
-                builder.AddComponentParameter(35, "Elevation", (int)(0));
-                builder.AddAttribute(36, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder2) =>
+                __builder.CloseComponent();
+                __builder.OpenComponent<global::MudBlazor.MudPaper>(33);
+                __builder.AddComponentParameter(34, "Width", "100%");
+                __builder.AddComponentParameter(35, "Elevation", (int)(0));
+                __builder.AddAttribute(36, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                 {
-                    builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(37);
-                    builder2.AddComponentParameter(38, "Label", "Secret Notes");
-                    builder2.AddComponentParameter(39, "ReadOnly", Vm.IsReadOnly);
-                    builder2.AddComponentParameter(40, "Variant", Variant.Outlined);
-                    builder2.AddComponentParameter(41, "Lines", (int)(5));
-                    builder2.AddComponentParameter(42, "Text", Vm.SecretNotes);
-                    builder2.AddComponentParameter(43, "TextChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, value => Vm.SecretNotes = value, Vm.SecretNotes)));
-                    builder2.CloseComponent();
+                    __builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(37);
+                    __builder2.AddComponentParameter(38, "Label", "Secret Notes");
+                    __builder2.AddComponentParameter(39, "ReadOnly", Vm.IsReadOnly);
+                    __builder2.AddComponentParameter(40, "Variant", Variant.Outlined);
+                    __builder2.AddComponentParameter(41, "Lines", (int)(5));
+                    __builder2.AddComponentParameter(42, "Text", Vm.SecretNotes);
+                    __builder2.AddComponentParameter(43, "TextChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Vm.SecretNotes = __value, Vm.SecretNotes)));
+                    __builder2.CloseComponent();
                 }
                 ));
-                builder.CloseComponent();
-                builder.OpenComponent<global::MudBlazor.MudPaper>(44);
-                builder.AddComponentParameter(45, "Width", "100%");
-                builder.AddComponentParameter(46, "Elevation", (int)(0));
-                builder.AddComponentParameter(47, "Class", "mt-4");
-                builder.AddAttribute(48, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder2) =>
+                __builder.CloseComponent();
+                __builder.OpenComponent<global::MudBlazor.MudPaper>(44);
+                __builder.AddComponentParameter(45, "Width", "100%");
+                __builder.AddComponentParameter(46, "Elevation", (int)(0));
+                __builder.AddComponentParameter(47, "Class", "mt-4");
+                __builder.AddAttribute(48, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                 {
-                    builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(49);
-                    builder2.AddComponentParameter(50, "Label", "File Content");
+                    __builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(49);
+                    __builder2.AddComponentParameter(50, "Label", "File Content");
                     // The file content field is always read-only; it only displays a message about
                     // the content, and changes come through Import.
-                    builder2.AddComponentParameter(51, "ReadOnly", true);
-                    builder2.AddComponentParameter(52, "Disabled", true);
-                    builder2.AddComponentParameter(53, "Variant", Variant.Filled);
-                    builder2.AddComponentParameter(54, "Lines", (int)(2));
-                    builder2.AddComponentParameter(55, "Text", Vm.FileContentMessage);
-                    builder2.AddComponentParameter(56, "TextChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, value => Vm.FileContentMessage = value, Vm.FileContentMessage)));
-                    builder2.CloseComponent();
+                    __builder2.AddComponentParameter(51, "ReadOnly", true);
+                    __builder2.AddComponentParameter(52, "Disabled", true);
+                    __builder2.AddComponentParameter(53, "Variant", Variant.Filled);
+                    __builder2.AddComponentParameter(54, "Lines", (int)(2));
+                    __builder2.AddComponentParameter(55, "Text", Vm.FileContentMessage);
+                    __builder2.AddComponentParameter(56, "TextChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Vm.FileContentMessage = __value, Vm.FileContentMessage)));
+                    __builder2.CloseComponent();
                 }
                 ));
-                builder.CloseComponent();
-                builder.OpenComponent<global::MudBlazor.MudPaper>(57);
-                builder.AddComponentParameter(58, "Width", "100%");
-                builder.AddComponentParameter(59, "Elevation", (int)(0));
-                builder.AddAttribute(60, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder2) =>
+                __builder.CloseComponent();
+                __builder.OpenComponent<global::MudBlazor.MudPaper>(57);
+                __builder.AddComponentParameter(58, "Width", "100%");
+                __builder.AddComponentParameter(59, "Elevation", (int)(0));
+                __builder.AddAttribute(60, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                 {
-                    builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(61);
-                    builder2.AddComponentParameter(62, "Label", "File Path");
-                    builder2.AddComponentParameter(63, "ReadOnly", Vm.IsReadOnly);
-                    builder2.AddComponentParameter(64, "Variant", Variant.Outlined);
-                    builder2.AddComponentParameter(65, "Lines", (int)(2));
-                    builder2.AddComponentParameter(66, "Text", Vm.FilePath);
-                    builder2.AddComponentParameter(67, "TextChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, value => Vm.FilePath = value, Vm.FilePath)));
-                    builder2.CloseComponent();
-                    builder2.AddMarkupContent(68, "\n\n            ");
-                    builder2.OpenComponent<global::MudBlazor.MudButton>(69);
-                    builder2.AddComponentParameter(70, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, ImportClick));
-                    builder2.AddComponentParameter(71, "Variant", Variant.Outlined);
-                    builder2.AddComponentParameter(72, "StartIcon", @"<g><rect fill=""none"" height=""24"" width=""24""/></g><g><path d=""M14,2H6C4.9,2,4,2.9,4,4v16c0,1.1,0.89,2,1.99,2H15v-8h5V8L14,2z M13,9V3.5L18.5,9H13z M17,21.66V16h5.66v2h-2.24 l2.95,2.95l-1.41,1.41L19,19.41l0,2.24H17z""/></g>");
-                    builder2.AddComponentParameter(73, "Color", Color.Default);
+                    __builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(61);
+                    __builder2.AddComponentParameter(62, "Label", "File Path");
+                    __builder2.AddComponentParameter(63, "ReadOnly", Vm.IsReadOnly);
+                    __builder2.AddComponentParameter(64, "Variant", Variant.Outlined);
+                    __builder2.AddComponentParameter(65, "Lines", (int)(2));
+                    __builder2.AddComponentParameter(66, "Text", Vm.FilePath);
+                    __builder2.AddComponentParameter(67, "TextChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Vm.FilePath = __value, Vm.FilePath)));
+                    __builder2.CloseComponent();
+                    __builder2.AddMarkupContent(68, "\n\n            ");
+                    __builder2.OpenComponent<global::MudBlazor.MudButton>(69);
+                    __builder2.AddComponentParameter(70, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, ImportClick));
+                    __builder2.AddComponentParameter(71, "Variant", Variant.Outlined);
+                    __builder2.AddComponentParameter(72, "StartIcon", @"<g><rect fill=""none"" height=""24"" width=""24""/></g><g><path d=""M14,2H6C4.9,2,4,2.9,4,4v16c0,1.1,0.89,2,1.99,2H15v-8h5V8L14,2z M13,9V3.5L18.5,9H13z M17,21.66V16h5.66v2h-2.24 l2.95,2.95l-1.41,1.41L19,19.41l0,2.24H17z""/></g>");
+                    __builder2.AddComponentParameter(73, "Color", Color.Default);
                     // Import is disabled when read-only because it replaces the stored file
                     // content.
-                    builder2.AddComponentParameter(74, "Disabled", Vm.IsReadOnly);
-                    builder2.AddComponentParameter(75, "Class", "mt-2 mr-2");
-                    builder2.AddAttribute(76, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder3) =>
+                    __builder2.AddComponentParameter(74, "Disabled", Vm.IsReadOnly);
+                    __builder2.AddComponentParameter(75, "Class", "mt-2 mr-2");
+                    __builder2.AddAttribute(76, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
                     {
-                        builder3.OpenComponent<global::MudBlazor.MudText>(77);
-                        builder3.AddAttribute(78, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder4) =>
+                        __builder3.OpenComponent<global::MudBlazor.MudText>(77);
+                        __builder3.AddAttribute(78, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
                         {
-                            builder4.AddContent(79, "Import");
+                            __builder4.AddContent(79, "Import");
                         }
                         ));
-                        builder3.CloseComponent();
+                        __builder3.CloseComponent();
                     }
                     ));
-                    builder2.CloseComponent();
-                    builder2.AddMarkupContent(80, "\n\n            ");
-                    builder2.OpenComponent<global::MudBlazor.MudButton>(81);
-                    builder2.AddComponentParameter(82, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, ExportClick));
-                    builder2.AddComponentParameter(83, "Variant", Variant.Outlined);
-                    builder2.AddComponentParameter(84, "StartIcon", @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M17 3H5c-1.11 0-2 .9-2 2v14c0 1.1.89 2 2 2h14c1.1 0 2-.9 2-2V7l-4-4zm-5 16c-1.66 0-3-1.34-3-3s1.34-3 3-3 3 1.34 3 3-1.34 3-3 3zm3-10H5V5h10v4z""/>");
-                    builder2.AddComponentParameter(85, "Color", Color.Default);
+                    __builder2.CloseComponent();
+                    __builder2.AddMarkupContent(80, "\n\n            ");
+                    __builder2.OpenComponent<global::MudBlazor.MudButton>(81);
+                    __builder2.AddComponentParameter(82, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, ExportClick));
+                    __builder2.AddComponentParameter(83, "Variant", Variant.Outlined);
+                    __builder2.AddComponentParameter(84, "StartIcon", @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M17 3H5c-1.11 0-2 .9-2 2v14c0 1.1.89 2 2 2h14c1.1 0 2-.9 2-2V7l-4-4zm-5 16c-1.66 0-3-1.34-3-3s1.34-3 3-3 3 1.34 3 3-1.34 3-3 3zm3-10H5V5h10v4z""/>");
+                    __builder2.AddComponentParameter(85, "Color", Color.Default);
                     // Export is enabled only when there is file content to write.
-                    builder2.AddComponentParameter(86, "Disabled", !Vm.IsFileContentAvailable);
-                    builder2.AddComponentParameter(87, "Class", "mt-2");
-                    builder2.AddAttribute(88, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder3) =>
+                    __builder2.AddComponentParameter(86, "Disabled", !Vm.IsFileContentAvailable);
+                    __builder2.AddComponentParameter(87, "Class", "mt-2");
+                    __builder2.AddAttribute(88, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
                     {
-                        builder3.OpenComponent<global::MudBlazor.MudText>(89);
-                        builder3.AddAttribute(90, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder4) =>
+                        __builder3.OpenComponent<global::MudBlazor.MudText>(89);
+                        __builder3.AddAttribute(90, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
                         {
-                            builder4.AddContent(91, "Export");
+                            __builder4.AddContent(91, "Export");
                         }
                         ));
-                        builder3.CloseComponent();
+                        __builder3.CloseComponent();
                     }
                     ));
-                    builder2.CloseComponent();
+                    __builder2.CloseComponent();
                 }
                 ));
-                builder.CloseComponent();
+                __builder.CloseComponent();
             }
             else
             {
-                builder.OpenComponent<global::MudBlazor.MudPaper>(92);
-                builder.AddComponentParameter(93, "Width", "100%");
-                builder.AddComponentParameter(94, "Elevation", (int)(0));
-                builder.AddComponentParameter(95, "Class", "d-flex flex-row gap-2");
-                builder.AddAttribute(96, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder2) =>
+                __builder.OpenComponent<global::MudBlazor.MudPaper>(92);
+                __builder.AddComponentParameter(93, "Width", "100%");
+                __builder.AddComponentParameter(94, "Elevation", (int)(0));
+                __builder.AddComponentParameter(95, "Class", "d-flex flex-row gap-2");
+                __builder.AddAttribute(96, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                 {
                     // In the hidden layout the password field has no Text binding, so the secret
                     // value is never sent to the page while hidden.
-                    builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(97);
-                    builder2.AddComponentParameter(98, "Width", "100%");
-                    builder2.AddComponentParameter(99, "Class", "flex-grow-1 align-self-center ");
-                    builder2.AddComponentParameter(100, "ReadOnly", true);
-                    builder2.AddComponentParameter(101, "Disabled", true);
-                    builder2.AddComponentParameter(102, "Label", "Password - HIDDEN");
-                    builder2.AddComponentParameter(103, "Variant", Variant.Filled);
-                    builder2.AddComponentParameter(104, "Margin", Margin.Dense);
-                    builder2.CloseComponent();
-                    builder2.AddMarkupContent(105, "\n\n            ");
-                    builder2.OpenComponent<global::MudBlazor.MudPaper>(106);
-                    builder2.AddComponentParameter(107, "Height", "100%");
-                    builder2.AddComponentParameter(108, "Elevation", (int)(0));
-                    builder2.AddComponentParameter(109, "Class", "align-self-center flex-grow-0 flex-1 ");
-                    builder2.AddAttribute(110, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder3) =>
+                    __builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(97);
+                    __builder2.AddComponentParameter(98, "Width", "100%");
+                    __builder2.AddComponentParameter(99, "Class", "flex-grow-1 align-self-center ");
+                    __builder2.AddComponentParameter(100, "ReadOnly", true);
+                    __builder2.AddComponentParameter(101, "Disabled", true);
+                    __builder2.AddComponentParameter(102, "Label", "Password - HIDDEN");
+                    __builder2.AddComponentParameter(103, "Variant", Variant.Filled);
+                    __builder2.AddComponentParameter(104, "Margin", Margin.Dense);
+                    __builder2.CloseComponent();
+                    __builder2.AddMarkupContent(105, "\n\n            ");
+                    __builder2.OpenComponent<global::MudBlazor.MudPaper>(106);
+                    __builder2.AddComponentParameter(107, "Height", "100%");
+                    __builder2.AddComponentParameter(108, "Elevation", (int)(0));
+                    __builder2.AddComponentParameter(109, "Class", "align-self-center flex-grow-0 flex-1 ");
+                    __builder2.AddAttribute(110, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
                     {
-                        builder3.OpenComponent<global::MudBlazor.MudButton>(111);
-                        builder3.AddComponentParameter(112, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, ShowPasswordClick));
-                        builder3.AddComponentParameter(113, "Variant", Variant.Outlined);
-                        builder3.AddComponentParameter(114, "StartIcon", @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M18 8h-1V6c0-2.76-2.24-5-5-5S7 3.24 7 6v2H6c-1.1 0-2 .9-2 2v10c0 1.1.9 2 2 2h12c1.1 0 2-.9 2-2V10c0-1.1-.9-2-2-2zm-6 9c-1.1 0-2-.9-2-2s.9-2 2-2 2 .9 2 2-.9 2-2 2zm3.1-9H8.9V6c0-1.71 1.39-3.1 3.1-3.1 1.71 0 3.1 1.39 3.1 3.1v2z""/>");
-                        builder3.AddComponentParameter(115, "Color", Color.Default);
-                        builder3.AddAttribute(116, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder4) =>
+                        __builder3.OpenComponent<global::MudBlazor.MudButton>(111);
+                        __builder3.AddComponentParameter(112, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, ShowPasswordClick));
+                        __builder3.AddComponentParameter(113, "Variant", Variant.Outlined);
+                        __builder3.AddComponentParameter(114, "StartIcon", @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M18 8h-1V6c0-2.76-2.24-5-5-5S7 3.24 7 6v2H6c-1.1 0-2 .9-2 2v10c0 1.1.9 2 2 2h12c1.1 0 2-.9 2-2V10c0-1.1-.9-2-2-2zm-6 9c-1.1 0-2-.9-2-2s.9-2 2-2 2 .9 2 2-.9 2-2 2zm3.1-9H8.9V6c0-1.71 1.39-3.1 3.1-3.1 1.71 0 3.1 1.39 3.1 3.1v2z""/>");
+                        __builder3.AddComponentParameter(115, "Color", Color.Default);
+                        __builder3.AddAttribute(116, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
                         {
-                            builder4.OpenComponent<global::MudBlazor.MudText>(117);
-                            builder4.AddAttribute(118, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder5) =>
+                            __builder4.OpenComponent<global::MudBlazor.MudText>(117);
+                            __builder4.AddAttribute(118, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder5) =>
                             {
-                                builder5.AddContent(119, "Show");
+                                __builder5.AddContent(119, "Show");
                             }
                             ));
-                            builder4.CloseComponent();
+                            __builder4.CloseComponent();
                         }
                         ));
-                        builder3.CloseComponent();
+                        __builder3.CloseComponent();
                     }
                     ));
-                    builder2.CloseComponent();
+                    __builder2.CloseComponent();
                 }
                 ));
-                builder.CloseComponent();
-                builder.OpenComponent<global::MudBlazor.MudPaper>(120);
-                builder.AddComponentParameter(121, "Width", "100%");
-                builder.AddComponentParameter(122, "Elevation", (int)(0));
-                builder.AddAttribute(123, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder2) =>
+                __builder.CloseComponent();
+                __builder.OpenComponent<global::MudBlazor.MudPaper>(120);
+                __builder.AddComponentParameter(121, "Width", "100%");
+                __builder.AddComponentParameter(122, "Elevation", (int)(0));
+                __builder.AddAttribute(123, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                 {
-                    builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(124);
-                    builder2.AddComponentParameter(125, "Label", "Secret Notes - HIDDEN");
-                    builder2.AddComponentParameter(126, "ReadOnly", true);
-                    builder2.AddComponentParameter(127, "Disabled", true);
-                    builder2.AddComponentParameter(128, "Variant", Variant.Filled);
-                    builder2.AddComponentParameter(129, "Lines", (int)(5));
-                    builder2.CloseComponent();
+                    __builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(124);
+                    __builder2.AddComponentParameter(125, "Label", "Secret Notes - HIDDEN");
+                    __builder2.AddComponentParameter(126, "ReadOnly", true);
+                    __builder2.AddComponentParameter(127, "Disabled", true);
+                    __builder2.AddComponentParameter(128, "Variant", Variant.Filled);
+                    __builder2.AddComponentParameter(129, "Lines", (int)(5));
+                    __builder2.CloseComponent();
                 }
                 ));
-                builder.CloseComponent();
-                builder.OpenComponent<global::MudBlazor.MudPaper>(130);
-                builder.AddComponentParameter(131, "Width", "100%");
-                builder.AddComponentParameter(132, "Elevation", (int)(0));
-                builder.AddComponentParameter(133, "Class", "mt-4");
-                builder.AddAttribute(134, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder2) =>
+                __builder.CloseComponent();
+                __builder.OpenComponent<global::MudBlazor.MudPaper>(130);
+                __builder.AddComponentParameter(131, "Width", "100%");
+                __builder.AddComponentParameter(132, "Elevation", (int)(0));
+                __builder.AddComponentParameter(133, "Class", "mt-4");
+                __builder.AddAttribute(134, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                 {
-                    builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(135);
-                    builder2.AddComponentParameter(136, "Label", "File Content - HIDDEN");
-                    builder2.AddComponentParameter(137, "ReadOnly", true);
-                    builder2.AddComponentParameter(138, "Disabled", true);
-                    builder2.AddComponentParameter(139, "Variant", Variant.Filled);
-                    builder2.AddComponentParameter(140, "Lines", (int)(2));
-                    builder2.CloseComponent();
+                    __builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(135);
+                    __builder2.AddComponentParameter(136, "Label", "File Content - HIDDEN");
+                    __builder2.AddComponentParameter(137, "ReadOnly", true);
+                    __builder2.AddComponentParameter(138, "Disabled", true);
+                    __builder2.AddComponentParameter(139, "Variant", Variant.Filled);
+                    __builder2.AddComponentParameter(140, "Lines", (int)(2));
+                    __builder2.CloseComponent();
                 }
                 ));
-                builder.CloseComponent();
-                builder.OpenComponent<global::MudBlazor.MudPaper>(141);
-                builder.AddComponentParameter(142, "Width", "100%");
-                builder.AddComponentParameter(143, "Elevation", (int)(0));
-                builder.AddAttribute(144, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((builder2) =>
+                __builder.CloseComponent();
+                __builder.OpenComponent<global::MudBlazor.MudPaper>(141);
+                __builder.AddComponentParameter(142, "Width", "100%");
+                __builder.AddComponentParameter(143, "Elevation", (int)(0));
+                __builder.AddAttribute(144, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                 {
                     // The file path stays visible but disabled while hidden, so it can be seen
                     // without opening the secret.
-                    builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(145);
-                    builder2.AddComponentParameter(146, "Label", "File Path");
-                    builder2.AddComponentParameter(147, "ReadOnly", true);
-                    builder2.AddComponentParameter(148, "Disabled", true);
-                    builder2.AddComponentParameter(149, "Variant", Variant.Filled);
-                    builder2.AddComponentParameter(150, "Lines", (int)(2));
-                    builder2.AddComponentParameter(151, "Text", Vm.FilePath);
-                    builder2.AddComponentParameter(152, "TextChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, value => Vm.FilePath = value, Vm.FilePath)));
-                    builder2.CloseComponent();
+                    __builder2.OpenComponent<global::MudBlazor.MudTextField<string>>(145);
+                    __builder2.AddComponentParameter(146, "Label", "File Path");
+                    __builder2.AddComponentParameter(147, "ReadOnly", true);
+                    __builder2.AddComponentParameter(148, "Disabled", true);
+                    __builder2.AddComponentParameter(149, "Variant", Variant.Filled);
+                    __builder2.AddComponentParameter(150, "Lines", (int)(2));
+                    __builder2.AddComponentParameter(151, "Text", Vm.FilePath);
+                    __builder2.AddComponentParameter(152, "TextChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Vm.FilePath = __value, Vm.FilePath)));
+                    __builder2.CloseComponent();
                 }
                 ));
-                builder.CloseComponent();
+                __builder.CloseComponent();
             }
         }
 
